@@ -1,0 +1,44 @@
+/*
+ * Pools collectibles the same way as the power-up pool. Placeholder BaseObjects fill every slot at
+ * construction, and New replaces the next free one with a CollectibleObject of the given type
+ * before the base class positions it.
+ */
+#region Using Statements
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using Microsoft.Xna.Framework.Storage;
+using Box2D.Physics;
+using Box2D.Base;
+#endregion
+
+namespace DrasaZo
+{
+    public class CollectibleCollection:BaseCollection
+    {
+        public CollectibleCollection(GraphicsDevice device, string textureName, int maxObjects, CollectionManager colMan):
+            base(device, textureName, maxObjects, 8, 8, 4, "ffeffect", colMan)
+        {
+            objects = new BaseObject[maxObjects];
+
+            for (int i = 0; i < maxObjects; i++)
+            {
+                objects[i] = new BaseObject(1, 0);
+            }
+        }
+
+        public void New(float x, float y, float z, int type)
+        {
+            // Spawn requests are ignored once count reaches maxObjects.
+            if (count < maxObjects)
+            {
+                objects[count] = new CollectibleObject(1, type);
+                base.New(x, y, z, false);
+            }
+        }
+    }
+}

@@ -1,0 +1,111 @@
+/*
+ * Gives the editor its view of the enemies held in the shared CollectionManager. It saves a
+ * level's live enemies as position-and-type records through GenericLoader with the eny extension,
+ * and rebuilds them from such a file. Draw renders the current enemies and, while inSelectMode is
+ * set, a pane showing the enemy texture. LoadContent takes that texture from colMan.enemies, so it
+ * must run after the enemy collection has loaded its content.
+ */
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using System.Xml;
+using System.Xml.Serialization;//Required for using serialization
+using System.IO;//Required for read write
+using Box2D.Physics;
+using Microsoft.Xna.Framework.Input;
+
+namespace DrasaZo
+{
+    public class EnemyLayout
+    {
+        private Texture2D selectTexture;
+
+        private ButtonState oldB1State = ButtonState.Released;
+        private ButtonState oldB2State = ButtonState.Released;
+
+        private EnemyType currentEnemy = EnemyType.Buster;
+
+        private bool inSelectMode = false;
+        private bool editActive = false;
+
+        CollectionManager colMan;
+
+
+        public EnemyLayout(CollectionManager colMan)
+        {
+            this.colMan = colMan;
+        }
+        public void LoadContent()
+        {
+            selectTexture = colMan.enemies.texture;
+        }
+        public void Update()
+        {
+        }
+        public void SaveLevel(int level)
+        {
+            // Only the first count slots of enemies.objects are live, so the array is sized by
+            // count and slot i maps to record i; subType is stored cast to EnemyType.
+            Position<EnemyType>[] positions = new Position<EnemyType>[colMan.enemies.count];
+
+
+            for (int i = 0; i < colMan.enemies.count; i++)
+            {
+                BaseObject collectible = colMan.enemies.objects[i];
+                positions[i].x = collectible.x;
+                positions[i].y = collectible.y;
+                positions[i].type = (EnemyType)collectible.subType;
+            }
+            GenericLoader.SaveLevel(level, positions, positions.Length, "eny");
+        }
+        public void LoadLevel(int level)
+        {
+            //clear out any old enemies
+            
+            Position<EnemyType>[] positions = GenericLoader.LoadLevel<EnemyType>(level, "eny");
+
+            // If no layout comes back, the enemies already in the collection stay as they are;
+            // otherwise the collection is reset before the saved enemies are recreated in file
+            // order.
+            if (positions != null)
+            {
+                colMan.enemies.Reset();
+
+                int count = positions.Length;
+                for (int i = 0; i < count; i++)
+                {
+                    Position<EnemyType> pos = positions[i];
+                    colMan.enemies.New(pos.x, pos.y, 0, pos.type, 1, 0, 1, 0);
+                }
+            }
+        }
+        public void HandleInput(float sSpaceX, float sSpaceY)
+        {
+            KeyboardState ks = Keyboard.GetState();
+        }
+        public void Draw(Matrix viewProj)
+        {
+            colMan.enemies.Draw(viewProj);
+
+            //if we have the select pane open then we need to draw it
+            if (inSelectMode)
+            {
+                DrawEnemySelect();
+            }
+        }
+
+        private void DrawEnemySelect()
+        {
+            //draw the enemies in pane
+            Rectangle rect = new Rectangle(0, 0, 512, 512);
+            // A new SpriteBatch is made on every call; with blending off the texture covers the
+            // 512 by 512 top-left area opaquely.
+            SpriteBatch spriteBatch = new SpriteBatch(colMan.device);
+            spriteBatch.Begin(SpriteBlendMode.None);//begin spritebatch
+            spriteBatch.Draw(selectTexture, rect, Color.White);
+            spriteBatch.End();
+        }
+        private void PickEnemySelect()
+        {
+        }
+    }
+}

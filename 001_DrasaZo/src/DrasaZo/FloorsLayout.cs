@@ -1,0 +1,136 @@
+/*
+ * Implements the level editor's floor-layout tool. It converts the floors in colMan into FloorData
+ * records for FloorLoader to save, and rebuilds that collection from a loaded file. It also tracks
+ * a Shift-held selection mode from the keyboard and, while that mode is on, draws the floor
+ * texture as an overlay. LoadContent only copies the texture reference, so it must run after
+ * colMan.floors has its texture.
+ */
+#region Using Statements
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using Microsoft.Xna.Framework.Storage;
+using Box2D.Physics;
+using Box2D.Base;
+#endregion
+
+namespace DrasaZo
+{
+    public class FloorsLayout
+    {
+        Texture2D selectTexture;
+        float sizeY = 0.25f;
+        int subType = 0;
+        bool isStatic = true;
+        bool inSelectMode = false;
+        bool editActive = false;
+        bool down = false, ldown = false;
+        Vector2 tempStart, tempEnd;
+        RigidBody temp;
+
+        private CollectionManager colMan;
+
+        public FloorsLayout(CollectionManager colMan)
+        {
+            this.colMan = colMan;
+        }
+
+        public void LoadContent()
+        {
+            selectTexture = colMan.floors.texture;
+        }
+        
+        public void Update()
+        {
+
+        }
+
+        /// <summary>
+        /// Builds one FloorData per live floor, so a collection with count 3 writes three records.
+        /// Each entry below count is read as a FloorsObject, and indexing the struct array assigns
+        /// the fields in place.
+        /// </summary>
+        public void SaveLevel(int level)
+        {
+            FloorData[] floorData = new FloorData[colMan.floors.count];
+
+            for (int i = 0; i < colMan.floors.count; i++)
+            {
+                FloorsObject f = colMan.floors.objects[i] as FloorsObject;
+                floorData[i].x = f.x;
+                floorData[i].y = f.y;
+                floorData[i].type = f.subType;
+                floorData[i].rot = f.rotZ;
+                floorData[i].scaleX = f.sizeX;
+                floorData[i].scaleY = f.sizeY;
+                floorData[i].isStatic = f.isStatic;
+            }
+
+            FloorLoader.SaveLevel(level, floorData, floorData.Length);
+        }
+
+        public void LoadLevel(int level)
+        {
+            FloorData[] floorData = FloorLoader.LoadLevel(level);
+            // A null result leaves the current floors untouched. Only a successful load clears the
+            // collection, then re-adds every record in file order.
+            if (floorData != null)
+            {
+                colMan.floors.Reset();
+
+                int length = floorData.Length;
+                for (int i = 0; i < length; i++)
+                {
+                    FloorData f = floorData[i];
+                    colMan.floors.New(f);
+                }
+            }
+        }
+
+        public void HandleInput(float sSpaceX, float sSpaceY)
+        {
+            KeyboardState current = Keyboard.GetState();
+
+            // Select mode is recomputed on every call, so it lasts only while Left Shift is held.
+            // editActive stays set after Shift is released, until Space, Left Control or Left Alt
+            // is pressed.
+            inSelectMode = current.IsKeyDown(Keys.LeftShift);
+            if (inSelectMode)
+            {
+                editActive = true;
+            }
+            if (current.IsKeyDown(Keys.Space) || current.IsKeyDown(Keys.LeftControl) || current.IsKeyDown(Keys.LeftAlt))
+            {
+                editActive = false;
+            }
+        }
+
+        private void PickSize()
+        {
+        }
+
+        public void Draw(Matrix viewProj)
+        {
+            if (inSelectMode)
+            {
+                DrawSelect();
+            }
+        }
+
+        private void DrawSelect()
+        {
+            // Draws the texture opaque, with no blending, into a fixed 512 by 512 square at the
+            // top-left of the screen, whatever viewProj holds.
+            Rectangle r = new Rectangle(0, 0, 512, 512);
+
+            SpriteBatch sb = new SpriteBatch(colMan.device);
+            sb.Begin(SpriteBlendMode.None);
+            sb.Draw(selectTexture, r, Color.White);
+            sb.End();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+/*
+ * Lists the phases a game screen passes through while it is being shown and hidden.
+ */
+namespace GameStateManagement
+{
+    public enum ScreenState
+    {
+        TransitionOn,
+        Active,
+        TransitionOff,
+        Hidden
+    }
+}

@@ -1,0 +1,10 @@
+namespace DrasaZo
+{
+    public enum Award
+    {
+        None,
+        Bronze,
+        Silver,
+        Gold
+    }
+}

@@ -1,0 +1,11 @@
+namespace DrasaZo
+{
+    public enum BulletType
+    {
+        None,
+        Rocket,
+        HeatSeeker,
+        Mine,
+        Flare
+    }
+}

@@ -1,0 +1,8 @@
+namespace DrasaZo
+{
+    public enum CollectibleType
+    {
+        coin,
+        Truffle
+    }
+}

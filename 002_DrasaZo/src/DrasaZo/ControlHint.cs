@@ -1,0 +1,11 @@
+namespace DrasaZo
+{
+    public enum ControlHint
+    {
+        None,
+        Accelerate,
+        Slide,
+        Shoot,
+        Reverse
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+
+namespace DrasaZo
+{
+    public class EnemyTank : EnemyObject
+    {
+        private float shotCount1;
+        private float shootRate1;
+        private float shotVel;
+        float rotRate = 0;
+        
+        public EnemyTank(float accX, float accY, float rotZ, float shotRate, float shotVel, Matrix[] bones)
+            : base(new Vector2(0.75f, 0.75f), rotZ, 6, bones)
+        {
+            this.accX = accX;
+            this.accY = accY;
+            rotRate = rotZ;
+            maxLife = 1;
+
+            maxAcc = 3;
+            acc = 3;
+
+            shotCount1 = 0;
+            shootRate1 = shotRate;
+            this.shotVel = shotVel;
+
+            bumpable = false;
+
+            doRotation = true;
+            aniRate = 0;
+        }
+
+        private float NormRot(float rotation)
+        {
+            float n = rotation;
+            if (n < 0)
+            {
+                n += 360;
+            }
+            n %= 360;
+            return n;
+        }
+
+        public override void Update(float deltaTime, ref CollectionManager colMan, float decel, int objNumber)
+        {
+            targetPlayer = colMan.players.FindClosest(x, y, null);
+            if (targetPlayer > -1)
+            {
+                float destRot = MathHelper.ToDegrees((float)Math.Atan((double)((colMan.players.objects[targetPlayer].x - x) / (y - colMan.players.objects[targetPlayer].y))));
+
+                if (y >= colMan.players.objects[targetPlayer].y)
+                {
+                    destRot -= 180;
+                }
+
+                if (Math.Abs(rotZ - destRot) > 180)
+                {
+                    if (rotZ < destRot)
+                    {
+                        destRot -= 360;
+                    }
+                    else
+                    {
+                        destRot += 360;
+                    }
+                }
+
+                if (rotZ < destRot)
+                {
+                    rotZ += rotRate * deltaTime;
+                }
+                else
+                {
+                    rotZ -= rotRate * deltaTime;
+                }
+
+                float x1 = colMan.players.objects[targetPlayer].x;
+                float y1 = colMan.players.objects[targetPlayer].y;
+
+                if (x1 > x)
+                {
+                    accX += acc * (float)deltaTime;
+                    if (accX > maxAcc)
+                    {
+                        accX = maxAcc;
+                    }
+                }
+                else
+                {
+                    accX -= acc * (float)deltaTime;
+                    if (accX < -maxAcc)
+                    {
+                        accX = -maxAcc;
+                    }
+                }
+                if (y1 > y)
+                {
+                    accY += acc * (float)deltaTime;
+                    if (accY > maxAcc)
+                    {
+                        accY = maxAcc;
+                    }
+                }
+                else
+                {
+                    accY -= acc * (float)deltaTime;
+                    if (accY < -maxAcc)
+                    {
+                        accY = -maxAcc;
+                    }
+                }
+            }
+            shotCount1 += deltaTime;
+            if (shotCount1 > shootRate1)
+            {
+                shotCount1 = 0;
+                frame = 2;
+            }
+
+            base.Update(deltaTime, ref colMan, decel, objNumber);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace DrasaZo
+{
+    public enum EnemyType
+    {
+        Moorey,
+        Cone,
+        TruffleHunter,
+        Shooter,
+        SeekerPlus,
+        Turret,
+        Tank,
+        PowerUpHolder
+    }
+}

@@ -1,0 +1,16 @@
+using Box2D.Graphics;
+using Box2D.Physics;
+
+namespace DrasaZo
+{
+    public struct FloorData
+    {
+        public float x;
+        public float y;
+        public int type;
+        public float rot;
+        public float scaleX;
+        public float scaleY;
+        public bool isStatic;
+    }
+}

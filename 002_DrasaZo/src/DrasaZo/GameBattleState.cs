@@ -1,0 +1,10 @@
+namespace DrasaZo
+{
+    public enum GameBattleState
+    {
+        PlayerSelect,
+        FighterSelect,
+        Fighting,
+        Finished
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace DrasaZo
+{
+    public enum GameSeries
+    {
+        Mushroom,
+        Flower,
+        Party,
+        Random,
+        Single
+    }
+}

@@ -1,0 +1,10 @@
+namespace DrasaZo
+{
+    public enum GameType
+    {
+        Race,
+        Battle,
+        Drag,
+        TimeTrial
+    }
+}

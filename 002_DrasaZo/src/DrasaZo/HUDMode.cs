@@ -1,0 +1,9 @@
+namespace DrasaZo
+{
+    public enum HUDMode
+    {
+        Inactive,
+        InGame,
+        WaitForInput
+    }
+}

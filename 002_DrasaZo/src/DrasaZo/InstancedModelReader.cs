@@ -1,0 +1,15 @@
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace DrasaZo
+{
+    public class InstancedModelReader : ContentTypeReader<InstancedModel>
+    {
+        protected override InstancedModel Read(ContentReader input, InstancedModel existingInstance)
+        {
+            InstancedModel mod = new InstancedModel(input);
+            return mod;
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace DrasaZo
+{
+    public enum PivotState
+    {
+        RotateLeft,
+        FreeReft,
+        RotateRight,
+        FreeRight
+    }
+}

@@ -1,0 +1,6 @@
+namespace DrasaZo
+{
+    public class PooExtensions
+    {
+    }
+}

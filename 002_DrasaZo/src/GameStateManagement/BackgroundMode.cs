@@ -1,0 +1,10 @@
+namespace GameStateManagement
+{
+    public enum BackgroundMode
+    {
+        Streak,
+        Checker,
+        Stars,
+        Galdalors
+    }
+}
