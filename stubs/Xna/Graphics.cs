@@ -13,6 +13,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public class GraphicsResource : IDisposable { public bool IsDisposed => throw null; public void Dispose() => throw null; }
     public class GraphicsDevice : IDisposable
     {
+        internal GraphicsDevice() { }
         public Viewport Viewport { get => throw null; set => throw null; }
         public PresentationParameters PresentationParameters => throw null;
         public RenderState RenderState => throw null;
@@ -71,6 +72,7 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format) { }
         protected Texture2D() { }
+        internal string AssetName;
         public int Width => throw null;
         public int Height => throw null;
         public void GetData<T>(T[] data) where T : struct => throw null;
@@ -83,21 +85,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, MultiSampleType multiSampleType, int multiSampleQuality, RenderTargetUsage usage) { }
         public Texture2D GetTexture() => throw null;
     }
-    public class SpriteBatch : GraphicsResource
-    {
-        public SpriteBatch(GraphicsDevice graphicsDevice) { }
-        public void Begin() => throw null;
-        public void Begin(SpriteBlendMode blendMode) => throw null;
-        public void Begin(SpriteBlendMode blendMode, SpriteSortMode sortMode, SaveStateMode stateMode) => throw null;
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color) => throw null;
-        public void Draw(Texture2D texture, Vector2 position, Color color) => throw null;
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth) => throw null;
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth) => throw null;
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color) => throw null;
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth) => throw null;
-        public void End() => throw null;
-    }
-    public sealed class SpriteFont { public int LineSpacing { get => throw null; set => throw null; } public Vector2 MeasureString(string text) => throw null; }
     public class Effect : GraphicsResource
     {
         public EffectParameterCollection Parameters => throw null;
