@@ -1,4 +1,3 @@
-using Box2D.Graphics;
 using Box2D.Physics;
 
 namespace DrasaZo

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Box2D.Physics;
-using Box2D.Collision;
 using System.Linq;
 using GameStateManagement;
 

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using Box2D.Physics;
-using AvatarCustomAnimation;
 using GameStateManagement;
 
 namespace DrasaZo

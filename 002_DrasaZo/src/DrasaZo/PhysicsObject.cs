@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using XmlObjects;
 using Box2D.Physics;
 
 

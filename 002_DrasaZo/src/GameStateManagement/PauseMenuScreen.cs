@@ -14,7 +14,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
 using DrasaZo;
-using DrasaZo.Audio;
 
 
 namespace GameStateManagement

@@ -16,7 +16,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 
 using DrasaZo;
-using DrasaZo.Audio;
 
 namespace GameStateManagement
 {
