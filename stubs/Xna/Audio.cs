@@ -11,38 +11,46 @@ namespace Microsoft.Xna.Framework.Audio
 {
     public class AudioEngine : IDisposable
     {
+        internal Dictionary<string, float> categoryVolumes = new Dictionary<string, float>();
         public AudioEngine(string settingsFile) { }
-        public AudioCategory GetCategory(string name) => throw null;
-        public void Update() => throw null;
-        public void Dispose() => throw null;
+        public AudioCategory GetCategory(string name) => new AudioCategory(this, name);
+        public void Update() { }
+        public void Dispose() { }
     }
-    public struct AudioCategory { public void SetVolume(float volume) => throw null; }
-    public class WaveBank : IDisposable { public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename) { } public void Dispose() => throw null; }
+    public struct AudioCategory
+    {
+        AudioEngine engine;
+        string name;
+        internal AudioCategory(AudioEngine engine, string name) { this.engine = engine; this.name = name; }
+        public void SetVolume(float volume) { lock (engine.categoryVolumes) engine.categoryVolumes[name] = volume; }
+    }
+    public class WaveBank : IDisposable { public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename) { } public void Dispose() { } }
     public class SoundBank : IDisposable
     {
         public SoundBank(AudioEngine audioEngine, string filename) { }
-        public Cue GetCue(string name) => throw null;
-        public void PlayCue(string name) => throw null;
-        public void Dispose() => throw null;
+        public Cue GetCue(string name) => new Cue();
+        public void PlayCue(string name) { }
+        public void Dispose() { }
     }
     public sealed class Cue : IDisposable
     {
-        public bool IsPaused => throw null; public bool IsPlaying => throw null; public bool IsStopped => throw null;
-        public void Apply3D(AudioListener listener, AudioEmitter emitter) => throw null;
-        public void Pause() => throw null; public void Play() => throw null; public void Resume() => throw null;
-        public void SetVariable(string name, float value) => throw null;
-        public void Stop(AudioStopOptions options) => throw null;
-        public void Dispose() => throw null;
+        bool played, paused, stopped;
+        public bool IsPaused => paused; public bool IsPlaying => played && !stopped; public bool IsStopped => stopped;
+        public void Apply3D(AudioListener listener, AudioEmitter emitter) { }
+        public void Pause() { if (IsPlaying) paused = true; } public void Play() { played = true; stopped = false; paused = false; } public void Resume() { paused = false; }
+        public void SetVariable(string name, float value) { }
+        public void Stop(AudioStopOptions options) { stopped = true; paused = false; }
+        public void Dispose() { }
     }
     public enum AudioStopOptions { AsAuthored, Immediate }
     public class AudioEmitter
     {
-        public Vector3 Forward { get => throw null; set => throw null; } public Vector3 Position { get => throw null; set => throw null; }
-        public Vector3 Up { get => throw null; set => throw null; } public Vector3 Velocity { get => throw null; set => throw null; }
+        public Vector3 Forward { get; set; } public Vector3 Position { get; set; }
+        public Vector3 Up { get; set; } public Vector3 Velocity { get; set; }
     }
     public class AudioListener
     {
-        public Vector3 Forward { get => throw null; set => throw null; } public Vector3 Position { get => throw null; set => throw null; }
-        public Vector3 Up { get => throw null; set => throw null; } public Vector3 Velocity { get => throw null; set => throw null; }
+        public Vector3 Forward { get; set; } public Vector3 Position { get; set; }
+        public Vector3 Up { get; set; } public Vector3 Velocity { get; set; }
     }
 }

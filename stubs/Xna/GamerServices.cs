@@ -13,51 +13,97 @@ namespace Microsoft.Xna.Framework.GamerServices
     public class GamerServicesComponent : GameComponent { public GamerServicesComponent(Game game) : base(game) { } }
     public static class Guide
     {
-        public static bool IsTrialMode => throw null;
-        public static bool IsVisible => throw null;
-        public static void ShowSignIn(int paneCount, bool onlineOnly) => throw null;
-        public static void ShowMarketplace(PlayerIndex player) => throw null;
-        public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state) => throw null;
-        public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) => throw null;
+        private static bool isTrialMode = true;
+        public static bool IsTrialMode => isTrialMode;
+        public static bool IsVisible => false;
+        public static void ShowSignIn(int paneCount, bool onlineOnly) { }
+        public static void ShowMarketplace(PlayerIndex player) { }
+        public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
+        {
+            IAsyncResult result = new StorageDeviceSelectorResult(state);
+            if (callback != null)
+                callback(result);
+            return result;
+        }
+        public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result) => new StorageDevice();
+        sealed class StorageDeviceSelectorResult : IAsyncResult
+        {
+            public StorageDeviceSelectorResult(object state) { AsyncState = state; }
+            public object AsyncState { get; }
+            public System.Threading.WaitHandle AsyncWaitHandle { get; } = new System.Threading.ManualResetEvent(true);
+            public bool CompletedSynchronously => true;
+            public bool IsCompleted => true;
+        }
     }
     public abstract class Gamer
     {
-        public static SignedInGamerCollection SignedInGamers => throw null;
-        public string Gamertag => throw null;
+        static SignedInGamerCollection signedInGamers = new SignedInGamerCollection(new[] { new SignedInGamer("Player1", PlayerIndex.One) });
+        internal string gamertag;
+        public static SignedInGamerCollection SignedInGamers => signedInGamers;
+        public string Gamertag => gamertag;
     }
     public sealed class SignedInGamer : Gamer
     {
-        public PlayerIndex PlayerIndex => throw null;
-        public GamerPrivileges Privileges => throw null;
-        public AvatarDescription Avatar => throw null;
+        internal SignedInGamer(string gamertag, PlayerIndex playerIndex) { this.gamertag = gamertag; PlayerIndex = playerIndex; }
+        public PlayerIndex PlayerIndex { get; }
+        public GamerPrivileges Privileges { get; } = new GamerPrivileges();
+        public AvatarDescription Avatar { get; } = AvatarDescription.CreateRandom();
     }
     public sealed class SignedInGamerCollection : ReadOnlyCollection<SignedInGamer>
     {
-        internal SignedInGamerCollection() : base(null) { }
-        public SignedInGamer this[PlayerIndex index] => throw null;
+        internal SignedInGamerCollection(IList<SignedInGamer> gamers) : base(gamers) { }
+        public SignedInGamer this[PlayerIndex index]
+        {
+            get
+            {
+                foreach (SignedInGamer gamer in this)
+                {
+                    if (gamer.PlayerIndex == index)
+                        return gamer;
+                }
+                return null;
+            }
+        }
     }
-    public sealed class GamerPrivileges { public bool AllowPurchaseContent => throw null; }
-    public sealed class AvatarDescription { public static AvatarDescription CreateRandom() => throw null; }
+    public sealed class GamerPrivileges { public bool AllowPurchaseContent => false; }
+    public sealed class AvatarDescription { public static AvatarDescription CreateRandom() => new AvatarDescription(); }
     public struct AvatarExpression { }
     public enum AvatarAnimationPreset { Stand0, Celebrate }
     public class AvatarRenderer : IDisposable
     {
         public const int BoneCount = 71;
-        public AvatarRenderer(AvatarDescription avatarDescription) { }
-        public ReadOnlyCollection<Matrix> BindPose => throw null;
-        public ReadOnlyCollection<int> ParentBones => throw null;
-        public Matrix World { get => throw null; set => throw null; }
-        public Matrix View { get => throw null; set => throw null; }
-        public Matrix Projection { get => throw null; set => throw null; }
-        public void Draw(IList<Matrix> bones, AvatarExpression expression) => throw null;
-        public void Dispose() => throw null;
+        public AvatarRenderer(AvatarDescription avatarDescription)
+        {
+            Matrix[] bindPose = new Matrix[BoneCount];
+            int[] parentBones = new int[BoneCount];
+            for (int i = 0; i < BoneCount; i++)
+            {
+                bindPose[i] = Matrix.Identity;
+                parentBones[i] = i - 1;
+            }
+            BindPose = new ReadOnlyCollection<Matrix>(bindPose);
+            ParentBones = new ReadOnlyCollection<int>(parentBones);
+        }
+        public ReadOnlyCollection<Matrix> BindPose { get; }
+        public ReadOnlyCollection<int> ParentBones { get; }
+        public Matrix World { get; set; }
+        public Matrix View { get; set; }
+        public Matrix Projection { get; set; }
+        public void Draw(IList<Matrix> bones, AvatarExpression expression) { }
+        public void Dispose() { }
     }
     public class AvatarAnimation : IDisposable
     {
-        public AvatarAnimation(AvatarAnimationPreset animationPreset) { }
-        public ReadOnlyCollection<Matrix> BoneTransforms => throw null;
-        public AvatarExpression Expression => throw null;
-        public void Update(TimeSpan elapsedAnimationTime, bool loop) => throw null;
-        public void Dispose() => throw null;
+        public AvatarAnimation(AvatarAnimationPreset animationPreset)
+        {
+            Matrix[] boneTransforms = new Matrix[AvatarRenderer.BoneCount];
+            for (int i = 0; i < boneTransforms.Length; i++)
+                boneTransforms[i] = Matrix.Identity;
+            BoneTransforms = new ReadOnlyCollection<Matrix>(boneTransforms);
+        }
+        public ReadOnlyCollection<Matrix> BoneTransforms { get; }
+        public AvatarExpression Expression => default(AvatarExpression);
+        public void Update(TimeSpan elapsedAnimationTime, bool loop) { }
+        public void Dispose() { }
     }
 }

@@ -1,8 +1,9 @@
-// Stands in for XNA 3.1 on this machine: the graphics device and resources; drawing does nothing but record what the sprite batch draws.
+// Stands in for XNA 3.1 on this machine: the graphics device and resources; resources hold their data, the device holds its state, drawing does nothing.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -10,155 +11,209 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Microsoft.Xna.Framework.Graphics
 {
     public interface IGraphicsDeviceService { GraphicsDevice GraphicsDevice { get; } }
-    public class GraphicsResource : IDisposable { public bool IsDisposed => throw null; public void Dispose() => throw null; }
+    public class GraphicsResource : IDisposable { public bool IsDisposed { get; private set; } public void Dispose() { IsDisposed = true; } }
     public class GraphicsDevice : IDisposable
     {
         internal GraphicsDevice() { }
-        public Viewport Viewport { get => throw null; set => throw null; }
-        public PresentationParameters PresentationParameters => throw null;
-        public RenderState RenderState => throw null;
-        public SamplerStateCollection SamplerStates => throw null;
-        public VertexStreamCollection Vertices => throw null;
-        public VertexDeclaration VertexDeclaration { get => throw null; set => throw null; }
-        public IndexBuffer Indices { get => throw null; set => throw null; }
-        public GraphicsDeviceCapabilities GraphicsDeviceCapabilities => throw null;
-        public void Clear(Color color) => throw null;
-        public void Clear(ClearOptions options, Color color, float depth, int stencil) => throw null;
-        public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) => throw null;
-        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount) => throw null;
-        public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget) => throw null;
-        public void ResolveBackBuffer(ResolveTexture2D resolveTarget) => throw null;
-        public void Dispose() => throw null;
+        public Viewport Viewport { get; set; } = new Viewport { X = 0, Y = 0, Width = 1280, Height = 720 };
+        public PresentationParameters PresentationParameters { get; } = new PresentationParameters { BackBufferWidth = 1280, BackBufferHeight = 720, BackBufferFormat = SurfaceFormat.Color };
+        public RenderState RenderState { get; } = new RenderState();
+        public SamplerStateCollection SamplerStates { get; } = new SamplerStateCollection();
+        public VertexStreamCollection Vertices { get; } = new VertexStreamCollection();
+        public VertexDeclaration VertexDeclaration { get; set; }
+        public IndexBuffer Indices { get; set; }
+        public GraphicsDeviceCapabilities GraphicsDeviceCapabilities { get; } = new GraphicsDeviceCapabilities();
+        public void Clear(Color color) { }
+        public void Clear(ClearOptions options, Color color, float depth, int stencil) { }
+        public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount) { }
+        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount) { }
+        public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget) { }
+        public void ResolveBackBuffer(ResolveTexture2D resolveTarget) { }
+        public void Dispose() { }
     }
     public class PresentationParameters
     {
-        public int BackBufferWidth { get => throw null; set => throw null; }
-        public int BackBufferHeight { get => throw null; set => throw null; }
-        public SurfaceFormat BackBufferFormat { get => throw null; set => throw null; }
-        public MultiSampleType MultiSampleType { get => throw null; set => throw null; }
-        public int MultiSampleQuality { get => throw null; set => throw null; }
+        public int BackBufferWidth { get; set; }
+        public int BackBufferHeight { get; set; }
+        public SurfaceFormat BackBufferFormat { get; set; }
+        public MultiSampleType MultiSampleType { get; set; }
+        public int MultiSampleQuality { get; set; }
     }
     public struct Viewport
     {
-        public int X { get => throw null; set => throw null; }
-        public int Y { get => throw null; set => throw null; }
-        public int Width { get => throw null; set => throw null; }
-        public int Height { get => throw null; set => throw null; }
-        public float AspectRatio => throw null;
-        public Rectangle TitleSafeArea => throw null;
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public float AspectRatio => (float)Width / Height;
+        public Rectangle TitleSafeArea => new Rectangle(X, Y, Width, Height);
     }
     public sealed class RenderState
     {
-        public bool AlphaBlendEnable { get => throw null; set => throw null; }
-        public CullMode CullMode { get => throw null; set => throw null; }
-        public bool DepthBufferEnable { get => throw null; set => throw null; }
-        public bool DepthBufferWriteEnable { get => throw null; set => throw null; }
-        public Blend SourceBlend { get => throw null; set => throw null; }
-        public Blend DestinationBlend { get => throw null; set => throw null; }
-        public bool MultiSampleAntiAlias { get => throw null; set => throw null; }
-        public bool PointSpriteEnable { get => throw null; set => throw null; }
+        public bool AlphaBlendEnable { get; set; }
+        public CullMode CullMode { get; set; }
+        public bool DepthBufferEnable { get; set; }
+        public bool DepthBufferWriteEnable { get; set; }
+        public Blend SourceBlend { get; set; }
+        public Blend DestinationBlend { get; set; }
+        public bool MultiSampleAntiAlias { get; set; }
+        public bool PointSpriteEnable { get; set; }
     }
-    public sealed class SamplerStateCollection { public SamplerState this[int index] => throw null; }
+    public sealed class SamplerStateCollection
+    {
+        SamplerState[] states = new SamplerState[16];
+        public SamplerState this[int index] => states[index] ?? (states[index] = new SamplerState());
+    }
     public sealed class SamplerState
     {
-        public TextureFilter MagFilter { get => throw null; set => throw null; }
-        public float MipMapLevelOfDetailBias { get => throw null; set => throw null; }
+        public TextureFilter MagFilter { get; set; }
+        public float MipMapLevelOfDetailBias { get; set; }
     }
-    public sealed class VertexStreamCollection { public VertexStream this[int index] => throw null; }
-    public sealed class VertexStream { public void SetSource(VertexBuffer vb, int offsetInBytes, int vertexStride) => throw null; }
-    public sealed class GraphicsDeviceCapabilities { public Version PixelShaderVersion => throw null; }
+    public sealed class VertexStreamCollection
+    {
+        VertexStream[] streams = new VertexStream[16];
+        public VertexStream this[int index] => streams[index] ?? (streams[index] = new VertexStream());
+    }
+    public sealed class VertexStream
+    {
+        VertexBuffer source;
+        public void SetSource(VertexBuffer vb, int offsetInBytes, int vertexStride) { source = vb; }
+    }
+    public sealed class GraphicsDeviceCapabilities { public Version PixelShaderVersion { get; } = new Version(3, 0); }
     public abstract class Texture : GraphicsResource { }
     public class Texture2D : Texture
     {
-        public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format) { }
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, TextureUsage usage, SurfaceFormat format)
+        {
+            Width = width;
+            Height = height;
+            Pixels = new Color[width * height];
+        }
         protected Texture2D() { }
         internal string AssetName;
-        public int Width => throw null;
-        public int Height => throw null;
-        public void GetData<T>(T[] data) where T : struct => throw null;
+        internal Color[] Pixels;
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public void GetData<T>(T[] data) where T : struct { Array.Copy(Pixels, data, Math.Min(Pixels.Length, data.Length)); }
     }
-    public class ResolveTexture2D : Texture2D { public ResolveTexture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format) { } }
-    public abstract class RenderTarget : GraphicsResource { public int Width => throw null; public int Height => throw null; }
+    public class ResolveTexture2D : Texture2D { public ResolveTexture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format) : base(graphicsDevice, width, height, numberLevels, TextureUsage.None, format) { } }
+    public abstract class RenderTarget : GraphicsResource { public int Width { get; protected set; } public int Height { get; protected set; } }
     public class RenderTarget2D : RenderTarget
     {
-        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format) { }
-        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, MultiSampleType multiSampleType, int multiSampleQuality, RenderTargetUsage usage) { }
-        public Texture2D GetTexture() => throw null;
+        Texture2D texture;
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format) { Width = width; Height = height; }
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format, MultiSampleType multiSampleType, int multiSampleQuality, RenderTargetUsage usage) { Width = width; Height = height; }
+        public Texture2D GetTexture() => texture ?? (texture = new Texture2D(null, Width, Height, 1, TextureUsage.None, SurfaceFormat.Color));
     }
     public class Effect : GraphicsResource
     {
-        public EffectParameterCollection Parameters => throw null;
-        public EffectTechniqueCollection Techniques => throw null;
-        public EffectTechnique CurrentTechnique { get => throw null; set => throw null; }
-        public void Begin() => throw null;
-        public void End() => throw null;
-        public void CommitChanges() => throw null;
+        public EffectParameterCollection Parameters { get; } = new EffectParameterCollection();
+        public EffectTechniqueCollection Techniques { get; } = new EffectTechniqueCollection();
+        public EffectTechnique CurrentTechnique { get; set; }
+        public Effect() { CurrentTechnique = Techniques[0]; }
+        public void Begin() { }
+        public void End() { }
+        public void CommitChanges() { }
     }
-    public sealed class EffectParameterCollection { public EffectParameter this[string name] => throw null; }
+    public sealed class EffectParameterCollection
+    {
+        Dictionary<string, EffectParameter> parameters = new Dictionary<string, EffectParameter>();
+        public EffectParameter this[string name]
+        {
+            get
+            {
+                lock (parameters)
+                {
+                    EffectParameter parameter;
+                    if (!parameters.TryGetValue(name, out parameter))
+                        parameters[name] = parameter = new EffectParameter();
+                    return parameter;
+                }
+            }
+        }
+    }
     public sealed class EffectParameter
     {
-        public void SetValue(bool value) => throw null;
-        public void SetValue(int value) => throw null;
-        public void SetValue(float value) => throw null;
-        public void SetValue(Vector2 value) => throw null;
-        public void SetValue(Vector3 value) => throw null;
-        public void SetValue(Vector4 value) => throw null;
-        public void SetValue(Vector4[] value) => throw null;
-        public void SetValue(Matrix value) => throw null;
-        public void SetValue(Matrix[] value) => throw null;
-        public void SetValue(Texture value) => throw null;
+        object value;
+        public void SetValue(bool value) { this.value = value; }
+        public void SetValue(int value) { this.value = value; }
+        public void SetValue(float value) { this.value = value; }
+        public void SetValue(Vector2 value) { this.value = value; }
+        public void SetValue(Vector3 value) { this.value = value; }
+        public void SetValue(Vector4 value) { this.value = value; }
+        public void SetValue(Vector4[] value) { this.value = value; }
+        public void SetValue(Matrix value) { this.value = value; }
+        public void SetValue(Matrix[] value) { this.value = value; }
+        public void SetValue(Texture value) { this.value = value; }
     }
-    public sealed class EffectTechniqueCollection { public EffectTechnique this[int index] => throw null; public EffectTechnique this[string name] => throw null; }
-    public sealed class EffectTechnique { public EffectPassCollection Passes => throw null; }
+    public sealed class EffectTechniqueCollection
+    {
+        EffectTechnique technique = new EffectTechnique();
+        public EffectTechnique this[int index] => technique;
+        public EffectTechnique this[string name] => technique;
+    }
+    public sealed class EffectTechnique { public EffectPassCollection Passes { get; } = new EffectPassCollection(); }
     public sealed class EffectPassCollection : IEnumerable<EffectPass>
     {
-        public EffectPass this[int index] => throw null;
-        public int Count => throw null;
-        public IEnumerator<EffectPass> GetEnumerator() => throw null;
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => throw null;
+        List<EffectPass> passes = new List<EffectPass> { new EffectPass() };
+        public EffectPass this[int index] => passes[index];
+        public int Count => passes.Count;
+        public IEnumerator<EffectPass> GetEnumerator() => passes.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => passes.GetEnumerator();
     }
-    public sealed class EffectPass { public void Begin() => throw null; public void End() => throw null; }
+    public sealed class EffectPass { public void Begin() { } public void End() { } }
     public sealed class Model
     {
-        public ModelMeshCollection Meshes => throw null;
-        public ModelBoneCollection Bones => throw null;
-        public void CopyAbsoluteBoneTransformsTo(Matrix[] destinationBoneTransforms) => throw null;
+        static ModelBone bone = new ModelBone();
+        public ModelMeshCollection Meshes { get; } = new ModelMeshCollection(new[] { new ModelMesh(bone) });
+        public ModelBoneCollection Bones { get; } = new ModelBoneCollection(new[] { bone });
+        public void CopyAbsoluteBoneTransformsTo(Matrix[] destinationBoneTransforms)
+        {
+            for (int i = 0; i < Bones.Count; i++)
+                destinationBoneTransforms[i] = Matrix.Identity;
+        }
     }
-    public sealed class ModelBoneCollection : ReadOnlyCollection<ModelBone> { internal ModelBoneCollection() : base(null) { } }
-    public sealed class ModelBone { public int Index => throw null; }
-    public sealed class ModelMeshCollection : ReadOnlyCollection<ModelMesh> { internal ModelMeshCollection() : base(null) { } }
+    public sealed class ModelBoneCollection : ReadOnlyCollection<ModelBone> { internal ModelBoneCollection(IList<ModelBone> bones) : base(bones) { } }
+    public sealed class ModelBone { public int Index => 0; }
+    public sealed class ModelMeshCollection : ReadOnlyCollection<ModelMesh> { internal ModelMeshCollection(IList<ModelMesh> meshes) : base(meshes) { } }
     public sealed class ModelMesh
     {
-        public string Name => throw null;
-        public ModelBone ParentBone => throw null;
-        public ModelMeshPartCollection MeshParts => throw null;
-        public VertexBuffer VertexBuffer => throw null;
-        public IndexBuffer IndexBuffer => throw null;
+        internal ModelMesh(ModelBone parentBone) { ParentBone = parentBone; }
+        public string Name => "";
+        public ModelBone ParentBone { get; }
+        public ModelMeshPartCollection MeshParts { get; } = new ModelMeshPartCollection(new[] { new ModelMeshPart() });
+        public VertexBuffer VertexBuffer { get; } = new VertexBuffer(null, typeof(VertexPositionNormalTexture), 0, BufferUsage.None);
+        public IndexBuffer IndexBuffer { get; } = new IndexBuffer(null, 0, BufferUsage.None, IndexElementSize.SixteenBits);
     }
-    public sealed class ModelMeshPartCollection : ReadOnlyCollection<ModelMeshPart> { internal ModelMeshPartCollection() : base(null) { } }
+    public sealed class ModelMeshPartCollection : ReadOnlyCollection<ModelMeshPart> { internal ModelMeshPartCollection(IList<ModelMeshPart> parts) : base(parts) { } }
     public sealed class ModelMeshPart
     {
-        public int BaseVertex => throw null; public int NumVertices => throw null; public int PrimitiveCount => throw null;
-        public int StartIndex => throw null; public int StreamOffset => throw null; public int VertexStride => throw null;
-        public VertexDeclaration VertexDeclaration => throw null;
+        public int BaseVertex => 0; public int NumVertices => 0; public int PrimitiveCount => 0;
+        public int StartIndex => 0; public int StreamOffset => 0; public int VertexStride => 0;
+        public VertexDeclaration VertexDeclaration => null;
     }
     public class VertexBuffer : GraphicsResource
     {
-        public VertexBuffer(GraphicsDevice graphicsDevice, Type vertexType, int elementCount, BufferUsage usage) { }
-        public int SizeInBytes => throw null;
-        public void SetData<T>(T[] data) where T : struct => throw null;
-        public void GetData<T>(T[] data) where T : struct => throw null;
+        Array data;
+        public VertexBuffer(GraphicsDevice graphicsDevice, Type vertexType, int elementCount, BufferUsage usage)
+        {
+            SizeInBytes = elementCount * (int)(vertexType.GetField("SizeInBytes")?.GetValue(null) ?? Marshal.SizeOf(vertexType));
+        }
+        public int SizeInBytes { get; private set; }
+        public void SetData<T>(T[] data) where T : struct { this.data = (T[])data.Clone(); }
+        public void GetData<T>(T[] data) where T : struct { if (this.data != null) Array.Copy(this.data, data, Math.Min(this.data.Length, data.Length)); }
     }
     public class IndexBuffer : GraphicsResource
     {
+        Array data;
         public IndexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage, IndexElementSize elementSize) { }
-        public void SetData<T>(T[] data) where T : struct => throw null;
-        public void GetData<T>(T[] data) where T : struct => throw null;
+        public void SetData<T>(T[] data) where T : struct { this.data = (T[])data.Clone(); }
+        public void GetData<T>(T[] data) where T : struct { if (this.data != null) Array.Copy(this.data, data, Math.Min(this.data.Length, data.Length)); }
     }
     public class VertexDeclaration : GraphicsResource { public VertexDeclaration(GraphicsDevice graphicsDevice, VertexElement[] elements) { } }
     public struct VertexElement
     {
-        public VertexElement(short stream, short offset, VertexElementFormat elementFormat, VertexElementMethod elementMethod, VertexElementUsage elementUsage, byte usageIndex) => throw null;
+        public VertexElement(short stream, short offset, VertexElementFormat elementFormat, VertexElementMethod elementMethod, VertexElementUsage elementUsage, byte usageIndex) { }
     }
     public struct VertexPositionColorTexture
     {

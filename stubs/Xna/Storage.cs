@@ -11,13 +11,19 @@ namespace Microsoft.Xna.Framework.Storage
 {
     public sealed class StorageDevice
     {
-        public bool IsConnected => throw null;
-        public StorageContainer OpenContainer(string titleName) => throw null;
+        public bool IsConnected => true;
+        public StorageContainer OpenContainer(string titleName)
+        {
+            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), titleName);
+            Directory.CreateDirectory(path);
+            return new StorageContainer { path = path };
+        }
     }
     public sealed class StorageContainer : IDisposable
     {
-        public static string TitleLocation => throw null;
-        public string Path => throw null;
-        public void Dispose() => throw null;
+        internal string path;
+        public static string TitleLocation => AppContext.BaseDirectory;
+        public string Path => path;
+        public void Dispose() { }
     }
 }
