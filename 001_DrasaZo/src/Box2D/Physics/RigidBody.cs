@@ -8,7 +8,6 @@
 using System;
 using Microsoft.Xna.Framework;
 
-using Box2D.Base;
 #endregion
 
 namespace Box2D.Physics
@@ -45,6 +44,10 @@ namespace Box2D.Physics
         public int playerNumber;
         public bool doesGravity = true;
         public int hitPoints = 1;
+        /// <summary>
+        /// The game object that owns the body; null for a plain floor body.
+        /// </summary>
+        public DrasaZo.PhysicsObject baseObject;
 
         private float _mass;
 
@@ -118,6 +121,12 @@ namespace Box2D.Physics
             moving = true;
             inactivity = 0;
             return this;
+        }
+
+        public RigidBody Set(DrasaZo.PhysicsObject owner, Vector2 w, Vector2 p, float m)
+        {
+            baseObject = owner;
+            return Set(w, p, m);
         }
 
         public void AddForce(Vector2 f)
