@@ -3,81 +3,12 @@
  * physics. A matrix-vector product sums the columns weighted by the vector's components, and a
  * matrix product applies that column by column. The cross helpers give either the scalar 2D cross
  * product or a perpendicular vector scaled by s.
+ * Mat22 itself is declared in 002_DrasaZo/src/Box2D/Physics/Mat22.cs; this file keeps the helpers.
  */
 using Microsoft.Xna.Framework;
 
 namespace Box2D.Physics
 {
-    public struct Mat22
-    {
-        /// <summary>
-        /// Column1
-        /// </summary>
-        public Vector2 col1;
-        ///<summary>
-        ///Column 2
-        ///</summary>
-        public Vector2 col2;
-
-        /// <summary>
-        /// Builds a counter-clockwise rotation for an angle in radians; at pi/2 the columns are
-        /// (0,1) and (-1,0), so (1,0) maps to (0,1).
-        /// </summary>
-        public Mat22(float angle)
-        {
-            float c = (float)System.Math.Cos(angle), s = (float)System.Math.Sin(angle);
-            col1 = new Vector2(c, s);
-            col2 = new Vector2(-s, c);
-        }
-
-        public Mat22(Vector2 c1, Vector2 c2)
-        {
-            col1 = c1;
-            col2 = c2;
-        }
-
-        /// <summary>
-        /// For a rotation matrix the transpose equals the inverse.
-        /// </summary>
-        public Mat22 Transpose()
-        {
-            return new Mat22(new Vector2(col1.X, col2.X), new Vector2(col1.Y, col2.Y));
-        }
-
-        public Mat22 Invert()
-        {
-            float a = col1.X, b = col2.X, c = col1.Y, d = col2.Y;
-            Mat22 B;
-            float det = a * d - b * c;
-            // A singular matrix comes back unchanged. Otherwise [[a b][c d]] becomes [[d -b][-c
-            // a]] divided by det; with a=2, b=c=0 and d=4, det is 8 and the diagonal becomes 0.5
-            // and 0.25.
-            if (det == 0.0f)
-                return this;
-            det = 1.0f / det;
-            B.col1 = new Vector2(det * d, -det * c);
-            B.col2 = new Vector2(-det * b, det * a);
-            return B;
-
-        }
-
-        public static Mat22 operator +(Mat22 A, Mat22 B)
-        {
-            return new Mat22(A.col1 + B.col1, A.col2 + B.col2);
-        }
-
-        public static Mat22 operator *(Mat22 A, Mat22 B)
-        {
-            return new Mat22(A * B.col1, A * B.col2);
-        }
-
-        public static Vector2 operator *(Mat22 A, Vector2 v)
-        {
-            return new Vector2(A.col1.X * v.X + A.col2.X * v.Y,
-                         A.col1.Y * v.X + A.col2.Y * v.Y);
-        }
-    }
-
     public struct MathPhysics
     {
         public static float Dot(Vector2 a, Vector2 b)

@@ -1,3 +1,7 @@
+/*
+ * Names the kinds of physics body; bullets set Bullet or BulletPlayer.
+ * Nothing sets Sticky yet; ArbiterFuncs tells an object touching a Sticky body that it hit a wall.
+ */
 namespace Box2D.Physics
 {
     public enum BodyType
@@ -8,6 +12,8 @@ namespace Box2D.Physics
         Sun,
         Floor,
         Collectible,
-        Bullet
+        Bullet,
+        Sticky,
+        BulletPlayer
     }
 }

@@ -13,6 +13,10 @@ namespace Box2D.Physics
     {
         public Vector2 col1, col2;
 
+        /// <summary>
+        /// Builds a counter-clockwise rotation for an angle in radians; at pi/2 the columns are
+        /// (0,1) and (-1,0), so (1,0) maps to (0,1).
+        /// </summary>
         public Mat22(float angle)
         {
             float c = (float)Math.Cos(angle), s = (float)Math.Sin(angle);
@@ -26,6 +30,9 @@ namespace Box2D.Physics
             this.col2 = c2;
         }
 
+        /// <summary>
+        /// For a rotation matrix the transpose equals the inverse.
+        /// </summary>
         public Mat22 Transpose()
         {
             return new Mat22(new Vector2(this.col1.X, this.col2.X), new Vector2(this.col1.Y, this.col2.Y));
