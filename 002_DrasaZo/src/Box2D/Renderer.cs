@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Box2D.Physics;
-using Box2D.Physics.Collision;
+using EdgeNumbers = Box2D.Physics.Collision.EdgeNumbers;
 
 
 namespace Box2D
