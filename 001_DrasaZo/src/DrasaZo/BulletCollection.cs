@@ -13,12 +13,8 @@ using Microsoft.Xna.Framework.Content;
 
 namespace DrasaZo
 {
-    public class BulletCollection : BaseCollection
+    public partial class BulletCollection
     {
-        public BulletCollection(GraphicsDevice device, string textureName, int maxObjects,CollectionManager colMan)
-            : base(device,textureName,maxObjects,4,4,1,"ffeffect",colMan)
-        {
-        }
 
         public void New(float x, float y, float z, float accX, float accY, float rotation, float vel, float barrelSize, BulletType bullType, int playerSource, ref CollectionManager colMan)
         {

@@ -12,36 +12,7 @@ using Microsoft.Xna.Framework.Content;
 
 namespace DrasaZo
 {
-    /// <summary>
-    /// For player weapons the ordinal doubles as the subtype: Focus1 to Spread4 are 0 to 7, and
-    /// Bounce, Wave, Ninja and Rocket are 8 to 11, matching the values the bullet classes pass
-    /// down.
-    /// </summary>
-    public enum BulletType
-    {
-        Focus1,
-        Focus2,
-        Focus3,
-        Focus4,
-        Spread1,
-        Spread2,
-        Spread3,
-        Spread4,
-        Bounce,
-        Wave,
-        Ninja,
-        Rocket,
-        Seeker,
-        XU1,
-        XU2,
-        XU3,
-        Enemy1,
-        Enemy2,
-        Enemy3,
-        Enemy4
-    }
-
-    public class BulletObject : PhysicsObject
+    public partial class BulletObject
     {
         public BulletObject(float size, int subType) :
             base(new Vector2(size), subType, false,true)
@@ -51,19 +22,6 @@ namespace DrasaZo
             body.hitPoints = 1;
             body.bodyType = BodyType.Bullet;
             updateLev = UpdateLevel.bullet;
-        }
-
-        public override void Update(float deltaTime, ref CollectionManager colMan, float decel, int objNumber)
-        {
-            
-            base.Update(deltaTime,ref colMan, decel,objNumber);
-
-            if (body.hitPoints < 1)
-            {
-                // Source -1 is the value used in this file when no player index applies, as with
-                // wall hits.
-                kill(ref colMan,-1);
-            }
         }
 
         protected override void HitWall(ref CollectionManager colMan)

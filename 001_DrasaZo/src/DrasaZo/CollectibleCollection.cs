@@ -13,23 +13,12 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using Box2D.Physics;
-using Box2D.Base;
 #endregion
 
 namespace DrasaZo
 {
-    public class CollectibleCollection:BaseCollection
+    public partial class CollectibleCollection
     {
-        public CollectibleCollection(GraphicsDevice device, string textureName, int maxObjects, CollectionManager colMan):
-            base(device, textureName, maxObjects, 8, 8, 4, "ffeffect", colMan)
-        {
-            objects = new BaseObject[maxObjects];
-
-            for (int i = 0; i < maxObjects; i++)
-            {
-                objects[i] = new BaseObject(1, 0);
-            }
-        }
 
         public void New(float x, float y, float z, int type)
         {

@@ -16,32 +16,8 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    public class CollectibleLayout
+    public partial class CollectibleLayout
     {
-        private Texture2D selectTexture;
-
-        private ButtonState oldB1State = ButtonState.Released;
-        private ButtonState oldB2State = ButtonState.Released;
-
-        private int currentEnemy = 0;
-
-        private bool inSelectMode = false;
-        private bool editActive = false;
-
-        CollectionManager colMan;
-
-
-        public CollectibleLayout(CollectionManager colMan)
-        {
-            this.colMan = colMan;
-        }
-        public void LoadContent()
-        {
-            selectTexture = colMan.collectibles.texture;
-        }
-        public void Update()
-        {
-        }
         public void SaveLevel(int level)
         {
             // Sized by the live count, so slot i of objects maps to record i and nothing past the
@@ -77,33 +53,6 @@ namespace DrasaZo
                     colMan.collectibles.New(pos.x, pos.y, 0, pos.type);
                 }
             }
-        }
-        public void HandleInput(float sSpaceX, float sSpaceY)
-        {
-            KeyboardState ks = Keyboard.GetState();
-        }
-        public void Draw(Matrix viewProj)
-        {
-            colMan.collectibles.Draw(viewProj);
-
-            //if we have the select pane open then we need to draw it
-            if (inSelectMode)
-            {
-                DrawEnemySelect();
-            }
-        }
-
-        private void DrawEnemySelect()
-        {
-            //draw the collectibles in pane
-            Rectangle rect = new Rectangle(512, 0, 512, 512);
-            SpriteBatch spriteBatch = new SpriteBatch(colMan.device);
-            spriteBatch.Begin(SpriteBlendMode.None);//begin spritebatch
-            spriteBatch.Draw(selectTexture, rect, Color.White);
-            spriteBatch.End();
-        }
-        private void PickEnemySelect()
-        {
         }
     }
 }

@@ -19,17 +19,12 @@ using Box2D.Physics;
 
 namespace DrasaZo
 {
-    public class Controls
+    public partial class Controls
     {
         #region Constants
-        //constant for the number of point of views (POVs) supported
-        public static int numPOVs = 0;
         #endregion
 
         #region Constructor 
-        public Controls()
-        {
-        }
 
         #endregion
 
@@ -40,132 +35,6 @@ namespace DrasaZo
         /// </summary>
         public void Update()
         {
-        }
-
-        /// <summary>
-        /// Dispatches on controlType. Keyboard play ignores playerIndex and colMan, and Other or
-        /// any unknown value returns a PlayerInput with only its defaults set.
-        /// </summary>
-        public PlayerInput GetInput(ControlType controlType, PlayerIndex playerIndex, ref CollectionManager colMan)
-        {
-            switch (controlType)
-            {
-                case ControlType.Keys:
-                    return GetPlayerKeysOnly();
-                case ControlType.Xbox:
-                    return GetXBoxPad1(playerIndex, ref colMan);
-                case ControlType.Other:
-                    return new PlayerInput();
-                default:
-                    return new PlayerInput();
-            }
-        }
-
-        /// <summary>
-        /// Get mouse pointer play. Up/right/down/left arrow keys or WASD to move. 
-        /// Always shooting.
-        /// </summary>
-        public static PlayerInput GetPlayerMousePointer(ref CollectionManager colMan)
-        {
-            KeyboardState curKeyboardState = Keyboard.GetState();
-
-            // Movement comes from the arrow keys or WASD, and shoot1 is always set, so this mode
-            // fires continuously.
-            PlayerInput playerInput = new PlayerInput()
-            {
-                up = (curKeyboardState.IsKeyDown(Keys.Up) || curKeyboardState.IsKeyDown(Keys.W)),
-                down = (curKeyboardState.IsKeyDown(Keys.Down) || curKeyboardState.IsKeyDown(Keys.S)),
-                left = (curKeyboardState.IsKeyDown(Keys.Left) || curKeyboardState.IsKeyDown(Keys.A)),
-                right = (curKeyboardState.IsKeyDown(Keys.Right) || curKeyboardState.IsKeyDown(Keys.D)),
-                tX = -1,
-                tY = -1,
-                shoot1 = true,
-                pluggedIn = true
-            };
-
-            return playerInput;
-        }
-
-        /// <summary>
-        /// Get mouse rotate play. Up/right/down/left arrow keys or WASD to move.
-        /// </summary>
-        public static PlayerInput GetPlayerMouseRotate(ref CollectionManager colMan)
-        {
-            KeyboardState curKeyboardState = Keyboard.GetState();
-
-            // Same movement mapping as pointer play, but neither fire flag is set.
-            PlayerInput playerInput = new PlayerInput()
-            {
-                up = (curKeyboardState.IsKeyDown(Keys.Up) || curKeyboardState.IsKeyDown(Keys.W)),
-                down = (curKeyboardState.IsKeyDown(Keys.Down) || curKeyboardState.IsKeyDown(Keys.S)),
-                left = (curKeyboardState.IsKeyDown(Keys.Left) || curKeyboardState.IsKeyDown(Keys.A)),
-                right = (curKeyboardState.IsKeyDown(Keys.Right) || curKeyboardState.IsKeyDown(Keys.D)),
-                tX = -1,
-                tY = -1,
-                pluggedIn = true
-            };
-
-            return playerInput;
-        }
-        /// <summary>
-        /// Get mouse only play. The target comes from the grid's screen space position.
-        /// </summary>
-        public static PlayerInput GetPlayerMouseOnly(ref CollectionManager colMan)
-        {
-            KeyboardState curKeyboardState = Keyboard.GetState();
-
-            // Only the target and pluggedIn are set here. The target is copied from
-            // colMan.Grid.sSpaceX and sSpaceY, and the movement and fire flags keep their
-            // PlayerInput defaults.
-            PlayerInput playerInput = new PlayerInput()
-            {
-                tX = colMan.Grid.sSpaceX,
-                tY = colMan.Grid.sSpaceY,
-                pluggedIn = true
-            };
-
-            return playerInput;
-        }
-        /// <summary>
-        /// Get keyboard only play. Up/right/down/left arrow keys or WASD to move.
-        /// 'Left Ctrl' and Spacebar to shoot.
-        /// </summary>
-        public static PlayerInput GetPlayerKeysOnly()
-        {
-            KeyboardState curKeyboardState = Keyboard.GetState();
-
-            // A target of -1,-1 marks that keyboard play supplies no aim point.
-            PlayerInput playerInput = new PlayerInput()
-            {
-                tX = -1,
-                tY = -1,
-                up = (curKeyboardState.IsKeyDown(Keys.Up) || curKeyboardState.IsKeyDown(Keys.W)),
-                down = (curKeyboardState.IsKeyDown(Keys.Down) || curKeyboardState.IsKeyDown(Keys.S)),
-                left = (curKeyboardState.IsKeyDown(Keys.Left) || curKeyboardState.IsKeyDown(Keys.A)),
-                right = (curKeyboardState.IsKeyDown(Keys.Right) || curKeyboardState.IsKeyDown(Keys.D))
-            };
-
-            // Left Ctrl sets shoot1, and releasing it leaves shoot1 unset.
-            if (curKeyboardState.IsKeyDown(Keys.LeftControl) == true)
-            {
-                playerInput.shoot1 = true;
-            }
-            else
-            {
-                playerInput.shoot2 = true;
-            }
-            // The Space check runs last and assigns shoot2 in both branches, so the returned
-            // shoot2 is true exactly when Space is held.
-            if (curKeyboardState.IsKeyDown(Keys.Space) == true)
-            {
-                playerInput.shoot2 = true;
-            }
-            else {
-                playerInput.shoot2 = false;
-            }
-            playerInput.pluggedIn = true;
-
-            return playerInput;
         }
 
         private PlayerInput GetXBoxPad1(PlayerIndex playerIndex, ref CollectionManager colMan)
@@ -242,101 +111,6 @@ namespace DrasaZo
                 playerInput.shoot1 = true;
             }
             if (curState.Triggers.Left > 0.5)
-            {
-                playerInput.shoot1 = true;
-            }
-
-            return playerInput;
-        }
-
-        /// <summary>
-        /// Digital conversion: stick tilts and D-pad presses both become on/off direction flags,
-        /// and buttons and triggers become the two fire flags.
-        /// </summary>
-        private PlayerInput ConvertGamePadStateDigital(GamePadState curState, ref CollectionManager colMan)
-        {
-            PlayerInput playerInput = new PlayerInput();
-
-            // Each stick axis must pass 0.25 in one direction to count as a direction. A tilt of X
-            // = 0.2 sets neither left nor right.
-            if (curState.ThumbSticks.Left.X > 0.25f)
-            {
-                playerInput.right = true;
-            }
-            else
-            {
-                playerInput.right = false;
-            }
-            if (curState.ThumbSticks.Left.X < -0.25f)
-            {
-                playerInput.left = true;
-            }
-            else
-            {
-                playerInput.left = false;
-            }
-            if (curState.ThumbSticks.Left.Y < -0.25f)
-            {
-                playerInput.down = true;
-            }
-            else
-            {
-                playerInput.down = false;
-            }
-            if (curState.ThumbSticks.Left.Y > 0.25f)
-            {
-                playerInput.up = true;
-            }
-            else
-            {
-                playerInput.up = false;
-            }
-
-            // The D-pad can only add directions on top of the stick result. A stick at X = 0.3
-            // with D-pad Left held therefore reports both left and right.
-            if (curState.DPad.Up == ButtonState.Pressed)
-            {
-                playerInput.up = true;
-            }
-
-            if (curState.DPad.Down == ButtonState.Pressed)
-            {
-                playerInput.down = true;
-            }
-
-            if (curState.DPad.Left == ButtonState.Pressed)
-            {
-                playerInput.left = true;
-            }
-
-            if (curState.DPad.Right == ButtonState.Pressed)
-            {
-                playerInput.right = true;
-            }
-            // shoot1 is never cleared here, so it keeps the PlayerInput default unless A, X, the
-            // left shoulder, or a left trigger past 0.25 sets it.
-            playerInput.shoot2 = false;
-
-            if (curState.Buttons.A == ButtonState.Pressed)
-            {
-                playerInput.shoot1 = true;
-            }
-
-            // The digital mapping uses a 0.25 trigger threshold, while the analog mapping uses
-            // 0.5.
-            if (curState.Buttons.B == ButtonState.Pressed || curState.Buttons.Y == ButtonState.Pressed || curState.Buttons.RightShoulder == ButtonState.Pressed || curState.Triggers.Right > 0.25f)
-            {
-                playerInput.shoot2 = true;
-            }
-            if (curState.Buttons.X == ButtonState.Pressed)
-            {
-                playerInput.shoot1 = true;
-            }
-            if (curState.Buttons.LeftShoulder == ButtonState.Pressed)
-            {
-                playerInput.shoot1 = true;
-            }
-            if (curState.Triggers.Left > 0.25f)
             {
                 playerInput.shoot1 = true;
             }

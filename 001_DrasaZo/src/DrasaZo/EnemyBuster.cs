@@ -17,7 +17,7 @@ namespace DrasaZo
             maxAcc = 10f;
             acc = 10f;
             bumpable = true;
-            gravity = false;
+            DoesGravity = false;
             lockY = true;
 
             body.friction = 1.0f;

@@ -15,32 +15,8 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    public class EnemyLayout
+    public partial class EnemyLayout
     {
-        private Texture2D selectTexture;
-
-        private ButtonState oldB1State = ButtonState.Released;
-        private ButtonState oldB2State = ButtonState.Released;
-
-        private EnemyType currentEnemy = EnemyType.Buster;
-
-        private bool inSelectMode = false;
-        private bool editActive = false;
-
-        CollectionManager colMan;
-
-
-        public EnemyLayout(CollectionManager colMan)
-        {
-            this.colMan = colMan;
-        }
-        public void LoadContent()
-        {
-            selectTexture = colMan.enemies.texture;
-        }
-        public void Update()
-        {
-        }
         public void SaveLevel(int level)
         {
             // Only the first count slots of enemies.objects are live, so the array is sized by
@@ -77,35 +53,6 @@ namespace DrasaZo
                     colMan.enemies.New(pos.x, pos.y, 0, pos.type, 1, 0, 1, 0);
                 }
             }
-        }
-        public void HandleInput(float sSpaceX, float sSpaceY)
-        {
-            KeyboardState ks = Keyboard.GetState();
-        }
-        public void Draw(Matrix viewProj)
-        {
-            colMan.enemies.Draw(viewProj);
-
-            //if we have the select pane open then we need to draw it
-            if (inSelectMode)
-            {
-                DrawEnemySelect();
-            }
-        }
-
-        private void DrawEnemySelect()
-        {
-            //draw the enemies in pane
-            Rectangle rect = new Rectangle(0, 0, 512, 512);
-            // A new SpriteBatch is made on every call; with blending off the texture covers the
-            // 512 by 512 top-left area opaquely.
-            SpriteBatch spriteBatch = new SpriteBatch(colMan.device);
-            spriteBatch.Begin(SpriteBlendMode.None);//begin spritebatch
-            spriteBatch.Draw(selectTexture, rect, Color.White);
-            spriteBatch.End();
-        }
-        private void PickEnemySelect()
-        {
         }
     }
 }

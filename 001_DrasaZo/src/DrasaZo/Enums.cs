@@ -5,23 +5,6 @@
  */
 namespace DrasaZo
 {
-    public enum BotMode
-    {
-        Falling,
-        Win,
-        Lose
-    }
-
-    /// <summary>
-    /// Stored for each player in PlayerPosition.control.
-    /// </summary>
-    public enum ControlType
-    {
-        Keys,
-        Xbox,
-        Other
-    }
-
     public enum Direction
     {
         Left,
@@ -39,31 +22,11 @@ namespace DrasaZo
         SingleHitSpark
     }
 
-    public enum EnemyType
-    {
-        Buster,
-        Mover,
-        Seeker,
-        Shooter,
-        SeekerPlus,
-        Turret,
-        Tank,
-        PowerUpHolder
-    }
-
     public enum Justification
     {
         Centre,
         Left,
         Right
-    }
-
-    public enum PivotState
-    {
-        RotateLeft,
-        FreeReft,
-        RotateRight,
-        FreeRight
     }
 
     public enum PlayerPose
@@ -94,17 +57,5 @@ namespace DrasaZo
     {
         Anchor,
         Free
-    }
-
-    /// <summary>
-    /// BulletObject sets bullet in its constructor.
-    /// </summary>
-    public enum UpdateLevel
-    {
-        standard,
-        bullet,
-        simple,
-        nocollision,
-        physics
     }
 }

@@ -14,20 +14,7 @@ using Box2D.Physics;
 
 namespace DrasaZo
 { 
-    //level format binary
-    //x,y,type,rot,sx,sy,isStatic
-    [Serializable()]
-    public struct FloorData
-    {
-        public float x;
-        public float y;
-        public int type;
-        public float rot;
-        public float scaleX;
-        public float scaleY;
-        public bool isStatic;
-    }
-    class FloorLoader
+    partial class FloorLoader
     {
         public static FloorData[] LoadLevel(int level)
         {

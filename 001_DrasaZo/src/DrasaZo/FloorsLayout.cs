@@ -15,39 +15,12 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using Box2D.Physics;
-using Box2D.Base;
 #endregion
 
 namespace DrasaZo
 {
-    public class FloorsLayout
+    public partial class FloorsLayout
     {
-        Texture2D selectTexture;
-        float sizeY = 0.25f;
-        int subType = 0;
-        bool isStatic = true;
-        bool inSelectMode = false;
-        bool editActive = false;
-        bool down = false, ldown = false;
-        Vector2 tempStart, tempEnd;
-        RigidBody temp;
-
-        private CollectionManager colMan;
-
-        public FloorsLayout(CollectionManager colMan)
-        {
-            this.colMan = colMan;
-        }
-
-        public void LoadContent()
-        {
-            selectTexture = colMan.floors.texture;
-        }
-        
-        public void Update()
-        {
-
-        }
 
         /// <summary>
         /// Builds one FloorData per live floor, so a collection with count 3 writes three records.
@@ -89,48 +62,6 @@ namespace DrasaZo
                     colMan.floors.New(f);
                 }
             }
-        }
-
-        public void HandleInput(float sSpaceX, float sSpaceY)
-        {
-            KeyboardState current = Keyboard.GetState();
-
-            // Select mode is recomputed on every call, so it lasts only while Left Shift is held.
-            // editActive stays set after Shift is released, until Space, Left Control or Left Alt
-            // is pressed.
-            inSelectMode = current.IsKeyDown(Keys.LeftShift);
-            if (inSelectMode)
-            {
-                editActive = true;
-            }
-            if (current.IsKeyDown(Keys.Space) || current.IsKeyDown(Keys.LeftControl) || current.IsKeyDown(Keys.LeftAlt))
-            {
-                editActive = false;
-            }
-        }
-
-        private void PickSize()
-        {
-        }
-
-        public void Draw(Matrix viewProj)
-        {
-            if (inSelectMode)
-            {
-                DrawSelect();
-            }
-        }
-
-        private void DrawSelect()
-        {
-            // Draws the texture opaque, with no blending, into a fixed 512 by 512 square at the
-            // top-left of the screen, whatever viewProj holds.
-            Rectangle r = new Rectangle(0, 0, 512, 512);
-
-            SpriteBatch sb = new SpriteBatch(colMan.device);
-            sb.Begin(SpriteBlendMode.None);
-            sb.Draw(selectTexture, r, Color.White);
-            sb.End();
         }
     }
 }

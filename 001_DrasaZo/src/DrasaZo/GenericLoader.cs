@@ -12,7 +12,7 @@ using Microsoft.Xna.Framework.Storage;
 
 namespace DrasaZo
 {
-    class GenericLoader
+    partial class GenericLoader
     {
         public static Position<T>[] LoadLevel<T>(int level, string extension)
         {

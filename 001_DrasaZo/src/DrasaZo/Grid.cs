@@ -6,9 +6,8 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-	public class Grid
+	public partial class Grid
 	{
-		private bool editActive = true;
 		
 		public static int gridX = 68;
 		public static int gridY = 51;
@@ -17,17 +16,6 @@ namespace DrasaZo
 		public const float maxY = 33;
 		
 		public int[,] map;
-		
-		float wX;
-		float wY;
-		
-		private float w;
-		private float hw;
-		
-		public bool inEditMode = false;
-		private bool selectTileBut = false;
-		
-		public bool pendingChanges = false;
 		
 		private string textureName;
 		
@@ -53,194 +41,8 @@ namespace DrasaZo
 		private VertexPositionNormalTexture[] vg = null;
 		
 		private int texW;
-		private Vector2[,] texOff;
-		
-		public float tickCount = 0;
-		
-		public bool transition = false;
 		public float sSpaceX;
 		public float sSpaceY;
-		public bool fadeIn = true;
-		
-		//Mouse position
-		private int mouseX;
-		private int mouseY;
-		
-		private int selectedTile;
-		
-		private bool saveBut;
-		private bool editBut;
-		private bool resetBut;
-		private bool spawnBut;
-		private bool deleteBut;
-		
-		private int solidTileCount = 0;
-		
-		public Grid(GraphicsDevice device, string textureName)
-		{
-			this.textureName = textureName;
-			SetDevice(device);
-			map = new int[gridX, gridY];
-			rand = new System.Random();
-			
-			editBut = false;
-			deleteBut = false;
-			spawnBut = false;
-			pendingChanges = true;
-		}
-		
-		private void ResetGrid(ref CollectionManager colMan)
-		{
-			colMan.collectibles.Reset();
-			colMan.floors.Reset();
-			colMan.enemies.Reset();
-			colMan.physics.Clear();
-			
-			for(int row = 0; row < gridX; row++)
-			{
-				for(int col = 0; col < gridY; col++)
-				{
-					map[row,col] = (int)(rand.NextDouble() * 3);
-				}
-			}
-			pendingChanges = true;
-		}
-		
-		public void SetTransition(bool fadeIn)
-		{
-			this.fadeIn = fadeIn;
-			tickCount = 0;
-			transition = true;
-		}
-		
-		public void Update(float deltaTime, CollectionManager colMan)
-		{
-			tickCount += deltaTime;
-		}
-		
-		private void ProcessKeys(ref CollectionManager colMan)
-		{
-			KeyboardState keyboardState = Keyboard.GetState();
-			
-			if(keyboardState.IsKeyDown(Keys.F1))
-			{
-				if(!editBut)
-				{
-					editBut = true;
-					ToggleEditMode(ref colMan);
-				}
-			}
-			if(keyboardState.IsKeyUp(Keys.F1))
-			{
-				editBut = false;
-			}
-			
-			if(keyboardState.IsKeyDown(Keys.Space))
-			{
-				if(!selectTileBut)
-				{
-					selectTileBut = true;
-					editActive = true;
-				}
-			}
-			if(keyboardState.IsKeyUp(Keys.Space))
-			{
-				selectTileBut = false;
-			}
-			
-			if(keyboardState.IsKeyDown(Keys.F5))
-			{
-				if(!saveBut)
-				{
-					saveBut = true;
-					if(inEditMode)
-					{
-						GridIO.SaveGrid(colMan.level, gridX, gridY, map);
-						colMan.enemyEditor.SaveLevel(colMan.level);
-						colMan.collectibleEditor.SaveLevel(colMan.level);
-						colMan.floorsEditor.SaveLevel(colMan.level);
-						pendingChanges = true;
-					}
-				}
-			}
-			if(keyboardState.IsKeyUp(Keys.F5))
-			{
-				saveBut = false;
-			}
-			
-			if(keyboardState.IsKeyDown(Keys.F12))
-			{
-				if(!resetBut)
-				{
-					resetBut = true;
-					if(inEditMode)
-					{
-						ResetGrid(ref colMan);
-					}
-				}
-			}
-			if(keyboardState.IsKeyUp(Keys.F12))
-			{
-				resetBut = false;
-			}
-			
-			if(keyboardState.IsKeyDown(Keys.Insert))
-			{
-				if(!spawnBut)
-				{
-					spawnBut = true;
-				}
-			}
-			if(keyboardState.IsKeyUp(Keys.Insert))
-			{
-				spawnBut = false;
-			}
-			
-			if(keyboardState.IsKeyDown(Keys.Delete))
-			{
-				if(!deleteBut)
-				{
-					deleteBut = true;
-				}
-			}
-			if(keyboardState.IsKeyUp(Keys.Delete))
-			{
-				deleteBut = false;
-			}
-			
-			if(keyboardState.IsKeyDown(Keys.LeftControl))
-			{
-				editActive = false;
-			}
-		}
-		
-		private void ToggleEditMode(ref CollectionManager colMan)
-		{
-			inEditMode = !inEditMode;
-			colMan.ResetLevel();
-			pendingChanges = true;
-		}
-		
-		public void Draw(Matrix viewProj, Vector4 worldLightPos)
-		{
-			device.VertexDeclaration = decl;
-			
-			if(pendingChanges)
-			{
-				InitVertexBuffers();
-				SetTexture();
-				pendingChanges = false;
-			}
-			DrawGrid(viewProj, worldLightPos);
-			
-			if(inEditMode && editActive)
-			{
-				if(selectTileBut)
-				{
-					DrawTilesSelect(viewProj);
-				}
-			}
-		}
 		
 		private void DrawGrid(Matrix viewProj, Vector4 worldLightPos)
 		{

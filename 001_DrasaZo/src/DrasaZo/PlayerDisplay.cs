@@ -14,18 +14,8 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    class PlayerDisplay
+    partial class PlayerDisplay
     {
-        Texture2D backgroundTexture;
-
-        Texture2D plugTexture;
-        Texture2D pressTexture;
-
-        /// <summary>
-        /// One slot per screen quarter, filled in by initPositions; each slot's playerObjectIndex
-        /// (0 to 3) picks its entry in the player object collection.
-        /// </summary>
-        public PlayerPosition[] positions;
 
         Texture2D[] fighterTextures;
         public Fighter[] fighters;
@@ -34,103 +24,6 @@ namespace DrasaZo
         /// folders use that same number.
         /// </summary>
         int fighterCount;
-
-        GraphicsDevice graphicsDevice;
-
-        public PlayerDisplay()
-        {
-            positions = new PlayerPosition[4];
-            //Load the fighter count so that fighters aren't hard coded here
-            fighterCount = Loader.LoadFighterCount(); 
-
-            fighterTextures = new Texture2D[fighterCount];
-
-            fighters = new Fighter[fighterCount];
-
-            for(int i=0; i<fighterCount; i++)
-            {
-                fighters[i]=Loader.LoadFighter(i);
-            }
-            
-        }
-
-        public void LoadContent(ContentManager content, GraphicsDevice graphics)
-        {
-            graphicsDevice = graphics;
-
-            initPositions(graphics.Viewport);
-
-            backgroundTexture = content.Load<Texture2D>("Content/PlayerSelect/Background");
-
-            plugTexture = content.Load<Texture2D>("Content/PlayerSelect/Plug");
-            pressTexture = content.Load<Texture2D>("Content/PlayerSelect/Press");
-
-            //Load the fighter textures for each fighter
-            //This should be setup such that fighter 0 is "content/Fighters/0/Charge"
-            //and so on...
-            for (int i = 0; i < fighterCount; i++)
-            {
-                fighterTextures[i] = content.Load<Texture2D>(@"Content\Fighters\"+i+@"\Charge");
-            }
-
-        }
-
-        /// <summary>
-        /// Splits the viewport into quarters in reading order: slot 0 top-left, 1 top-right, 2
-        /// bottom-left, 3 bottom-right. With a 1280x720 viewport each quarter is 640x360 and slot 3
-        /// starts at (640, 360).
-        /// </summary>
-        private void initPositions(Viewport v)
-        {
-            int halfX = v.Width / 2;
-            int halfY = v.Height / 2;
-
-            positions[0].viewPort = new Rectangle(0, 0, halfX, halfY);
-            positions[0].control = ControlType.Xbox;
-            positions[0].playerInputIndex = PlayerIndex.One;
-            positions[0].pluggedIn = false;
-            positions[0].playerObjectIndex = 0;
-            positions[0].fighterNumber = 0;
-
-            positions[1].viewPort = new Rectangle(halfX, 0, halfX, halfY);
-            positions[1].control = ControlType.Xbox;
-            positions[1].playerInputIndex = PlayerIndex.Two;
-            positions[1].pluggedIn = false;
-            positions[1].playerObjectIndex = 1;
-            positions[1].fighterNumber = 1;
-
-            positions[2].viewPort = new Rectangle(0, halfY, halfX, halfY);
-            positions[2].control = ControlType.Xbox;
-            positions[2].playerInputIndex = PlayerIndex.Three;
-            positions[2].pluggedIn = false;
-            positions[2].playerObjectIndex = 2;
-            positions[2].fighterNumber = 2;
-
-            // The last slot is the keyboard player, so it is marked connected from the start and
-            // GetXboxStates never changes it; its PlayerIndex.One is the same index as the first
-            // gamepad slot.
-            positions[3].viewPort = new Rectangle(halfX, halfY, halfX, halfY);
-            positions[3].control = ControlType.Keys;
-            positions[3].pluggedIn = true;
-            positions[3].playerInputIndex = PlayerIndex.One;
-            positions[3].playerObjectIndex = 3;
-            positions[3].fighterNumber = 3;
-
-            // Replaces the false pluggedIn values set above with the real gamepad connection
-            // state.
-            GetXboxStates();
-        }
-
-        /// <summary>
-        /// Polls only the three gamepad slots; call it again to pick up controllers connected or
-        /// removed after start.
-        /// </summary>
-        public void GetXboxStates()
-        {
-            positions[0].pluggedIn = GamePad.GetState(positions[0].playerInputIndex).IsConnected;
-            positions[1].pluggedIn = GamePad.GetState(positions[1].playerInputIndex).IsConnected;
-            positions[2].pluggedIn = GamePad.GetState(positions[2].playerInputIndex).IsConnected;
-        }
 
         /// <summary>
         /// Steps a slot's fighter by inc and wraps once: with 4 fighters, 3 + 1 becomes 0 and 0 - 1
@@ -155,7 +48,7 @@ namespace DrasaZo
         /// </summary>
         public void SaveGamepadState(int positionNumber, GamePadState gState)
         {
-            positions[positionNumber].oldGamePadState = gState;
+            positions[positionNumber].oldPadState = gState;
         }
 
         public void DrawPlayerPositions(SpriteBatch spriteBatch, Color col,CollectionManager colMan)

@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    public class PlayerMovement
+    public partial class PlayerMovement
     {
         const float maxAcc = 10 * 4;
         const float maxAccY = 15 * 4;
@@ -20,50 +20,6 @@ namespace DrasaZo
         float fallCount = 0;
 
         public float chargeCount = 0;
-
-        public PlayerMovement()
-        {
-        }
-
-        public void Update(PlayerObject player, PlayerInput input, float deltaTime, ref CollectionManager colMan)
-        {
-            player.body.angularVelocity = 0;
-            player.body.rotation = 0;
-
-            player.body.velocity.Y -= maxAcc * deltaTime;
-            
-            float rotYAmount = deltaTime * 460f;
-
-            if (input.right)
-            {
-                DoRight(player, deltaTime, maxAcc, acc, aitAcc);
-
-                player.rotY += rotYAmount;
-                if (player.rotY > 70)
-                {
-                    player.rotY = 70;
-                }
-            }
-            if (input.left)
-            {
-                DoLeft(player, deltaTime, maxAcc, acc, aitAcc);
-
-                player.rotY -= rotYAmount;
-                if (player.rotY < -70)
-                {
-                    player.rotY = -70;
-                }
-            }
-
-            player.rotY -= player.rotY * deltaTime * 5;
-
-            if (state == PlayerState.Falling)
-            {
-                pose = PlayerPose.Fall;
-            }
-
-            player.body.velocity.X += -player.body.velocity.X * deltaTime * 1;
-        }
         
         void DoFlip(PlayerObject player, float deltaTime)
         {

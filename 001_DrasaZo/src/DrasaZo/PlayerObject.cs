@@ -18,7 +18,6 @@ using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 using Box2D.Physics;
-using Box2D.Base;
 using Box2D;
 using GameStateManagement;
 #endregion
@@ -28,179 +27,25 @@ namespace DrasaZo
     /// <summary>
     /// A player-controlled fighter with its input, movement, score and health display.
     /// </summary>
-    public class PlayerObject : ModelObject
+    public partial class PlayerObject : ModelObject
     {
         float shotCount1, shotCount2;
         bool shooting1, shooting2;
-        public float shootRate1, shootRate2;
-
-        public int pNumber;
-        public PlayerIndex inputIndex;
         public bool pluggedIn;
-        /// <summary>
-        /// Set on the select screen when the seat joins, and cleared there when the seat is
-        /// unplugged.
-        /// </summary>
-        public bool inGame = false;
-
-        public ControlType controlType = ControlType.Keys;
 
         public int currentWeaponLevel;
-        public int currentWeapon;
-        public int continues;
 
         bool healthChange;
-
-        public int score;
-
-        public int fighterNumber = 0;
         public string fighterName = "Test";
 
         public Color colour;
 
-        Random rand;
-
         FloorsObject newCube;
         Vector2 newCubePos;
 
-        /// <summary>
-        /// Last frame's input, kept so that shots fire only on the press edge.
-        /// </summary>
-        PlayerInput oldP = default(PlayerInput);
-
         #region Movement
 
-        public PlayerMovement movement;
-
         #endregion
-
-        public PlayerObject(Vector2 size, Matrix[] bones, int playerNumber) :
-            base(size, 0, bones, false, true)
-        {
-            movement = new PlayerMovement();
-
-            rand = new Random();
-
-            pNumber = playerNumber;
-
-            healthChange = true;
-
-            doRotation = true;
-
-            gravity = true;
-
-            // Players 1 to 4 get fixed colours; any other number falls back to white.
-            switch (playerNumber)
-            {
-                case 1:
-                    colour = new Color(255, 193, 0);
-                    break;
-                case 2:
-                    colour = new Color(255, 87, 229);
-                    break;
-                case 3:
-                    colour = new Color(87, 194, 255);
-                    break;
-                case 4:
-                    colour = new Color(63, 255, 32);
-                    break;
-                default:
-                    colour = new Color(255, 255, 255);
-                    break;
-            }
-        }
-
-        /// <summary>
-        /// Every reset refills life to 10, sets body hit points to 100 and zeroes the score, so
-        /// body must already exist. A full reset then sets the score to 12345678 and drops weapon
-        /// and weapon level to 0.
-        /// </summary>
-        public override void Reset(float x, float y, float z, bool fullReset, float rand)
-        {
-            base.Reset(x, y, z, fullReset, rand);
-
-            life = 10;
-            maxLife = 10;
-
-            healthChange = true;
-
-            score = 0;
-
-            body.hitPoints = 100;
-
-            if (fullReset)
-            {
-                score = 12345678;
-                currentWeapon = 0;
-                currentWeaponLevel = 0;
-
-                Random r = new Random();
-            }
-        }
-
-        public override void Update(float deltaTime, ref CollectionManager colMan, float decel, int objNumber)
-        {
-            // Input comes from the device chosen on the select screen, and pluggedIn mirrors it
-            // every frame.
-            PlayerInput p = colMan.controls.GetInput(controlType, inputIndex, ref colMan);
-            pluggedIn = p.pluggedIn;
-
-            movement.Update(this, p, deltaTime, ref colMan);
-            
-            // The decel argument is replaced by a fixed 0.2 for players.
-            base.Update(deltaTime, ref colMan, 0.2f, objNumber);
-
-            // Called after base.Update, so it is passed the player with this frame's movement
-            // already applied.
-            colMan.waves.WaveObject(this, deltaTime);
-
-            if (movement.state == PlayerState.Punching)
-            {
-                colMan.effects.New(x, y, z, pNumber, EffectType.SingleStar);
-            }
-
-            // A shot fires only on the frame shoot1 changes from released to held, and only while
-            // Standing, so holding the button fires once.
-            if (p.shoot1)
-            {
-                //shoot once only!
-                if (!oldP.shoot1)
-                {
-                    if (movement.state == PlayerState.Standing)
-                    {
-                        ScreenManager.colMan.soundBank.PlayCue("PlayerShoot");
-                        ScreenManager.colMan.bullets.New(x, y, z, 0, 0, 0, 40, 1.2f, BulletType.Focus4, pNumber, ref colMan);
-                    }
-                }
-            }
-            if (p.shoot2)
-            {
-                if (!oldP.shoot2)
-                {
-                }
-            }
-
-            // Saved last so the next frame's edge checks compare against this frame.
-            oldP = p;
-        }
-
-        /// <summary>
-        /// Clamps to the range -4 to 4: 7 becomes 4, -9 becomes -4, and 2.5 passes through
-        /// unchanged.
-        /// </summary>
-        private float normalizeDiff(float diff)
-        {
-            if (diff > 4)
-            {
-                diff = 4;
-            }
-            else if (diff < -4)
-            {
-                diff = -4;
-            }
-
-            return diff;
-        }
 
         #region Collisions
 
@@ -294,15 +139,6 @@ namespace DrasaZo
 
         #region Hit
 
-        public override void HitEnemy(ref CollectionManager colMan)
-        {
-            colMan.effects.New(x, y, z, pNumber - 1, EffectType.Star);
-
-            // Enlarges tSize by a quarter, so size 1 becomes 1.25, before the hit is applied.
-            tSize = size + size / 4f;
-            Hit(ref colMan, -1);
-        }
-
         /// <summary>
         /// Any bullet hit counts as one Hit whatever its power, and 0 is always returned.
         /// </summary>
@@ -373,24 +209,5 @@ namespace DrasaZo
         }
 
         #endregion
-
-        internal void ResetPhysics(ref CollectionManager colMan)
-        {
-            // The body is 1.2 times wider and 1.5 times taller than the model, with mass 4 and a
-            // friction of 1 that replaces Set's default of 0.2. It is added to colMan.physics and
-            // tagged with the Player body type and this player's number.
-            body = new RigidBody().Set(
-                    new Vector2(sizeX * 1.2f, sizeY * 1.5f),
-                    new Vector2(0, 0),
-                    4);
-
-            colMan.physics.Add(body);
-
-            body.friction = 1;
-
-            body.bodyType = BodyType.Player;
-            body.playerNumber = pNumber;
-
-        }
     }
 }

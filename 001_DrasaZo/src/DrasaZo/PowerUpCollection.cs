@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using Box2D.Physics;
-using Box2D.Base;
 #endregion
 
 namespace DrasaZo

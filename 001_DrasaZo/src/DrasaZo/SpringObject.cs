@@ -11,7 +11,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using Box2D.Sprites;
 
 namespace DrasaZo
 {

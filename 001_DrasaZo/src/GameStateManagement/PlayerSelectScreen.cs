@@ -22,116 +22,18 @@ using DrasaZo;
 
 namespace GameStateManagement
 {
-    class PlayerSelectScreen:GameScreen
+    partial class PlayerSelectScreen:GameScreen
     {
         #region Fields
-
-        ContentManager content;
-
-        PlayerDisplay playersDisplay;
 
         #endregion
 
         #region Initialization
 
 
-        /// <summary>
-        /// Sets up the screen transitions and the player display.
-        /// </summary>
-        public PlayerSelectScreen()
-        {
-            TransitionOnTime = TimeSpan.FromSeconds(1.5);
-            TransitionOffTime = TimeSpan.FromSeconds(0.5);
-
-            playersDisplay = new PlayerDisplay();
-        }
-
-
-        /// <summary>
-        /// Loads graphics content for the player display.
-        /// </summary>
-        public override void LoadGraphicsContent(bool loadAllContent)
-        {
-            // The content manager is created once and reused on later loads.
-            if (content == null)
-                content = new ContentManager(ScreenManager.Game.Services);
-
-            playersDisplay.LoadContent(content, ScreenManager.GraphicsDevice);
-        }
-
-
-        /// <summary>
-        /// Frees graphics content.
-        /// </summary>
-        public override void UnloadGraphicsContent(bool unloadAllContent)
-        {
-            // Content is kept when only part of the graphics is unloaded.
-            if (unloadAllContent)
-                content.Unload();
-        }
-
-
         #endregion
 
         #region Update
-
-
-        /// <summary>
-        /// Updates the screen.
-        /// </summary>
-        public override void Update(GameTime gameTime, bool otherScreenHasFocus,
-            bool coveredByOtherScreen)
-        {
-            base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
-
-            if (IsActive)
-            {
-
-            }
-        }
-
-
-        /// <summary>
-        /// Responds to input.
-        /// </summary>
-        public override void HandleInput(InputState input)
-        {
-            if(input == null)
-                throw new ArgumentNullException("input");
-
-            // Pause exits the screen but does not return, so start and seat input are still
-            // processed in the same frame.
-            if (input.PauseGame)
-            {
-                ExitScreen();
-            }
-            
-            if(input.StartGame)
-            {
-                // Selections must be copied before LoadingScreen.Load, because that call tells
-                // this screen to exit.
-                PreloadPlayers();
-                LoadingScreen.Load(ScreenManager, new EventHandler<EventArgs>(LoadGameplayScreen), true);
-            }
-
-            playersDisplay.GetXboxStates();
-
-            HandlePositionInput(input);
-        }
-
-        private void PreloadPlayers()
-        {
-            foreach (PlayerPosition p in playersDisplay.positions)
-            {
-                // Each seat maps to a player slot through playerObjectIndex. Every seat is copied,
-                // whether it joined or not.
-                PlayerObject playerObject = ScreenManager.colMan.players.objects[p.playerObjectIndex] as PlayerObject;
-                
-                playerObject.inputIndex = p.playerInputIndex;
-                playerObject.controlType = p.control;
-                playerObject.fighterNumber = p.fighterNumber;
-            }
-        }
 
         private void HandlePositionInput(InputState input)
         {
@@ -181,12 +83,12 @@ namespace GameStateManagement
                         {
                             // A press registers only on the frame the button goes from released to
                             // pressed, so holding the D-pad moves one fighter, not one per frame.
-                            if (g.DPad.Left == ButtonState.Pressed && p.oldGamePadState.DPad.Left == ButtonState.Released)
+                            if (g.DPad.Left == ButtonState.Pressed && p.oldPadState.DPad.Left == ButtonState.Released)
                             {
                                 ScreenManager.colMan.soundBank.PlayCue("PlayerSelectMove");
                                 playersDisplay.AdvanceFighter(i, -1);
                             }
-                            else if (g.DPad.Right == ButtonState.Pressed && p.oldGamePadState.DPad.Right == ButtonState.Released)
+                            else if (g.DPad.Right == ButtonState.Pressed && p.oldPadState.DPad.Right == ButtonState.Released)
                             {
                                 ScreenManager.colMan.soundBank.PlayCue("PlayerSelectMove");
                                 playersDisplay.AdvanceFighter(i, 1);
@@ -194,7 +96,7 @@ namespace GameStateManagement
                         }
                         else
                         {
-                            if (g.Buttons.A == ButtonState.Pressed && p.oldGamePadState.Buttons.A == ButtonState.Released)
+                            if (g.Buttons.A == ButtonState.Pressed && p.oldPadState.Buttons.A == ButtonState.Released)
                             {
                                 ScreenManager.colMan.soundBank.PlayCue("PlayerSelect");
                                 (colMan.players.objects[p.playerObjectIndex] as PlayerObject).inGame = true;
@@ -216,46 +118,6 @@ namespace GameStateManagement
         #endregion
 
         #region Draw
-
-
-        /// <summary>
-        /// Draws the player select screen.
-        /// </summary>
-        public override void Draw(GameTime gameTime)
-        {
-            // Using TransitionAlpha as the colour's alpha fades the seats and names in and out
-            // with the screen transition.
-            byte fade = TransitionAlpha;
-
-            Color c = new Color(255, 255, 255, fade);
-
-            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-            playersDisplay.DrawPlayerPositions(ScreenManager.SpriteBatch, c, ScreenManager.colMan);
-
-            //draw player select names
-            foreach (PlayerPosition p in playersDisplay.positions)
-            {
-                if (p.pluggedIn)
-                {
-                    if ((ScreenManager.colMan.players.objects[p.playerObjectIndex] as PlayerObject).inGame)
-                    {
-                        Fighter fighter = playersDisplay.fighters[p.fighterNumber];
-                        Rectangle vp = p.viewPort;
-                        Vector2 size = new Vector2(vp.Width, 0);
-                        Vector2 offset = new Vector2(vp.Left, vp.Top + vp.Height * 0.9f);
-
-                        Vector2 temp = ScreenManager.Font.MeasureString(fighter.name);
-                        Vector2 position = (size - temp) / 2 + offset;
-
-                        ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, fighter.name, position, c,
-                            0, Vector2.Zero, 1,
-                            SpriteEffects.None, 0);
-                    }
-                }
-            }
-
-            ScreenManager.SpriteBatch.End();
-        }
 
         #endregion
 

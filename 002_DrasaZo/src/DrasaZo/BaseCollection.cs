@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace DrasaZo
 {
-    public class BaseCollection
+    public partial class BaseCollection
     {
         public BaseObject[] objects;
         public int count = 0;

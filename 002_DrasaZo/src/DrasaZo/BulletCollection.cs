@@ -28,7 +28,7 @@ namespace DrasaZo
         EmptyProjectile
     }
 
-    public class BulletCollection : ModelCollection
+    public partial class BulletCollection : ModelCollection
     {
         //Collection of bullets for all firing crafts
         public BulletCollection(GraphicsDevice device, string textureName, int maxObjects, CollectionManager colMan)

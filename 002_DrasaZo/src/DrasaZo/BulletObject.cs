@@ -9,7 +9,7 @@ using GameStateManagement;
 
 namespace DrasaZo
 {
-    public class BulletObject : ModelObject
+    public partial class BulletObject : ModelObject
     {
         ParticleEmitter emitter;
 

@@ -6,6 +6,25 @@ namespace DrasaZo
         Rocket,
         HeatSeeker,
         Mine,
-        Flare
+        Flare,
+        Focus1,
+        Focus2,
+        Focus3,
+        Focus4,
+        Spread1,
+        Spread2,
+        Spread3,
+        Spread4,
+        Bounce,
+        Wave,
+        Ninja,
+        Seeker,
+        XU1,
+        XU2,
+        XU3,
+        Enemy1,
+        Enemy2,
+        Enemy3,
+        Enemy4
     }
 }

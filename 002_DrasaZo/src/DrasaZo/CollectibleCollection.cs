@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework;
 using GameStateManagement;
 namespace DrasaZo
 {
-    public class CollectibleCollection : ModelCollection
+    public partial class CollectibleCollection : ModelCollection
     {
 
         public CollectibleCollection(GraphicsDevice device,

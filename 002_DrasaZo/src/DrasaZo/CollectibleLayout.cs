@@ -12,7 +12,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    public class CollectibleLayout
+    public partial class CollectibleLayout
     {
         Texture2D selectTexture;
         CollectionManager colMan;

@@ -1,5 +1,5 @@
 namespace DrasaZo {
-    public class CollectibleObject : ModelObject {
+    public partial class CollectibleObject : ModelObject {
         public CollectibleObject(float size, int subType, Microsoft.Xna.Framework.Matrix[] bones)
             : base(new Microsoft.Xna.Framework.Vector2(size), subType, bones, false, true) {
                 maxLife = 1;

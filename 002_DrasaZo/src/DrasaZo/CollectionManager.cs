@@ -14,7 +14,7 @@ namespace DrasaZo
     /// <summary>
     /// Main class for manageing game logic.
     /// </summary>
-    public class CollectionManager
+    public partial class CollectionManager
     {
         public static int safeX = 40;
         public static int safeY = 30;

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    public class Controls
+    public partial class Controls
     {
         private float tickCount = 0f;
         public Controls()

@@ -11,7 +11,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    public class EnemyLayout
+    public partial class EnemyLayout
     {
         Texture2D selectTexture;
         CollectionManager colMan;

@@ -8,7 +8,7 @@ namespace DrasaZo
     /// <summary>
     /// A spinning, bumpable seeker enemy.
     /// </summary>
-    public class EnemySeekerPlus : EnemyObject
+    public partial class EnemySeekerPlus : EnemyObject
     {
         private int target;
 

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace DrasaZo
 {
-    public class EnemyTurret : EnemyObject
+    public partial class EnemyTurret : EnemyObject
     {
         private float shotCount1;
         private float shootRate1;

@@ -9,6 +9,9 @@ namespace DrasaZo
         SeekerPlus,
         Turret,
         Tank,
-        PowerUpHolder
+        PowerUpHolder,
+        Buster,
+        Mover,
+        Seeker
     }
 }

@@ -15,7 +15,7 @@ using System.IO;
 
 namespace DrasaZo
 {
-    class FloorLoader
+    partial class FloorLoader
     {
         public static FloorData[] LoadLevel(string level, bool doVisibility)
         {

@@ -8,7 +8,7 @@ using Box2D.Physics;
 
 namespace DrasaZo
 {
-    public class FloorsLayout
+    public partial class FloorsLayout
     {
         private Texture2D selectTexture;
         private bool down = false;

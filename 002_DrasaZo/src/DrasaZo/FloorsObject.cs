@@ -5,7 +5,7 @@ using GameStateManagement;
 
 namespace DrasaZo
 {
-    public class FloorsObject : ModelObject
+    public partial class FloorsObject : ModelObject
     {
         public const float defaultScaleY = 0.25f;
 

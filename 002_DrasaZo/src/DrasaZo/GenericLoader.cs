@@ -1,6 +1,6 @@
 namespace DrasaZo
 {
-    class GenericLoader
+    partial class GenericLoader
     {
         public static Position<T>[] LoadLevel<T>(string level, string extension)
         {

@@ -14,7 +14,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace DrasaZo
 {
-    public class Grid
+    public partial class Grid
     {
         float wX, wY, w, hw;
 

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Content;
 
 namespace DrasaZo
 {
-    public class ModelCollection : BaseCollection
+    public partial class ModelCollection : BaseCollection
     {
         #region Declaration Section
         protected EffectParameter lightPosParam;

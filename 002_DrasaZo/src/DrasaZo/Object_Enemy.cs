@@ -118,7 +118,7 @@ namespace DrasaZo
         }
     }
 
-    public class EnemySeeker : EnemyObject
+    public partial class EnemySeeker : EnemyObject
     {
         protected int target;
         

@@ -17,7 +17,7 @@ using CustomAvatarAnimation;
 
 namespace DrasaZo
 {
-    public class PlayerCollection : ModelCollection
+    public partial class PlayerCollection : ModelCollection
     {
         public bool EnginesStarted = false;
 		public const int cars = 3;

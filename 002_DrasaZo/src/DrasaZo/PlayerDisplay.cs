@@ -13,7 +13,7 @@ using GameStateManagement;
 
 namespace DrasaZo
 {
-    class PlayerDisplay
+    partial class PlayerDisplay
     {
         Texture2D backgroundTexture;
         Texture2D plugTexture;

@@ -6,7 +6,7 @@ namespace DrasaZo
     /// <summary>
     /// This class handles a character's xy based movement, this includes acceleration and drifting.
     /// </summary>
-    public class PlayerMovement
+    public partial class PlayerMovement
     {
         #region Feilds
 

@@ -12,7 +12,7 @@ using Microsoft.Xna.Framework.Audio;
 
 namespace DrasaZo
 {
-    public class PlayerObject : ModelObject
+    public partial class PlayerObject : ModelObject
     {
         private const float messageTimeout = 2f;
         private const float hintTimeout = 3f;

@@ -13,5 +13,10 @@ namespace DrasaZo
         public PlayerObject player;
         public PlayerInput oldGamePadState;
         public float tickCount = 10;
+        public ControlType control;
+        public PlayerIndex playerInputIndex;
+        public int playerObjectIndex;
+        public int fighterNumber;
+        public Microsoft.Xna.Framework.Input.GamePadState oldPadState;
     }
 }

@@ -10,7 +10,7 @@ using DrasaZo;
 
 namespace GameStateManagement
 {
-    public class GameplayScreen : GameScreen
+    public partial class GameplayScreen : GameScreen
     {
         #region Fields
 

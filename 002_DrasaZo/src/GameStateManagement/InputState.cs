@@ -21,7 +21,7 @@ namespace GameStateManagement
     /// properties for high level input actions such as "move up through the menu"
     /// or "pause the game".
     /// </summary>
-    public class InputState
+    public partial class InputState
     {
         #region Fields
 

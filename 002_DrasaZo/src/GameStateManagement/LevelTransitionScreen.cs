@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.Audio;
 
 namespace GameStateManagement
 {
-    class LevelTransitionScreen : GameScreen
+    partial class LevelTransitionScreen : GameScreen
     {
         public enum DisplayStep { Intro, ColourCount, Penalties, Awards };
         DisplayStep step = DisplayStep.Intro;

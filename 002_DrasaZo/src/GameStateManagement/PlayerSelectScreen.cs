@@ -18,7 +18,7 @@ namespace GameStateManagement
     /// <summary>
     /// Lets each local player join the race and choose a character, a colour and a car.
     /// </summary>
-    class PlayerSelectScreen : GameScreen
+    partial class PlayerSelectScreen : GameScreen
     {
         ContentManager content;
 
