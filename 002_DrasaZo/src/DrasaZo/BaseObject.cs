@@ -400,6 +400,37 @@ namespace DrasaZo
             Hit(1, source);
         }
 
+        #region Hooks of the first part's object model
+        public virtual void kill(ref CollectionManager colMan, int source)
+        {
+            kill(source);
+        }
+
+        protected virtual void Hit(ref CollectionManager colMan, int source)
+        {
+            Hit(1, null);
+        }
+
+        public virtual int Hit(ref CollectionManager colMan, int power, int source)
+        {
+            return Hit(power, null);
+        }
+
+        public virtual int HitBullet(ref CollectionManager colMan, int power, int source)
+        {
+            return Hit(ref colMan, power, source);
+        }
+
+        public virtual void HitPlayer(ref CollectionManager colMan, int source)
+        {
+        }
+
+        protected virtual void HitWall(ref CollectionManager colMan)
+        {
+            HitWall();
+        }
+        #endregion
+
         /// <summary>
         /// Detect collisions between the object and a specified x,y location and x,y size.
         /// </summary>

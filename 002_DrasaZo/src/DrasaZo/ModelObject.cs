@@ -47,6 +47,11 @@ namespace DrasaZo
 
         }
 
+        public ModelObject(Vector2 size, int subType, bool isStationary, bool isBumpable)
+            : this(size, subType, null, isStationary, isBumpable)
+        {
+        }
+
         public ModelObject(Vector2 size, int subType, Matrix[] bones, bool isStationary, bool isBumpable, RigidBody body)
             : base(size, subType, isStationary, isBumpable, body)
         {

@@ -29,6 +29,11 @@ namespace DrasaZo
 
         public Color skidColour = Color.Black;
         
+        public EnemyObject(Vector2 size, int subType, Matrix[] bones)
+            : this(size, 0f, subType, bones)
+        {
+        }
+
         public EnemyObject(Vector2 size, float rotZ, int subType, Matrix[] bones)
             : base(size, subType, bones, false, true)
         {
