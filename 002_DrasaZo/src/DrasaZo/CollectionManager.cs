@@ -584,6 +584,7 @@ namespace DrasaZo
         void TickGame(float deltaTime)
         {
             players.Update(deltaTime);
+            wheels.Update(deltaTime);
 
             if (!Shop.IsActive)
                 levelTickCount += deltaTime;
