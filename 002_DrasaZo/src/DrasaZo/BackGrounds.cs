@@ -163,6 +163,33 @@ namespace DrasaZo
             InitVertexBuffers();
         }
 
+        /// <summary>
+        /// Loads the named level's maps, track model, decoration, sky, walls and track map, by the
+        /// names LoadContent uses for level "0", then places the level at the origin and clears
+        /// the skid marks and oil of the last level.
+        /// </summary>
+        public void LoadLevel(string level)
+        {
+            frictionTexture = content.Load<Texture2D>("Content\\BackGrounds\\" + level + "Friction");
+            frictionData = new Color[frictionTexture.Width * frictionTexture.Height];
+            frictionTexture.GetData<Color>(frictionData);
+
+            TrackTexture = content.Load<Texture2D>("Content\\BackGrounds\\" + level + "Tex");
+            trackData = new Color[TrackTexture.Width * TrackTexture.Height];
+            TrackTexture.GetData<Color>(trackData);
+
+            levelModel = content.Load<Model>("Content\\BackGrounds\\" + level);
+            levelDecModel = content.Load<Model>("Content\\BackGrounds\\" + level + "DecModel");
+            levelDecTexture = content.Load<Texture2D>("Content\\BackGrounds\\" + level + "DecTex");
+            sky = content.Load<Texture2D>("Content\\BackGrounds\\" + level + "Sky");
+            wallTexture = content.Load<Texture2D>("Content\\BackGrounds\\" + level + "WallTex");
+            wallInnerTexture = content.Load<Texture2D>("Content\\BackGrounds\\" + level + "WallInnerTex");
+            trackMapTexture = content.Load<Texture2D>("Content\\BackGrounds\\" + level + "Map");
+
+            world = Matrix.Identity;
+            ResetSkids();
+        }
+
         public void ResetSkids() 
         {
             //device settings
