@@ -15,6 +15,7 @@ namespace DrasaZo
         Container,
         Mine,
         Pits,
-        Pickup
+        Pickup,
+        BattleModeWeaponsPickup
     }
 }

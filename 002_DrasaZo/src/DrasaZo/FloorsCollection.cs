@@ -26,7 +26,7 @@ namespace DrasaZo
         private float angle = 0f;
         
         public FloorsCollection(GraphicsDevice device, string textureName, int maxObjects, CollectionManager colMan) :
-            base(device, textureName, maxObjects, @"InstancedModelToonNoOutline", 13, colMan) 
+            base(device, textureName, maxObjects, @"InstancedModelToonNoOutline", 14, colMan) 
         {
             clearInactive = false;
             ProcessInactive = true;
@@ -41,6 +41,7 @@ namespace DrasaZo
             techniques[10] = 2; // Start
             techniques[11] = 1; // Crate
             techniques[12] = 1; // Box
+            techniques[13] = 1; // Battle weapons box
 
             heights[1] = 0.5f; // StaticSegmanet
             heights[2] = 2f; // Jump Pad
@@ -268,6 +269,7 @@ namespace DrasaZo
                     ActiveItem.IsDummyVisible = true;
                     break;
 
+                case FloorType.BattleModeWeaponsPickup:
                 case FloorType.Pickup:
                   
                     if (!ScreenManager.colMan.InEditMode)

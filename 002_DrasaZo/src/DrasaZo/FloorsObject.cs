@@ -61,6 +61,7 @@ namespace DrasaZo
                 case FloorType.Container: break;
                 case FloorType.Mine: break;
 
+                case FloorType.BattleModeWeaponsPickup:
                 case FloorType.Pickup:
                     inactiveTimer -= deltaTime;
                     if (inactiveTimer < 0)
@@ -201,6 +202,7 @@ namespace DrasaZo
                     #endregion
 
                     #region Item Pickup
+                    case FloorType.BattleModeWeaponsPickup:
                     case FloorType.Pickup:
                         if (p != null)
                         {
