@@ -13,21 +13,6 @@ using DrasaZo.Helpers;
 
 namespace DrasaZo
 {
-    /// <summary>
-    /// Each value is cast to int and used both as the BulletObject constructor argument and as
-    /// subType, so the order matters; PauseMenuScreen picks out subTypes 1 and 2 (Homing and
-    /// zShell) to stop their sounds.
-    /// </summary>
-    public enum BulletType
-    {
-        //If you use a z-shell you must create an empty projectile to go along with it otherwise you'll get an a index error
-        Basic,
-        Homing,
-        zShell,
-        Mine,
-        EmptyProjectile
-    }
-
     public class BulletCollection : ModelCollection
     {
         //Collection of bullets for all firing crafts

@@ -21,7 +21,7 @@ namespace DrasaZo
         {
             if (p.ControlHint > 0)
             {
-                Texture2D tex = textures[p.ControlHint - 1];
+                Texture2D tex = textures[(int)p.ControlHint - 1];
 
                 Vector2 drawPos = new Vector2(vp.X + vp.Width / 2 - tex.Width / 2, vp.Y + vp.Height - tex.Height);
                 sb.Draw(tex, drawPos, c);

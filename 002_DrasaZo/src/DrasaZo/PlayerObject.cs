@@ -1554,13 +1554,4 @@ namespace DrasaZo
             }
         }
     }
-   
-    public enum ControlHint
-    {
-        None,
-        Reverse,
-        Slide,
-        Shoot,
-        Accelerate
-    }
 }

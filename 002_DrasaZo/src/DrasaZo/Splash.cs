@@ -38,6 +38,14 @@ namespace DrasaZo
             Text = text;
         }
 
+        /// <summary>
+        /// A splash with no caption: the text is empty, so drawing it writes nothing.
+        /// </summary>
+        public Splash(bool isMasked, float duration, Vector2 fromPos, Vector2 toPos, Vector2 fromScale, Vector2 toScale, float fromRot, float toRot, Color colour, Func<Texture2D> getTex)
+            : this(isMasked, duration, fromPos, toPos, fromScale, toScale, fromRot, toRot, colour, getTex, string.Empty)
+        {
+        }
+
         public Vector2 Pos
         {
             get

@@ -102,6 +102,11 @@ namespace GameStateManagement
         int timeIndex = 0;
 
         /// <summary>
+        /// Seconds active: GameScreen's timer, restarted on the first active Update.
+        /// </summary>
+        float elapsedTime { get { return aj; } set { aj = value; } }
+
+        /// <summary>
         /// Counts down by elapsed seconds in Update and stops at zero.
         /// </summary>
         float flashDelta = 0;

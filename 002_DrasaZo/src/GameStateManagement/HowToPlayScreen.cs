@@ -20,6 +20,12 @@ namespace GameStateManagement
         private Thread loadingThread;
 
         private int _activeStepIndex = 0;
+
+        /// <summary>
+        /// Seconds active (GameScreen's timer); input waits until it passes 1.
+        /// </summary>
+        private float fade { get { return aj; } }
+
         private InstructionStep _activeStep
         {
             get

@@ -18,6 +18,10 @@ namespace GameStateManagement
 		IEnumerable<Splash>[] splashes;
 		float[] times = {0.75f, 5.25f, 9.75f, 18.375f, 20.625f, 22.875f, 27.375f, 29.625f, 31.875f, 36.375f, 38.625f, 40.875f, 45.375f, 47.625f, 49.875f, 54.375f, 56.625f, 61.125f, 63.375f, 65.3f};
 		int timeIndex = 0;
+		/// <summary>
+		/// Seconds active: GameScreen's timer, restarted when the intro music starts.
+		/// </summary>
+		float time { get { return aj; } set { aj = value; } }
 
 		Texture2D flashTex;
         Texture2D galdalorTex;

@@ -38,6 +38,11 @@ namespace GameStateManagement
         /// this screen.
         /// </summary>
         bool galdalorToggle = false;
+
+        /// <summary>
+        /// Seconds active: GameScreen's timer.
+        /// </summary>
+        float AliveTimer { get { return aj; } }
         
         public RaceCompleteScreen()
         {
@@ -96,7 +101,7 @@ namespace GameStateManagement
             proj = Matrix.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearClipPlane, farClipPlane);
             viewProj = view * proj;
 
-            this.ScreenManager.colMan.worldLightPostion = new Vector4(0, -10, 10, 1);
+            ScreenManager.colMan.worldLightPostion = new Vector4(0, -10, 10, 1);
 
             // The cue plays until the second confirm in HandleInput stops it.
             cheering = ScreenManager.colMan.audioManager.soundBank.GetCue("PodiumRace");
