@@ -42,6 +42,7 @@ namespace Microsoft.Xna.Framework
         {
             InputScript.Reset();
             FrameLog.Reset();
+            Workers.Begin();
             graphicsDevice = new GraphicsDevice();
             Initialize();
             LoadContent();
@@ -64,6 +65,7 @@ namespace Microsoft.Xna.Framework
 
         void Tick()
         {
+            Workers.WaitAll();
             frameCount++;
             totalGameTime += frameTime;
             GameTime gameTime = new GameTime(frameTime, totalGameTime);
