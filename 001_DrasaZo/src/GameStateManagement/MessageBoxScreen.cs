@@ -159,6 +159,8 @@ namespace GameStateManagement
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, "\nOk / Cancel", spp, color);
 
             ScreenManager.SpriteBatch.End();
+
+            base.Draw(gameTime);
         }
 
 

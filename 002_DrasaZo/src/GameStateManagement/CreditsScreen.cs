@@ -229,11 +229,11 @@ namespace GameStateManagement
 
         private void Continue()
         {
-            // The loader is stopped before the screen exits, so no loading goes on while the
+            // The loader is waited for before the screen exits, so no loading goes on while the
             // screen is leaving.
             if (loadingThread != null)
             {
-                loadingThread.Abort();
+                loadingThread.Join();
             }
 
             ExitScreen();

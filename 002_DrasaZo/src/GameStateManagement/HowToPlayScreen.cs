@@ -158,7 +158,7 @@ namespace GameStateManagement
         {
             if (loadingThread != null)
             {
-                loadingThread.Abort();
+                loadingThread.Join();
             }
 
             this.ScreenManager.AddScreen(new MainMenuScreen());

@@ -514,7 +514,7 @@ namespace GameStateManagement
             // Only acts while loading is still in progress and a thread has been started.
             if (IsLoading && loadingThread != null)
             {
-                loadingThread.Abort();    
+                loadingThread.Join();    
             }
         }
         #endregion
