@@ -24,7 +24,7 @@ namespace DrasaZo
             // throwing, so callers must handle null.
             try
             {
-                BinaryReader bR = new BinaryReader(File.Open(@"Content\maps\" + level + "." + Ext, FileMode.Open, FileAccess.Read));
+                BinaryReader bR = new BinaryReader(File.Open(@"Content/maps/" + level + "." + Ext, FileMode.Open, FileAccess.Read));
 
                 FloorData[] fD;
                 fD = new FloorData[bR.BaseStream.Length / 24];
@@ -56,7 +56,7 @@ namespace DrasaZo
 
             // FileMode.Create replaces any existing file. Only the first count entries are
             // written, so count must not be more than positions.Length.
-            BinaryWriter bW = new BinaryWriter(File.Open(@"Content\maps\" + level + "." + Ext, FileMode.Create));
+            BinaryWriter bW = new BinaryWriter(File.Open(@"Content/maps/" + level + "." + Ext, FileMode.Create));
 
             for (int i = 0; i < count; i++)
             {

@@ -348,7 +348,7 @@ namespace DrasaZo
         public static void SaveGhost(string ccClass, string level, GhostData data)
         {
             string text = "ghst";
-            BinaryWriter writer = new BinaryWriter(File.Open(@"Content\maps\" + ccClass + " - " + level + "." + text, FileMode.Create));
+            BinaryWriter writer = new BinaryWriter(File.Open(@"Content/maps/" + ccClass + " - " + level + "." + text, FileMode.Create));
             writer.Write(data.LapData.Count);
             writer.Write(data.LapTime.Ticks);
             foreach (PlayerGhostPacket packet in data.LapData)
@@ -375,7 +375,7 @@ namespace DrasaZo
             data.LapTime = TimeSpan.MaxValue;
             data.IsActive = false;
             string text = "ghst";
-            var fileInfo = new FileInfo(@"Content\maps\" + ccClass + " - " + level + "." + text);
+            var fileInfo = new FileInfo(@"Content/maps/" + ccClass + " - " + level + "." + text);
             if (!fileInfo.Exists)
             {
                 data.LapData.Clear();
