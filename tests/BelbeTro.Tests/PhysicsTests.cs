@@ -139,6 +139,31 @@ namespace BelbeTro.Tests
         }
 
         [Fact]
+        public void TwoKartsMeetingHeadOnStopTogether()
+        {
+            // Both karts are moving, so World tests the pair from each side and in every cell they
+            // share: the duplicate arbiters must not add up to a bounce.
+            CollectionManager colMan = GameAtMainMenu();
+            PlayerObject[] karts = Karts(colMan, 2);
+            karts[0].SetPosition(96, 102.5f, 0);
+            karts[1].SetPosition(98.2f, 102.5f, 0);
+            karts[0].body.velocity = new Vector2(10, 0);
+            karts[1].body.velocity = new Vector2(-10, 0);
+
+            for (int i = 0; i < 10; i++)
+            {
+                colMan.collisions.RegisterObject(karts[0]);
+                colMan.collisions.RegisterObject(karts[1]);
+                colMan.physics.Step(Dt);
+            }
+
+            Assert.True(colMan.physics.ArbiterCount > 1);
+            Near(0, karts[0].body.velocity.X);
+            Near(0, karts[1].body.velocity.X);
+            Assert.InRange(karts[1].body.position.X - karts[0].body.position.X, 0.95f, 1.0f);
+        }
+
+        [Fact]
         public void ABulletReachingAKartHitsIt()
         {
             CollectionManager colMan = GameAtMainMenu();
