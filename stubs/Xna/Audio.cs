@@ -1,10 +1,6 @@
 // Stands in for XNA 3.1 on this machine: XACT audio; no sound, but cues keep their state and categories their volume.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 
 
 namespace Microsoft.Xna.Framework.Audio

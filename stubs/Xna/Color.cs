@@ -1,10 +1,4 @@
 // Stands in for XNA 3.1 on this machine: the 3.1 packed colour, in the Graphics namespace.
-using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 
 
 namespace Microsoft.Xna.Framework.Graphics

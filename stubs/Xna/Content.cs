@@ -1,12 +1,10 @@
 // Stands in for XNA 3.1 on this machine: the content manager; PNG textures are decoded, every other asset is a blank placeholder.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using StbImageSharp;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 

@@ -1,11 +1,6 @@
 // Stands in for XNA 3.1 on this machine: keyboard and game pads, driven by lines read from standard input.
 // The states hold what InputScript presses for the current frame; a pad is connected from the first line that names it.
 using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 
 
 namespace Microsoft.Xna.Framework.Input

@@ -1,10 +1,5 @@
 // Stands in for XNA 3.1 on this machine: vectors, matrices, rectangles and bounding volumes, computed for real.
 using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 
 
 namespace Microsoft.Xna.Framework

@@ -2,10 +2,6 @@
 // What a batch draws between Begin and End goes to FrameLog at End, in draw order.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 
 
 namespace Microsoft.Xna.Framework.Graphics

@@ -1,10 +1,6 @@
 // Stands in for XNA 3.1 on this machine: storage devices and containers, as real folders on disk.
 using System;
-using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
 
 
 namespace Microsoft.Xna.Framework.Storage
