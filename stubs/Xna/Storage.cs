@@ -14,7 +14,7 @@ namespace Microsoft.Xna.Framework.Storage
         public bool IsConnected => true;
         public StorageContainer OpenContainer(string titleName)
         {
-            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), titleName);
+            string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), titleName);
             Directory.CreateDirectory(path);
             return new StorageContainer { path = path };
         }
