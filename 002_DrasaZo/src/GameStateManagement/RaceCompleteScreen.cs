@@ -128,6 +128,7 @@ namespace GameStateManagement
                 {
                     dir.Update(elapsed);
                 }
+                Awards.Update(elapsed, dirchs);
             }
         }
 
