@@ -26,6 +26,8 @@ namespace BelbeTro.Tests
 
         static readonly string[] PartyOfTwo = TwoPlayers.Then("Down", "wait 5", "Down", "wait 5", "Enter", "wait 30", "Enter", "wait 90");
 
+        static readonly string[] DriveRace = { "pad1.RightTrigger pad1.LeftThumbstickLeft 1100", "wait 300", "Enter", "wait 60", "Enter", "wait 60", "Enter", "wait 60" };
+
         static readonly string[] EndRace = { "Pause", "wait 300", "Enter", "wait 60", "Enter", "wait 60", "Enter", "wait 60" };
 
         static CollectionManager colMan => ScreenManager.colMan;
@@ -126,23 +128,23 @@ namespace BelbeTro.Tests
 
             string output = Play(Steps(OnePlayer.Then("Enter", "wait 30", "Up", "wait 5", "Enter", "wait 400"),
                 (Action)(() => Assert.Equal("0", colMan.options.CurrentLevel)),
-                EndRace, "Enter", "wait 400", EndRace,
+                DriveRace, "Enter", "wait 400", DriveRace,
                 (Action)(() =>
                 {
                     Assert.Equal("1", colMan.options.CurrentLevel);
                     Assert.All(colMan.players.InPartyPlayers, p => Assert.Equal(2, p.PartyPoints.Count));
                     PointsGoByPosition();
                 }),
-                "Enter", "wait 400", EndRace, "Enter", "wait 400", EndRace, "Enter", "wait 400",
+                "Enter", "wait 400", DriveRace, "Enter", "wait 400", DriveRace, "Enter", "wait 400",
                 (Action)(() => Assert.Equal("4", colMan.options.CurrentLevel)),
-                EndRace, "Enter", "wait 60"));
+                DriveRace, "Enter", "wait 60"));
 
             Assert.Contains("Comp Complete", output);
             Assert.Contains("Party Results", output);
             Assert.Contains("Party Complete", output);
             Assert.Contains("Main Menu", GameDriver.LastFrame(output));
             Assert.Equal(CCClass.cc250, colMan.options.Class);
-            Assert.NotEqual(Award.None, colMan.options.Awards[0, 0]);
+            Assert.Equal(Award.Gold, colMan.options.Awards[0, 0]);
             Assert.True(File.Exists(save));
         }
 
