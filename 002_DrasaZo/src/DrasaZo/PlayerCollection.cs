@@ -320,7 +320,6 @@ namespace DrasaZo
                 {
                     playerObject.stats.LastRacePosition = 8;
                 }
-				playerObject.galdalorMeter += playerObject.stats.awardTotal;
                 j++;
             }
 
@@ -380,6 +379,11 @@ namespace DrasaZo
                 PlayerObject distance = InGamePlayers.OrderByDescending(p => p.stats.RaceDistance).First<PlayerObject>();
                 distance.stats.awardString += "Journeyman,";
                 distance.stats.awardTotal ++;
+            }
+
+            foreach (PlayerObject playerObject in sortedPlayers)
+            {
+                playerObject.galdalorMeter += playerObject.stats.awardTotal;
             }
 
             {
