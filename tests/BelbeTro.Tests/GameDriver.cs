@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using BelbeTro;
 
 namespace BelbeTro.Tests
@@ -14,15 +16,22 @@ namespace BelbeTro.Tests
 
         public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "BelbeTro.Tests." + Environment.ProcessId);
 
+        /// <summary>The game being played.</summary>
+        public static Game1 Game;
+
         static GameDriver()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
         }
 
-        /// <summary>Plays the lines; returns what the game printed and what input it left unread.</summary>
-        public static string Run(out string unread, params string[] lines)
+        /// <summary>
+        /// Plays the steps: a string is an input line, an array holds more steps, an Action runs
+        /// between two lines on the game's own thread. Returns what the game printed, and the
+        /// input it left unread.
+        /// </summary>
+        public static string Play(out string unread, params object[] steps)
         {
-            StringReader input = new StringReader(string.Join("\n", lines) + "\n");
+            StepReader input = new StepReader(steps);
             StringWriter output = new StringWriter();
             TextReader oldIn = Console.In;
             TextWriter oldOut = Console.Out;
@@ -30,9 +39,9 @@ namespace BelbeTro.Tests
             Console.SetOut(output);
             try
             {
-                using (Game1 game = new Game1())
+                using (Game = new Game1())
                 {
-                    game.Run();
+                    Game.Run();
                 }
             }
             finally
@@ -40,22 +49,19 @@ namespace BelbeTro.Tests
                 Console.SetIn(oldIn);
                 Console.SetOut(oldOut);
             }
-            unread = input.ReadToEnd();
+            unread = input.Unread();
             return output.ToString();
         }
 
-        public static string Run(params string[] lines)
+        public static string Play(params object[] steps)
         {
             string unread;
-            return Run(out unread, lines);
+            return Play(out unread, steps);
         }
 
         public static string[] Then(this string[] first, params string[] more)
         {
-            string[] all = new string[first.Length + more.Length];
-            first.CopyTo(all, 0);
-            more.CopyTo(all, first.Length);
-            return all;
+            return first.Concat(more).ToArray();
         }
 
         /// <summary>The text of the last frame printed.</summary>
@@ -63,6 +69,45 @@ namespace BelbeTro.Tests
         {
             int at = output.LastIndexOf("== frame ");
             return at < 0 ? "" : output.Substring(at);
+        }
+
+        class StepReader : TextReader
+        {
+            readonly Queue<object> steps = new Queue<object>();
+
+            public StepReader(object[] steps)
+            {
+                Add(steps);
+            }
+
+            void Add(object[] more)
+            {
+                foreach (object step in more)
+                {
+                    if (step is object[])
+                        Add((object[])step);
+                    else
+                        steps.Enqueue(step);
+                }
+            }
+
+            public override string ReadLine()
+            {
+                while (steps.Count > 0)
+                {
+                    object step = steps.Dequeue();
+                    Action action = step as Action;
+                    if (action == null)
+                        return (string)step;
+                    action();
+                }
+                return null;
+            }
+
+            public string Unread()
+            {
+                return string.Concat(steps.OfType<string>().Select(line => line + "\n"));
+            }
         }
     }
 }

@@ -21,7 +21,7 @@ namespace BelbeTro.Tests
             }
             try
             {
-                string first = GameDriver.Run(GameDriver.ToMainMenu.Then(
+                string first = GameDriver.Play(GameDriver.ToMainMenu.Then(
                     "Down", "Down", "Enter", "wait 30",
                     "Left", "Left", "Down", "Right", "Down", "Right", "Right", "Down", "Right",
                     "Down", "Enter", "Down", "Enter", "wait 60"));
@@ -34,7 +34,7 @@ namespace BelbeTro.Tests
                 // A new start: the margins begin at their first values again.
                 CollectionManager.safeX = 40;
                 CollectionManager.safeY = 30;
-                string second = GameDriver.Run(GameDriver.ToMainMenu);
+                string second = GameDriver.Play(GameDriver.ToMainMenu);
 
                 GameOptions options = ScreenManager.colMan.options;
                 Assert.Equal(0.8f, options.MusicVolume, 3);
@@ -55,7 +55,7 @@ namespace BelbeTro.Tests
         [Fact]
         public void HowToPlayStopsAtTheFirstPageAndLeavesPastTheLast()
         {
-            string output = GameDriver.Run(GameDriver.ToMainMenu.Then(
+            string output = GameDriver.Play(GameDriver.ToMainMenu.Then(
                 "Down", "Enter", "wait 90", "Left", "wait 10",
                 "Right", "Right", "Enter", "Right", "Right", "Right", "Right", "wait 10", "Right", "wait 60"));
 
@@ -68,7 +68,7 @@ namespace BelbeTro.Tests
         [Fact]
         public void CreditsIgnoreAPressInTheFirstSecondAndLeaveOnALaterOne()
         {
-            string output = GameDriver.Run(GameDriver.ToMainMenu.Then(
+            string output = GameDriver.Play(GameDriver.ToMainMenu.Then(
                 "Down", "Down", "Down", "Enter", "wait 20", "Enter", "wait 60", "Enter", "wait 60"));
 
             Assert.Contains("Tafel Lager", output);
@@ -79,7 +79,7 @@ namespace BelbeTro.Tests
         [Fact]
         public void PurchaseInTheTrialAsksToSignInAndReturnsToAWorkingMenu()
         {
-            string output = GameDriver.Run(GameDriver.ToMainMenu.Then(
+            string output = GameDriver.Play(GameDriver.ToMainMenu.Then(
                 "Down", "Down", "Down", "Down", "Enter", "wait 30", "Enter", "wait 30",
                 "Up", "Up", "Up", "Enter", "wait 90"));
 

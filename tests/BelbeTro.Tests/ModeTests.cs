@@ -41,62 +41,10 @@ namespace BelbeTro.Tests
             Assert.All(colMan.players.InPartyPlayers, p => Assert.Equal(Math.Max(0, 3 - p.stats.LastRacePosition), p.PartyPoints.Last().Points));
         }
 
-        /// <summary>Plays input lines and, between them, checks (actions) on the running game.</summary>
-        static string Play(params object[] steps)
-        {
-            Assert.NotNull(GameDriver.SaveFolder); // its static constructor points saves at the test folder
-            StringWriter output = new StringWriter();
-            TextReader oldIn = Console.In;
-            TextWriter oldOut = Console.Out;
-            Console.SetIn(new Script(steps));
-            Console.SetOut(output);
-            try
-            {
-                using (Game1 game = new Game1())
-                {
-                    game.Run();
-                }
-            }
-            finally
-            {
-                Console.SetIn(oldIn);
-                Console.SetOut(oldOut);
-            }
-            return output.ToString();
-        }
-
-        static object[] Steps(string[] lines, params object[] more)
-        {
-            return lines.Cast<object>().Concat(more).ToArray();
-        }
-
-        class Script : TextReader
-        {
-            readonly Queue<object> steps;
-
-            public Script(IEnumerable<object> steps)
-            {
-                this.steps = new Queue<object>(steps.SelectMany(s => s is string[] ? ((string[])s).Cast<object>() : new[] { s }));
-            }
-
-            public override string ReadLine()
-            {
-                while (steps.Count > 0)
-                {
-                    object step = steps.Dequeue();
-                    Action check = step as Action;
-                    if (check == null)
-                        return (string)step;
-                    check();
-                }
-                return null;
-            }
-        }
-
         [Fact]
         public void SeatsJoinChooseLeaveAndTheRestRaceAsCpu()
         {
-            string output = Play(Steps(GameDriver.ToMainMenu.Then(
+            string output = GameDriver.Play(GameDriver.ToMainMenu.Then(
                 "Enter", "wait 60", "pad1.A pad2.A pad3.A", "wait 30",
                 "pad1.LeftThumbstickRight 5", "wait 5", "pad3.B", "wait 5",
                 "pad1.A pad2.A", "wait 30", "pad2.LeftThumbstickRight 5", "wait 5", "pad1.A pad2.A", "wait 30"),
@@ -106,7 +54,7 @@ namespace BelbeTro.Tests
                     Assert.Equal(new[] { 3, 1, 1 }, new[] { Human(0).headIndex, Human(1).headIndex, Human(1).carIndex });
                     Assert.Equal(2, colMan.viewPorts.Length);
                 }),
-                "Enter", "wait 30", "Enter", "wait 400"));
+                "Enter", "wait 30", "Enter", "wait 400");
 
             Assert.Contains("Select Character", output);
             Assert.Contains("Select Car", output);
@@ -126,7 +74,7 @@ namespace BelbeTro.Tests
             if (File.Exists(save))
                 File.Delete(save);
 
-            string output = Play(Steps(OnePlayer.Then("Enter", "wait 30", "Up", "wait 5", "Enter", "wait 400"),
+            string output = GameDriver.Play(OnePlayer.Then("Enter", "wait 30", "Up", "wait 5", "Enter", "wait 400"),
                 (Action)(() => Assert.Equal("0", colMan.options.CurrentLevel)),
                 DriveRace, "Enter", "wait 400", DriveRace,
                 (Action)(() =>
@@ -137,7 +85,7 @@ namespace BelbeTro.Tests
                 }),
                 "Enter", "wait 400", DriveRace, "Enter", "wait 400", DriveRace, "Enter", "wait 400",
                 (Action)(() => Assert.Equal("4", colMan.options.CurrentLevel)),
-                DriveRace, "Enter", "wait 60"));
+                DriveRace, "Enter", "wait 60");
 
             Assert.Contains("Comp Complete", output);
             Assert.Contains("Party Results", output);
@@ -152,7 +100,7 @@ namespace BelbeTro.Tests
         public void TheMongrelCupStaysLockedInTheTrialAndOpensInAPaidGame()
         {
             string[] pickMongrel = OnePlayer.Then("Down", "wait 5", "Enter", "wait 30", "Enter", "wait 400");
-            string output = Play(pickMongrel);
+            string output = GameDriver.Play(pickMongrel);
 
             Assert.Contains("[Content/Img/TrialLock]", GameDriver.LastFrame(output));
             Assert.Contains("The Mongrel Cup", GameDriver.LastFrame(output));
@@ -161,7 +109,7 @@ namespace BelbeTro.Tests
             trial.SetValue(null, false);
             try
             {
-                output = Play(pickMongrel);
+                output = GameDriver.Play(pickMongrel);
             }
             finally
             {
@@ -175,9 +123,9 @@ namespace BelbeTro.Tests
         [Fact]
         public void ASingleRaceOnAChosenTrackEndsAtTheMainMenu()
         {
-            string output = Play(Steps(OnePlayer.Then("Down", "wait 5", "Down", "wait 5", "Enter", "wait 30", "Enter", "wait 30", "Down", "wait 5", "Enter", "wait 400"),
+            string output = GameDriver.Play(OnePlayer.Then("Down", "wait 5", "Down", "wait 5", "Enter", "wait 30", "Enter", "wait 30", "Down", "wait 5", "Enter", "wait 400"),
                 (Action)(() => Assert.Equal(new[] { "1", "Single" }, new[] { colMan.options.CurrentLevel, colMan.options.Series.ToString() })),
-                "Pause", "wait 300", "Enter", "wait 60", "Enter", "wait 60"));
+                "Pause", "wait 300", "Enter", "wait 60", "Enter", "wait 60");
 
             Assert.Contains("Boggy Marsh", output);
             Assert.Contains("Main Menu", GameDriver.LastFrame(output));
@@ -187,7 +135,7 @@ namespace BelbeTro.Tests
         public void TheShopSellsWhatTheCoinsPayForAndRefundsOnAChange()
         {
             // Items: Shop; Decaffeinated Series at 500cc. The human starts with 2 coins and a Rocket (2).
-            string output = Play(Steps(OnePlayer.Then("Down", "wait 5", "Down", "wait 5", "Down", "wait 5", "Enter", "wait 5",
+            string output = GameDriver.Play(OnePlayer.Then("Down", "wait 5", "Down", "wait 5", "Down", "wait 5", "Enter", "wait 5",
                 "Up", "wait 5", "Up", "wait 5", "Up", "wait 5", "Enter", "wait 30", "Enter", "wait 200"),
                 (Action)(() => Assert.True(Human(0).inShop)),
                 "pad1.LeftThumbstickUp", "wait 5",
@@ -196,7 +144,7 @@ namespace BelbeTro.Tests
                 (Action)(() => Assert.Equal(0, Human(0).galdalorMeter)),
                 "pad1.LeftThumbstickUp", "wait 5", "pad1.LeftThumbstickUp", "wait 5",
                 (Action)(() => Assert.Equal(new[] { 1, 3 }, new[] { Human(0).galdalorMeter, Human(0).items[1].subType })),
-                "pad1.A", "wait 300"));
+                "pad1.A", "wait 300");
 
             Assert.Contains("Items:       Shop", output);
             Assert.Contains("[Content/img/ShopTitle]", output);
@@ -209,9 +157,9 @@ namespace BelbeTro.Tests
         [Fact]
         public void PauseResumesAndQuitsToTheMainMenuAfterTheConfirmBox()
         {
-            string output = Play(Steps(OnePlayer.Then("Enter", "wait 30", "Enter", "wait 400", "Escape", "wait 30"),
+            string output = GameDriver.Play(OnePlayer.Then("Enter", "wait 30", "Enter", "wait 400", "Escape", "wait 30"),
                 (Action)(() => Assert.Equal(GameState.Race, colMan.options.State)),
-                "Enter", "wait 30", "pad1.Start", "wait 30", "Up", "wait 5", "Enter", "wait 30", "Enter", "wait 200"));
+                "Enter", "wait 30", "pad1.Start", "wait 30", "Up", "wait 5", "Enter", "wait 30", "Enter", "wait 200");
 
             Assert.Contains("Resume Game", output);
             Assert.Contains("Are you sure you want to quit this race?", output);
@@ -222,7 +170,7 @@ namespace BelbeTro.Tests
         public void APartyOfTwoPlaysARaceRoundThenABattleRoundAndControlPassesOn()
         {
             int[] before = null;
-            string output = Play(Steps(PartyOfTwo.Then("Enter", "wait 30", "Enter", "wait 30", "Enter", "wait 400"),
+            string output = GameDriver.Play(PartyOfTwo.Then("Enter", "wait 30", "Enter", "wait 30", "Enter", "wait 400"),
                 (Action)(() => Assert.Equal(Human(0), colMan.options.PlayerWithControl)),
                 EndRace,
                 (Action)(() =>
@@ -236,7 +184,7 @@ namespace BelbeTro.Tests
                     Assert.Equal(GameType.Battle, colMan.options.GameType);
                     before = new[] { Human(0).PartyPoints.Total, Human(1).PartyPoints.Total };
                 }),
-                "pad1.RightTrigger 600", "wait 300"));
+                "pad1.RightTrigger 600", "wait 300");
 
             Assert.Contains("Party Results", output);
             Assert.Equal("B0", colMan.options.CurrentLevel);
@@ -248,7 +196,7 @@ namespace BelbeTro.Tests
         [Fact]
         public void ADragRoundRunsOnD0AndRevvingInTheCountdownGivesALaunchBoost()
         {
-            string output = Play(Steps(PartyOfTwo.Then("Enter", "wait 30", "Down", "wait 5", "Down", "wait 5", "Enter", "wait 150", "wait 60", "pad1.RightTrigger 80"),
+            string output = GameDriver.Play(PartyOfTwo.Then("Enter", "wait 30", "Down", "wait 5", "Down", "wait 5", "Enter", "wait 150", "wait 60", "pad1.RightTrigger 80"),
                 (Action)(() =>
                 {
                     Assert.Equal(GameState.PreRace, colMan.options.State);
@@ -260,7 +208,7 @@ namespace BelbeTro.Tests
                     Assert.Equal(GameState.Race, colMan.options.State);
                     Assert.True(Human(0).movement.boostCharge > 1f);
                 }),
-                "pad1.RightTrigger pad1.LeftThumbstickLeft pad2.RightTrigger pad2.LeftThumbstickLeft 500", "wait 300"));
+                "pad1.RightTrigger pad1.LeftThumbstickLeft pad2.RightTrigger pad2.LeftThumbstickLeft 500", "wait 300");
 
             Assert.Equal("D0", colMan.options.CurrentLevel);
             Assert.All(colMan.players.InPartyHumanPlayers, p => Assert.Equal(GameState.PostRace, p.state));
@@ -272,7 +220,7 @@ namespace BelbeTro.Tests
         {
             string[] dragRound = { "Enter", "wait 30", "Down", "wait 5", "Down", "wait 5", "Enter", "wait 150",
                 "pad1.RightTrigger pad1.LeftThumbstickLeft 420", "Pause", "wait 300", "Enter", "wait 60", "Enter", "wait 60", "Enter", "wait 60" };
-            string output = Play(Steps(PartyOfTwo, dragRound, dragRound, dragRound, dragRound,
+            string output = GameDriver.Play(PartyOfTwo, dragRound, dragRound, dragRound, dragRound,
                 (Action)(() =>
                 {
                     Assert.Equal(5, colMan.options.PartyRoundCount);
@@ -280,7 +228,7 @@ namespace BelbeTro.Tests
                 }),
                 "Enter", "wait 90", dragRound.Take(2).ToArray(),
                 (Action)(() => Assert.True(colMan.options.WinnerTakesItAll)),
-                dragRound.Skip(2).Take(dragRound.Length - 4).ToArray()));
+                dragRound.Skip(2).Take(dragRound.Length - 4).ToArray());
 
             Assert.Contains("[Content/Img/WTA0]", output);
             Assert.Contains("Party Complete", output);
@@ -291,7 +239,7 @@ namespace BelbeTro.Tests
         [Fact]
         public void ControlPassesToTheNextHumanAndAWinnerTakesItAllNeedsALeadOfMoreThanTwo()
         {
-            Play(PartyOfTwo);
+            GameDriver.Play(PartyOfTwo);
             Assembly game = typeof(ScreenManager).Assembly;
             MethodInfo passOn = game.GetType("GameStateManagement.RaceCompleteScreen").GetMethod("PassOnPlayerControl", BindingFlags.NonPublic | BindingFlags.Static);
             Type partyScreenType = game.GetType("GameStateManagement.PartyScreen");
@@ -313,7 +261,7 @@ namespace BelbeTro.Tests
         [Fact]
         public void ABattleEndsThreeSecondsAfterOnlyOneKartIsLeftStanding()
         {
-            Play(PartyOfTwo);
+            GameDriver.Play(PartyOfTwo);
             colMan.options.GameType = GameType.Battle;
             colMan.players.InGamePlayers = colMan.players.InPartyHumanPlayers;
             colMan.levelFinishTickCount = 0f;

@@ -33,7 +33,7 @@ namespace BelbeTro.Tests
         /// <summary>Plays the game to its main menu, then empties its physics world and collision grid.</summary>
         static CollectionManager GameAtMainMenu()
         {
-            GameDriver.Run(GameDriver.ToMainMenu);
+            GameDriver.Play(GameDriver.ToMainMenu);
             CollectionManager colMan = ScreenManager.colMan;
             colMan.physics.Clear();
             colMan.collisions.Reset(true);

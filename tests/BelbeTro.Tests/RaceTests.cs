@@ -27,60 +27,10 @@ namespace BelbeTro.Tests
             return lines.ToArray();
         }
 
-        static ScreenManager screens;
 
         static object[] Repeat(int times, params object[] lines)
         {
             return Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
-        }
-
-        /// <summary>Plays input lines; an Action among them runs between the lines, on the game's state.</summary>
-        static string Play(params object[][] parts)
-        {
-            object[] script = parts.SelectMany(p => p).ToArray();
-            int next = 0;
-            ScriptReader input = new ScriptReader(() =>
-            {
-                while (next < script.Length && script[next] is Action)
-                {
-                    ((Action)script[next++])();
-                }
-                return next < script.Length ? (string)script[next++] : null;
-            });
-            StringWriter output = new StringWriter();
-            TextReader oldIn = Console.In;
-            TextWriter oldOut = Console.Out;
-            Console.SetIn(input);
-            Console.SetOut(output);
-            try
-            {
-                using (Game1 game = new Game1())
-                {
-                    screens = game.Components.OfType<ScreenManager>().First();
-                    game.Run();
-                }
-            }
-            finally
-            {
-                Console.SetIn(oldIn);
-                Console.SetOut(oldOut);
-            }
-            return output.ToString();
-        }
-
-        class ScriptReader : TextReader
-        {
-            readonly Func<string> next;
-
-            public ScriptReader(Func<string> next)
-            {
-                this.next = next;
-            }
-
-            public override string ReadLine()
-            {
-                return next();
-            }
         }
 
         static PlayerObject[] Players
@@ -119,11 +69,11 @@ namespace BelbeTro.Tests
             int[] awardVelocities = null;
             PlayerObject[] onPodium = null;
 
-            string output = Play(ToRace(0), Repeat(20, FullLock + " 60", noteFinishers),
+            string output = GameDriver.Play(ToRace(0), Repeat(20, FullLock + " 60", noteFinishers),
                 new object[] { "wait 300", (Action)(() => results = Players.OrderBy(p => p.stats.LastRacePosition).ToArray()),
                     "pad1.A", "wait 120", (Action)(() =>
                     {
-                        object podium = screens.GetScreens().First(s => s.GetType().Name == "RaceCompleteScreen");
+                        object podium = GameDriver.Game.Components.OfType<ScreenManager>().First().GetScreens().First(s => s.GetType().Name == "RaceCompleteScreen");
                         awardVelocities = (int[])Field(Field(podium, "Awards"), "Vel");
                         onPodium = ScreenManager.colMan.galdalors.Select(g => g.player).ToArray();
                     }),
@@ -174,7 +124,7 @@ namespace BelbeTro.Tests
             List<float> radii = new List<float>();
             Action measure = () => radii.AddRange(Cpus.Select(p => Vector2.Distance(new Vector2(p.position.X, p.position.Y), new Vector2(100f, 100f))));
 
-            Play(ToRace(0), Repeat(2, FullLock + " 60"), Repeat(10, FullLock + " 60", measure));
+            GameDriver.Play(ToRace(0), Repeat(2, FullLock + " 60"), Repeat(10, FullLock + " 60", measure));
 
             Assert.InRange(radii.Min(), 16f, 24f);
             Assert.InRange(radii.Max(), 24f, 33f);
@@ -188,7 +138,7 @@ namespace BelbeTro.Tests
             float angle = 0f;
             int markersBack = -1, lapsBack = -1;
 
-            Play(ToRace(0), new object[] { "pad1.LeftTrigger 120", (Action)(() =>
+            GameDriver.Play(ToRace(0), new object[] { "pad1.LeftTrigger 120", (Action)(() =>
                 {
                     angle = AngleFromCentre(Human);
                     markersBack = Human.lapMarkerCount;
@@ -209,7 +159,7 @@ namespace BelbeTro.Tests
             float heading = 0f;
             int penalties = -1;
 
-            Play(ToRace(0), new object[] { "pad1.RightTrigger 300", (Action)(() =>
+            GameDriver.Play(ToRace(0), new object[] { "pad1.RightTrigger 300", (Action)(() =>
                 {
                     respot = Human.position;
                     heading = Human.rotZ;
@@ -265,7 +215,7 @@ namespace BelbeTro.Tests
                 lines.Add(FullLock + " 30");
             }
 
-            Play(ToRace(0), lines.ToArray());
+            GameDriver.Play(ToRace(0), lines.ToArray());
 
             Assert.Equal(" boost oil0 hits0", effects[PlayerItemType.Boost]);
             Assert.Equal(" oil1 hits0", effects[PlayerItemType.Oil]);
@@ -290,7 +240,7 @@ namespace BelbeTro.Tests
                 boost = Math.Max(boost, Human.movement.boostCharge);
             };
 
-            string output = Play(ToRace(1), new object[]
+            string output = GameDriver.Play(ToRace(1), new object[]
                 {
                     (Action)(() => { Human.movement.carDet.DoDamage(); damageBefore = Human.movement.carDet.hitCount; }),
                     FullLock + " 60", FullLock + " 40", FullLock + " 55", (Action)(() =>

@@ -24,59 +24,6 @@ namespace BelbeTro.Tests
 
         static readonly string[] ThreeLaps = { "pad1.RightTrigger pad1.LeftThumbstickLeft 1100", "wait 300" };
 
-        /// <summary>
-        /// Plays the steps: a string is an input line, an action runs between frames on the
-        /// game's thread.
-        /// </summary>
-        static void Play(params object[] steps)
-        {
-            Assert.NotNull(GameDriver.SaveFolder);
-            TextReader oldIn = Console.In;
-            TextWriter oldOut = Console.Out;
-            Console.SetIn(new StepReader(steps));
-            Console.SetOut(new StringWriter());
-            try
-            {
-                using (Game1 game = new Game1())
-                {
-                    game.Run();
-                }
-            }
-            finally
-            {
-                Console.SetIn(oldIn);
-                Console.SetOut(oldOut);
-            }
-        }
-
-        static object[] Steps(string[] lines, params object[] more)
-        {
-            return lines.Cast<object>().Concat(more).ToArray();
-        }
-
-        class StepReader : TextReader
-        {
-            readonly Queue<object> steps;
-
-            public StepReader(object[] steps)
-            {
-                this.steps = new Queue<object>(steps);
-            }
-
-            public override string ReadLine()
-            {
-                while (steps.Count > 0)
-                {
-                    object step = steps.Dequeue();
-                    Action action = step as Action;
-                    if (action == null)
-                        return (string)step;
-                    action();
-                }
-                return null;
-            }
-        }
-
         static PlayerObject Human
         {
             get { return ScreenManager.colMan.players.InGamePlayers.Single(p => p.controlType.IsHuman); }
@@ -86,7 +33,7 @@ namespace BelbeTro.Tests
         public void TheWinnerOfASeriesRaceLeadsTheCompetitionAndHoldsGold()
         {
             bool checkedResults = false;
-            Play(Steps(ToSeriesRace.Then(ThreeLaps).Then(
+            GameDriver.Play(ToSeriesRace.Then(ThreeLaps).Then(
                 "Enter", "wait 30", "Enter", "wait 30", "Enter", "wait 90", "Enter", "wait 30", "Enter", "wait 30"),
                 (Action)(() =>
                 {
@@ -105,7 +52,7 @@ namespace BelbeTro.Tests
                     Assert.Equal(new[] { Award.Gold, Award.Silver, Award.Bronze, Award.None },
                         byStanding.Select(p => p.stats.CurrentAward));
                     checkedResults = true;
-                })));
+                }));
             Assert.True(checkedResults);
         }
 
@@ -113,7 +60,7 @@ namespace BelbeTro.Tests
         public void FinishingARaceRanksByLapPositionAndPaysPointsAwardsAndCoins()
         {
             bool checkedResults = false;
-            Play(Steps(ToSeriesRace.Then("wait 10"), (Action)(() =>
+            GameDriver.Play(ToSeriesRace.Then("wait 10"), (Action)(() =>
             {
                 // Racers 0-3 make the party (the human and three CPUs); 4-7 race outside it.
                 PlayerObject[] racers = ScreenManager.colMan.players.InGamePlayers.OrderBy(p => p.pNumber).ToArray();
@@ -155,7 +102,7 @@ namespace BelbeTro.Tests
                     Assert.Equal(metersBefore[i] + racers[i].stats.awardTotal, racers[i].galdalorMeter);
                 }
                 checkedResults = true;
-            })));
+            }));
             Assert.True(checkedResults);
         }
 
@@ -163,7 +110,7 @@ namespace BelbeTro.Tests
         public void EveryKartsWheelsStandAtItsOffsetsTurnedByItsHeading()
         {
             bool checkedWheels = false;
-            Play(Steps(ToSeriesRace.Then("pad1.RightTrigger pad1.LeftThumbstickLeft 100"), (Action)(() =>
+            GameDriver.Play(ToSeriesRace.Then("pad1.RightTrigger pad1.LeftThumbstickLeft 100"), (Action)(() =>
             {
                 CollectionManager colMan = ScreenManager.colMan;
                 Assert.False(Human.IsPodded);
@@ -189,7 +136,7 @@ namespace BelbeTro.Tests
                     AssertNear(onKart(car.baseBackR), p.wheels.BackROldPos);
                 }
                 checkedWheels = true;
-            })));
+            }));
             Assert.True(checkedWheels);
         }
 
@@ -211,12 +158,12 @@ namespace BelbeTro.Tests
             try
             {
                 File.WriteAllBytes(map, Convert.FromBase64String(HalfFrictionPng));
-                Play(Steps(ToModeMenu.Then("Down", "wait 10", "Down", "wait 10", "pad1.A", "wait 30", "pad1.A", "wait 30",
+                GameDriver.Play(ToModeMenu.Then("Down", "wait 10", "Down", "wait 10", "pad1.A", "wait 30", "pad1.A", "wait 30",
                     "Down", "wait 10", "Down", "wait 10", "Down", "wait 10", "pad1.A", "wait 360"), (Action)(() =>
                 {
                     level = ScreenManager.colMan.options.CurrentLevel;
                     friction = ScreenManager.colMan.backGround.GetFriction(new Vector2(124, 100));
-                })));
+                }));
             }
             finally
             {

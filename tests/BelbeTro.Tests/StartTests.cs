@@ -9,7 +9,7 @@ namespace BelbeTro.Tests
         public void StartsThroughTheIntroToTheMainMenuAndQuitsFromIt()
         {
             string unread;
-            string output = GameDriver.Run(out unread, GameDriver.ToMainMenu.Then(
+            string output = GameDriver.Play(out unread, GameDriver.ToMainMenu.Then(
                 "Down", "wait 10", "Up", "wait 10", "Up", "wait 10", "Enter", "wait 30", "Enter", "wait 30", "Down"));
 
             Assert.Contains("Play BelbeTro", output);
@@ -23,7 +23,7 @@ namespace BelbeTro.Tests
         public void CancellingTheQuitBoxLeavesTheMenuWorking()
         {
             string unread;
-            string output = GameDriver.Run(out unread, GameDriver.ToMainMenu.Then(
+            string output = GameDriver.Play(out unread, GameDriver.ToMainMenu.Then(
                 "Escape", "wait 30", "Escape", "wait 30", "Enter", "wait 60"));
 
             Assert.Contains("Quit to the dashboard?", output);
