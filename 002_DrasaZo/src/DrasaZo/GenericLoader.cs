@@ -7,7 +7,7 @@ namespace DrasaZo
 
             try
             {
-                string path = System.IO.Path.Combine(Microsoft.Xna.Framework.Storage.StorageContainer.TitleLocation, "Content/Maps/" + level + "." + extension);
+                string path = System.IO.Path.Combine(Microsoft.Xna.Framework.Storage.StorageContainer.TitleLocation, "Content/maps/" + level + "." + extension);
                 System.IO.BinaryReader fs = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read));
                 Position<T>[] pos = new Position<T>[fs.BaseStream.Length / (3 * 4 + 4)];
                 int current = 0;
@@ -30,7 +30,7 @@ namespace DrasaZo
         }
         public static void SaveLevel<T>(string level, Position<T>[] positions, int count, string extension)
         {
-            System.IO.BinaryWriter fs = new System.IO.BinaryWriter(System.IO.File.Open("Content/Maps/" + level + "." + extension, System.IO.FileMode.Create));
+            System.IO.BinaryWriter fs = new System.IO.BinaryWriter(System.IO.File.Open("Content/maps/" + level + "." + extension, System.IO.FileMode.Create));
             for (int i = 0; i < count; i++)
             {
                 fs.Write(positions[i].x);
