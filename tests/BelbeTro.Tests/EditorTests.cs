@@ -24,45 +24,15 @@ namespace BelbeTro.Tests
         /// </summary>
         static string[] Play(params string[] lines)
         {
-            Watch watch = new Watch(lines);
-            TextReader oldIn = Console.In;
-            TextWriter oldOut = Console.Out;
-            Console.SetIn(watch);
-            Console.SetOut(watch.output);
-            try
+            List<string> after = new List<string>();
+            List<object> steps = new List<object>();
+            foreach (string line in lines)
             {
-                using (Game1 game = new Game1())
-                {
-                    game.Run();
-                }
+                steps.Add(line);
+                steps.Add((Action)(() => after.Add(GameDriver.LastFrame(GameDriver.Output.ToString()) + "floors=" + ScreenManager.colMan.floors.count)));
             }
-            finally
-            {
-                Console.SetIn(oldIn);
-                Console.SetOut(oldOut);
-            }
-            return watch.after.ToArray();
-        }
-
-        class Watch : TextReader
-        {
-            public readonly StringWriter output = new StringWriter();
-            public readonly List<string> after = new List<string>();
-            readonly string[] lines;
-            int read;
-
-            public Watch(string[] lines)
-            {
-                this.lines = lines;
-            }
-
-            public override string ReadLine()
-            {
-                if (read > 0)
-                    after.Add(GameDriver.LastFrame(output.ToString()) + "floors=" + ScreenManager.colMan.floors.count);
-                read++;
-                return read <= lines.Length ? lines[read - 1] : null;
-            }
+            GameDriver.Play(steps.ToArray());
+            return after.ToArray();
         }
 
         [Fact]
@@ -108,7 +78,7 @@ namespace BelbeTro.Tests
         [Fact]
         public void FloorsSavedByTheEditorLoadBackAsTheSameLayout()
         {
-            GameDriver.Run(ToRace.Then("F1", "wait 10"));
+            GameDriver.Play(ToRace.Then("F1", "wait 10"));
             CollectionManager colMan = ScreenManager.colMan;
             List<string> before = FloorsOf(colMan);
             string copy = Path.Combine(Maps, "EditorCopy.lvl");
@@ -160,7 +130,7 @@ namespace BelbeTro.Tests
                     string screen = after[ToRace.Length + 1 + 2 * i];
                     Assert.Contains("\n" + expected[i] + "\n", screen);
                     Assert.Contains("[Content/BackGrounds/" + expected[i] + "Sky]", screen);
-                    Assert.EndsWith("floors=16", screen);
+                    Assert.EndsWith("floors=" + new FileInfo(Path.Combine(Maps, expected[i] + ".lvl")).Length / 25, screen);
                 }
             }
             finally

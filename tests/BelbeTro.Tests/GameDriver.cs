@@ -16,8 +16,9 @@ namespace BelbeTro.Tests
 
         public static readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "BelbeTro.Tests." + Environment.ProcessId);
 
-        /// <summary>The game being played.</summary>
+        /// <summary>The game being played, and what it has printed so far.</summary>
         public static Game1 Game;
+        public static StringWriter Output;
 
         static GameDriver()
         {
@@ -32,7 +33,7 @@ namespace BelbeTro.Tests
         public static string Play(out string unread, params object[] steps)
         {
             StepReader input = new StepReader(steps);
-            StringWriter output = new StringWriter();
+            StringWriter output = Output = new StringWriter();
             TextReader oldIn = Console.In;
             TextWriter oldOut = Console.Out;
             Console.SetIn(input);
