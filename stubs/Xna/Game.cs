@@ -1,5 +1,5 @@
 // Stands in for XNA 3.1 on this machine: the game loop, components, services and game time.
-// Run turns one input line from standard input into frames (see InputScript) and prints the screen after each line (see FrameLog).
+// Run turns one input line from standard input into frames (see InputScript) and prints the screen after each line, and while a line's keys are still held (see FrameLog).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -57,6 +57,8 @@ namespace Microsoft.Xna.Framework
                 {
                     line.Apply(i < line.Held);
                     Tick();
+                    if (i == line.Held - 1)
+                        FrameLog.Print(frameCount);
                 }
                 FrameLog.Print(frameCount);
             }

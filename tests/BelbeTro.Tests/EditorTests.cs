@@ -76,6 +76,19 @@ namespace BelbeTro.Tests
         }
 
         [Fact]
+        public void InEditModeLeftShiftShowsTheFloorPaletteOnlyWhileHeld()
+        {
+            int before = 0;
+            string output = GameDriver.Play(ToRace.Then("F1", "wait 10"),
+                (Action)(() => before = GameDriver.Output.ToString().Length), "LeftShift 20");
+            string[] frames = output.Substring(before).Split("== frame ", StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.Equal(2, frames.Length);
+            Assert.Contains("[Content/Floor/Select]", frames[0]);
+            Assert.DoesNotContain("[Content/Floor/Select]", frames[1]);
+        }
+
+        [Fact]
         public void FloorsSavedByTheEditorLoadBackAsTheSameLayout()
         {
             GameDriver.Play(ToRace.Then("F1", "wait 10"));
