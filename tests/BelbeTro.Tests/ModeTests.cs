@@ -167,7 +167,7 @@ namespace BelbeTro.Tests
         }
 
         [Fact]
-        public void APartyOfTwoPlaysARaceRoundThenABattleRoundAndControlPassesOn()
+        public void APartyOfTwoPlaysARaceRoundThenABattleRoundWithItemBoxesAndControlPassesOn()
         {
             int[] before = null;
             string output = GameDriver.Play(PartyOfTwo.Then("Enter", "wait 30", "Enter", "wait 30", "Enter", "wait 400"),
@@ -184,6 +184,11 @@ namespace BelbeTro.Tests
                     Assert.Equal(GameType.Battle, colMan.options.GameType);
                     before = new[] { Human(0).PartyPoints.Total, Human(1).PartyPoints.Total };
                 }),
+                // Items: Pick-up. Round the arena's circle pad 1 drives over an item box and gets a battle weapon, then fires it.
+                "pad1.RightTrigger pad1.LeftThumbstickLeft 120",
+                (Action)(() => Assert.InRange(Human(0).items[Human(0).currentWeapon].subType, 3, 8)),
+                "pad1.Y",
+                (Action)(() => Assert.All(Human(0).items, i => Assert.Equal(0, i.subType))),
                 "pad1.RightTrigger 600", "wait 300");
 
             Assert.Contains("Party Results", output);
