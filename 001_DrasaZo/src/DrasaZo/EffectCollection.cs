@@ -60,9 +60,8 @@ namespace DrasaZo
                                 // Size is 0.75 to 1.0 and subType 0 to 3.
                                 objects[count] = new SmokeEffect(0.75f + (float)rand.NextDouble() / 4f, (int)((float)rand.NextDouble() * 4f));
                                 float accel = vel + vel / 2f * (float)rand.NextDouble();
-                                // Truncating NextDouble × 360 always gives a valid index from 0 to
-                                // 359.
-                                int iR = (int)((float)rand.NextDouble() * 360f);
+                                // Next(360) always gives a valid index from 0 to 359.
+                                int iR = rand.Next(360);
                                 objects[count].accX = circle[0, iR] * accel;
                                 objects[count].accY = circle[1, iR] * accel;
                                 // Starting spin falls in -50 to 50, and the particle's own Update
@@ -95,7 +94,7 @@ namespace DrasaZo
                             }
                             else
                             {
-                                count = maxObjects - 1;
+                                count = maxObjects;
                             }
                         }
                         break;
@@ -115,7 +114,7 @@ namespace DrasaZo
                             }
                             else
                             {
-                                count = maxObjects - 1;
+                                count = maxObjects;
                             }
                         }
                         break;
@@ -148,7 +147,7 @@ namespace DrasaZo
                             }
                             else
                             {
-                                count = maxObjects - 1;
+                                count = maxObjects;
                             }
                         }
                         break;

@@ -22,7 +22,7 @@ namespace DrasaZo
             try
             {
 
-                BinaryReader br = new BinaryReader(File.Open("Content\\maps\\" + level + "." + extension, FileMode.Open));
+                using BinaryReader br = new BinaryReader(File.Open("Content\\maps\\" + level + "." + extension, FileMode.Open));
 
                 //dynamic variables for reading in the file
                 int arrayCount = (int)(br.BaseStream.Length / 25);
@@ -59,9 +59,9 @@ namespace DrasaZo
         {
             string extension = "lvl";
 
-            // Creates or overwrites the file under maps relative to the working directory; count,
-            // not positions.Length, limits how many records go out.
-            BinaryWriter bw = new BinaryWriter(File.Open("maps\\" + level + "." + extension, FileMode.Create));
+            // Creates or overwrites the file under Content\maps relative to the working directory,
+            // where LoadLevel reads; count, not positions.Length, limits how many records go out.
+            BinaryWriter bw = new BinaryWriter(File.Open("Content\\maps\\" + level + "." + extension, FileMode.Create));
 
             //write out each positions individually
             for (int i = 0; i < count; i++)

@@ -21,7 +21,7 @@ namespace DrasaZo
                 String saveDevice = StorageContainer.TitleLocation;
 
                 string path = Path.Combine(saveDevice, "Content\\Maps\\" + level + "." + extension);
-                BinaryReader br = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read));
+                using BinaryReader br = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read));
 
                 // The record count is the file length divided by 12, so a 36-byte file yields
                 // three positions.
@@ -50,7 +50,7 @@ namespace DrasaZo
 
         public static void SaveLevel<T>(int level, Position<T>[] positions, int count, string extension)
         {
-            BinaryWriter bw = new BinaryWriter(File.Open("maps\\" + level + "." + extension, FileMode.Create));
+            BinaryWriter bw = new BinaryWriter(File.Open("Content\\Maps\\" + level + "." + extension, FileMode.Create));
 
             for (int i = 0; i < count; i++)
             {

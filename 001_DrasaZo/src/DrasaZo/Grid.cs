@@ -116,7 +116,7 @@ namespace DrasaZo
 			wvp = w * viewProj;
 			uiEffect.Parameters["WorldViewProj"].SetValue(wvp);
 			
-			uiEffect.CurrentTechnique = effect.Techniques["textured"];
+			uiEffect.CurrentTechnique = uiEffect.Techniques["textured"];
 			uiEffect.Begin();
 			foreach (EffectPass pass in uiEffect.CurrentTechnique.Passes)
 			{
@@ -377,6 +377,9 @@ namespace DrasaZo
 		
 		public void InitVertexBuffers()
 		{
+			if (decl != null) decl.Dispose();
+			if (vb != null) vb.Dispose();
+			if (pvb != null) pvb.Dispose();
 			decl = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
 			
 			vp = new VertexPositionNormalTexture[6, 5];

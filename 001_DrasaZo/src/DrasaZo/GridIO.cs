@@ -33,7 +33,7 @@ namespace DrasaZo
             try
             {
                 // Each cell is a 4-byte little-endian integer, so a 20 × 15 grid needs 1200 bytes.
-                BinaryReader br = new BinaryReader(File.Open("maps\\" + level + ".map", FileMode.Open));
+                using BinaryReader br = new BinaryReader(File.Open("maps\\" + level + ".map", FileMode.Open));
                 for (int y = 0; y < gY; y++)
                 {
                     for (int x = 0; x < gX; x++)
@@ -94,7 +94,7 @@ namespace DrasaZo
 
             try
             {
-                StreamReader sr = new StreamReader("PSVer.txt");
+                using StreamReader sr = new StreamReader("PSVer.txt");
                 // Only the first character is read, so "30" gives 3. An empty or non-digit file
                 // makes Convert throw and falls back to the device.
                 string psVerStr = ((char)sr.Read()).ToString();

@@ -75,9 +75,8 @@ namespace DrasaZo
                             if (count < maxObjects)
                             {
                                 int ascii = upperText[i];
-                                // This branch, like the Right one, tests only the lower bound, so
-                                // every code from 48 upward maps to a subType.
-                                if (ascii > 47)
+                                // As in the Centre branch, only codes 48 to 90 are drawn.
+                                if (ascii > 47 && ascii < 91)
                                 {
                                     objects[count] = new HighLightObject(0.5f, ascii - 48, color);
                                     base.New(x - width + i * 0.5f, y, z, false);
@@ -95,7 +94,7 @@ namespace DrasaZo
                             if (count < maxObjects)
                             {
                                 int ascii = upperText[i];
-                                if (ascii > 47)
+                                if (ascii > 47 && ascii < 91)
                                 {
                                     objects[count] = new HighLightObject(0.5f, ascii - 48, color);
                                     base.New(x + i * 0.5f, y, z, false);

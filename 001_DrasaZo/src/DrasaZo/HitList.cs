@@ -47,11 +47,11 @@ public void SetItem(BaseObject obj, int itemNumber)
     int fromY = Grid.WorldYToGrid(obj.y - obj.size);
     int toY = Grid.WorldYToGrid(obj.y + obj.size);
 
-    // The upper grid index is exclusive, so with fromX = 2 and toX = 4 only columns 2 and 3 are
+    // The upper grid index is inclusive, so with fromX = 2 and toX = 4 columns 2, 3 and 4 are
     // filled. Between clears, a cell can take at most maxObjects entries.
-    for (int x = fromX; x < toX; x++)
+    for (int x = fromX; x <= toX; x++)
     {
-        for (int y = fromY; y < toY; y++)
+        for (int y = fromY; y <= toY; y++)
         {
             hitList[x,y,hitList[x,y,maxObjects]] = itemNumber;
             hitList[x, y, maxObjects]+=1;
@@ -88,18 +88,18 @@ private int[] buildList(int fromX, int toX, int fromY, int toY)
     int count = 0;
     // The first pass sums the counts so that the result array is sized exactly. The second pass
     // copies the items.
-    for (int x = fromX; x < toX; x++)
+    for (int x = fromX; x <= toX; x++)
     {
-        for (int y = fromY; y < toY; y++)
+        for (int y = fromY; y <= toY; y++)
         {
             count += hitList[x, y, maxObjects];
         }
     }
     int[] result = new int[count];   
     count = 0;
-    for (int x = fromX; x < toX; x++)
+    for (int x = fromX; x <= toX; x++)
     {
-        for (int y = fromY; y < toY; y++)
+        for (int y = fromY; y <= toY; y++)
         {
             for (int item = 0; item < hitList[x, y, maxObjects]; item++)
             {

@@ -116,7 +116,7 @@ namespace DrasaZo
                 // Reset runs before the file is opened, so a missing file still leaves the
                 // collection reset.
                 Reset();
-                System.IO.BinaryReader br = new System.IO.BinaryReader(System.IO.File.Open("maps\\" + level + ".spw", System.IO.FileMode.Open));
+                using System.IO.BinaryReader br = new System.IO.BinaryReader(System.IO.File.Open("maps\\" + level + ".spw", System.IO.FileMode.Open));
                 // Reads whole records until the stream ends. A short trailing record throws
                 // EndOfStreamException, which the empty catch swallows, and the spawns already
                 // added are kept.

@@ -101,7 +101,7 @@ namespace DrasaZo
             if (!colMan.Grid.inEditMode)
             {
                 
-                for (int i = 0; i < enemyCount * colMan.players.maxObjects; i++)
+                for (int i = 0, spawns = enemyCount * colMan.players.maxObjects; i < spawns; i++)
                 {
                     enemyCount--;
                     spawnCount = 0;

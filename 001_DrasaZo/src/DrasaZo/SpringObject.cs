@@ -105,6 +105,7 @@ namespace DrasaZo
 
         public override void Reset()
         {
+            base.Reset();
             objects = new SpringObject[maxObjects];
 
             for (int i = 0; i < maxObjects; i++)
