@@ -236,7 +236,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum MultiSampleType { None = 0, TwoSamples = 2 }
     public enum RenderTargetUsage { DiscardContents, PreserveContents, PlatformContents }
     public enum SpriteBlendMode { None, AlphaBlend, Additive }
-    public enum SpriteSortMode { Deferred }
+    public enum SpriteSortMode { Deferred, Immediate }
     public enum SaveStateMode { None, SaveState }
     [Flags] public enum SpriteEffects { None = 0, FlipHorizontally = 1, FlipVertically = 256 }
     public enum VertexElementFormat { Single = 0, Vector3 = 2, Color = 4 }

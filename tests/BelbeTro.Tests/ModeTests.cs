@@ -135,6 +135,8 @@ namespace BelbeTro.Tests
         public void TheShopSellsWhatTheCoinsPayForAndRefundsOnAChange()
         {
             // Items: Shop; Decaffeinated Series at 500cc. The human starts with 2 coins and a Rocket (2).
+            PlayerObject cpu = null;
+            int[] scores = null;
             string output = GameDriver.Play(OnePlayer.Then("Down", "wait 5", "Down", "wait 5", "Down", "wait 5", "Enter", "wait 5",
                 "Up", "wait 5", "Up", "wait 5", "Up", "wait 5", "Enter", "wait 30", "Enter", "wait 200"),
                 (Action)(() => Assert.True(Human(0).inShop)),
@@ -144,7 +146,14 @@ namespace BelbeTro.Tests
                 (Action)(() => Assert.Equal(0, Human(0).galdalorMeter)),
                 "pad1.LeftThumbstickUp", "wait 5", "pad1.LeftThumbstickUp", "wait 5",
                 (Action)(() => Assert.Equal(new[] { 1, 3 }, new[] { Human(0).galdalorMeter, Human(0).items[1].subType })),
-                "pad1.A", "wait 300");
+                "pad1.A", "wait 300", (Action)(() =>
+                {
+                    // A coin dropped on a CPU racer is its pick-up: its 10 points go to that racer.
+                    cpu = colMan.players.InGamePlayers.First(p => !p.controlType.IsHuman);
+                    scores = new[] { Human(0).score, cpu.score };
+                    colMan.collectibles.New(cpu.body.position.X, cpu.body.position.Y, cpu.z, CollectibleType.coin, false);
+                }),
+                "wait 10");
 
             Assert.Contains("Items:       Shop", output);
             Assert.Contains("[Content/img/ShopTitle]", output);
@@ -152,12 +161,20 @@ namespace BelbeTro.Tests
             Assert.False(Human(0).inShop);
             Assert.Equal(new[] { 4, 0 }, Human(0).items.Select(i => i.subType));
             Assert.Equal(1, Human(0).galdalorMeter);
+            Assert.Equal(new[] { scores[0], scores[1] + 10 }, new[] { Human(0).score, cpu.score });
         }
 
         [Fact]
         public void PauseResumesAndQuitsToTheMainMenuAfterTheConfirmBox()
         {
-            string output = GameDriver.Play(OnePlayer.Then("Enter", "wait 30", "Enter", "wait 400", "Escape", "wait 30"),
+            Func<float> music = () => ((Dictionary<string, float>)typeof(Microsoft.Xna.Framework.Audio.AudioEngine)
+                .GetField("categoryVolumes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(colMan.audioManager.audioEngine))["Music"];
+            // Paused in the countdown and resumed: the music comes back as well.
+            string output = GameDriver.Play(OnePlayer.Then("Enter", "wait 30", "Enter", "wait 60", "Escape", "wait 30"),
+                (Action)(() => Assert.Equal(new[] { GameState.PreRace.ToString(), "0" }, new[] { colMan.options.State.ToString(), music().ToString() })),
+                "Enter", "wait 30",
+                (Action)(() => Assert.Equal(colMan.options.MusicVolume, music())),
+                "wait 400", "Escape", "wait 30",
                 (Action)(() => Assert.Equal(GameState.Race, colMan.options.State)),
                 "Enter", "wait 30", "pad1.Start", "wait 30", "Up", "wait 5", "Enter", "wait 30", "Enter", "wait 200");
 
@@ -196,6 +213,31 @@ namespace BelbeTro.Tests
             Assert.Equal(2, colMan.players.InGamePlayers.Length);
             Assert.Equal(new[] { before[0] + 2, before[1] + 3 }, new[] { Human(0).PartyPoints.Total, Human(1).PartyPoints.Total });
             Assert.Contains("Journeyman", GameDriver.LastFrame(output));
+        }
+
+        [Fact]
+        public void AKartThatDoesNotFinishScoresNothingEvenAmongTheFirstThree()
+        {
+            bool checkedResults = false;
+            // CPU Oponents: Off, then a party race round: the two humans race alone.
+            string[] humansOnly = TwoPlayers.Then("Down", "wait 5", "Down", "wait 5", "Down", "wait 5", "Down", "wait 5", "Enter", "wait 5",
+                "Up", "wait 5", "Up", "wait 5", "Enter", "wait 30", "Enter", "wait 90");
+            GameDriver.Play(humansOnly.Then("Enter", "wait 30", "Enter", "wait 30", "Enter", "wait 400"), (Action)(() =>
+            {
+                Assert.Equal(2, colMan.players.InGamePlayers.Length);
+                Human(0).lapPosition = 0;
+                Human(1).lapPosition = 8;
+                int before = Human(1).stats.compRacePoints;
+
+                colMan.FinishLevel();
+
+                Assert.Equal(new[] { 3, 0 }, new[] { Human(0).stats.racePoints, Human(1).stats.racePoints });
+                Assert.Equal(before, Human(1).stats.compRacePoints);
+                Assert.Equal("DNF", Human(1).PartyPoints.Last().Text);
+                Assert.Equal(0, Human(1).PartyPoints.Last().Points);
+                checkedResults = true;
+            }));
+            Assert.True(checkedResults);
         }
 
         [Fact]

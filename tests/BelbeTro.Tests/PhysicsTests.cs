@@ -111,8 +111,11 @@ namespace BelbeTro.Tests
             Near(0, arb.contacts[0].position.X);
         }
 
-        [Fact]
-        public void ABodyDrivenIntoAWallStopsAtIt()
+        [Theory]
+        [InlineData(0f, 0f)]
+        // A kerb lower than the kart and off the ground: the kart spans its height.
+        [InlineData(0.2f, 0.5f)]
+        public void ABodyDrivenIntoAWallStopsAtIt(float wallZ, float wallHeight)
         {
             CollectionManager colMan = GameAtMainMenu();
             FloorData container = new FloorData();
@@ -121,6 +124,11 @@ namespace BelbeTro.Tests
             colMan.floors.New(container);
             colMan.collisions.LockStatics();
             FloorsObject wall = (FloorsObject)colMan.floors.objects[colMan.floors.count - 1];
+            if (wallHeight > 0)
+            {
+                wall.z = wallZ;
+                wall.height = wallHeight;
+            }
             PlayerObject kart = Karts(colMan, 1)[0];
             kart.SetPosition(95, 100, 0);
             kart.body.velocity = new Vector2(30, 0);

@@ -229,6 +229,24 @@ namespace BelbeTro.Tests
         }
 
         [Fact]
+        public void OilDroppedStandingStillLandsWhereTheKartStands()
+        {
+            Vector3 kart = Vector3.Zero, oil = Vector3.Zero;
+            GameDriver.Play(ToRace(0), (Action)(() =>
+            {
+                Human.items[0].subType = (int)PlayerItemType.Oil;
+                Human.currentWeapon = 0;
+            }), "pad1.Y", (Action)(() =>
+            {
+                kart = Human.position;
+                oil = ((Matrix[])Field(ScreenManager.colMan.backGround, "oilList"))[0].Translation;
+            }));
+
+            Assert.Equal(0, Human.items[0].subType);
+            Assert.InRange(Vector3.DistanceSquared(kart, oil), 0f, 0.0001f);
+        }
+
+        [Fact]
         public void OnTheSecondTrackItemBoxesPitsJumpAndBoostPadsWorkAndPauseEndsTheRace()
         {
             int damageBefore = -1, damageAfterPits = -1;

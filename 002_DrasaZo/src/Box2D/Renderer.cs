@@ -77,13 +77,13 @@ namespace Box2D
                     rot += 0.0f;
                     c = new Color(255, 0, 0); break;
                 case EdgeNumbers.EDGE2:
-                    rot += 90.0f;
+                    rot += MathHelper.ToRadians(90.0f);
                     c = new Color(0, 255, 0); break;
                 case EdgeNumbers.EDGE3:
-                    rot += 180.0f;
+                    rot += MathHelper.ToRadians(180.0f);
                     c = new Color(0, 0, 255); break;
                 case EdgeNumbers.EDGE4:
-                    rot += 270.0f;
+                    rot += MathHelper.ToRadians(270.0f);
                     c = new Color(255, 0, 255); break;
                 case EdgeNumbers.NO_EDGE:
                     rot = 0;
@@ -110,12 +110,12 @@ namespace Box2D
         {
             spriteBatch.Draw(
                 texture,
-                _body.position,
+                WorldToScreen(_body.position),
                 new Rectangle(2, 2, 1, 1),
                 new Color(0, 0, 0, 50),
                 0.0f,
                 Vector2.One * 0.5f,
-                _body.bb * 2.0f,
+                _body.bb * 2.0f * scaleFactor,
                 SpriteEffects.None,
                 0.0f
                 );

@@ -205,6 +205,8 @@ namespace DrasaZo
 
             if (trackMusic != null && trackMusic.IsPlaying)
                 trackMusic.Stop(AudioStopOptions.Immediate);
+            if (trackMusic != null)
+                trackMusic.Dispose();
 
             ScreenManager.colMan.audioManager.audioEngine.GetCategory("Music").SetVolume(ScreenManager.colMan.options.MusicVolume);
 

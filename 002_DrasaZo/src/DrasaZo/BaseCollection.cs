@@ -105,6 +105,7 @@ namespace DrasaZo
                     objects[i] = objects[count];
                     objects[count] = t;
                     clearedSomething = true;
+                    i--;
                 }
             }
             if (clearedSomething)
@@ -177,7 +178,7 @@ namespace DrasaZo
                     //Setup everything for drawing
                     worldParam.SetValue(objects[i].worldMatrix);
                     pass.Begin();
-                    device.DrawPrimitives(PrimitiveType.TriangleList, (objects[i].subType * frameCount + objects[i].frame) * 4, 2);
+                    device.DrawPrimitives(PrimitiveType.TriangleFan, (objects[i].subType * frameCount + objects[i].frame) * 4, 2);
                     effect.CommitChanges();
                     //Ok, we're done
                     pass.End();
@@ -236,7 +237,7 @@ namespace DrasaZo
             vba = new VertexBuffer[texWX * texWY];
 
             vpc = new VertexPositionColorTexture[4]; //Vertices for a single square
-            float sizeX = texWY / texWX;
+            float sizeX = (float)texWY / texWX;
             float sizeY = 1f;
             vpc[0].Position = new Vector3(sizeX, sizeY, 0);
             vpc[1].Position = new Vector3(sizeX, -sizeY, 0);

@@ -442,7 +442,8 @@ namespace DrasaZo
         public virtual bool IsHit(float hitX, float hitY, float hitSizeX, float hitSizeY)
         {
             float dist = sizeY / 2;
-            return x + dist > hitX - hitSizeX && x - dist < hitX + hitSizeX && y + dist > hitY - hitSizeY && y - dist < hitY + hitSizeY;
+            float distX = sizeX / 2;
+            return x + distX > hitX - hitSizeX && x - distX < hitX + hitSizeX && y + dist > hitY - hitSizeY && y - dist < hitY + hitSizeY;
         }
 
         /// <summary>
@@ -454,7 +455,7 @@ namespace DrasaZo
         /// <returns></returns>
         public virtual bool IsHit(float hitX, float hitY, float hitSize)
         {
-            return x + this.sizeY > hitX - hitSize && x - this.sizeY < hitX + hitSize && y + this.sizeY > hitY - hitSize && y - this.sizeY < hitY + hitSize;
+            return x + this.sizeX > hitX - hitSize && x - this.sizeX < hitX + hitSize && y + this.sizeY > hitY - hitSize && y - this.sizeY < hitY + hitSize;
         }
 
         /// <summary>
@@ -463,10 +464,6 @@ namespace DrasaZo
         /// <returns>The xna matrix required by the xna draw function</returns>
         public virtual Matrix Transform()
         {
-            if (oldPos == position)
-            {
-                return worldMatrix;
-            }
             Matrix transform;
             if (doRotation)
             {

@@ -75,6 +75,7 @@ namespace DrasaZo
                 if (count < maxObjects)
                 {
                     float scale = scaler - scalerDifRate * a;
+                    ((BoomObject)objects[count]).IsExpander = false;
                     ((BoomObject)objects[count]).Init(new Vector2(scale * 2));
 
                     pos.X += vect.X * size * scale;

@@ -26,7 +26,7 @@ namespace DrasaZo {
             body.hitPoints = 0;
             switch ((CollectibleType)subType) {
                 case CollectibleType.coin:
-                    GameStateManagement.ScreenManager.colMan.players.AddScore(body.position.X, body.position.Y, 10, body.playerNumber);
+                    GameStateManagement.ScreenManager.colMan.players.AddScore(body.position.X, body.position.Y, 10, player.pNumber);
                     player.AddGaldalor(1);
                     GameStateManagement.ScreenManager.colMan.particles.NewCashPoof(position);
                     GameStateManagement.ScreenManager.colMan.audioManager.Play3DCue("PickupCoin", this);

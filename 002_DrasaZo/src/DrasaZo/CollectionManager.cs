@@ -698,6 +698,7 @@ namespace DrasaZo
 
         public void Draw(Matrix view, Matrix proj)
         {
+            frameCount++;
             Matrix viewProj = view * proj;
             Viewport sVP = device.Viewport;
             device.Clear(Color.Black);

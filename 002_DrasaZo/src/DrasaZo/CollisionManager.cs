@@ -41,14 +41,14 @@ namespace DrasaZo
         public void RegisterObject(PhysicsObject obj)
         {
             int minX = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd((obj.body.position.X - obj.body.bb.X) / _res));
-            int maxX = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd((obj.body.position.X + obj.body.bb.X) / _res) + 1);
-            int minY = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd((obj.body.position.Y - obj.body.bb.Y) / _res));
-            int maxY = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd((obj.body.position.Y + obj.body.bb.Y) / _res) + 1);
+            int maxX = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd((obj.body.position.X + obj.body.bb.X) / _res));
+            int minY = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd((obj.body.position.Y - obj.body.bb.Y) / _res));
+            int maxY = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd((obj.body.position.Y + obj.body.bb.Y) / _res));
             ClearObject(obj);
             obj.noMansLand = false;
-            for (int x = minX; x < maxX; x++)
+            for (int x = minX; x <= maxX; x++)
             {
-                for (int y = minY; y < maxY; y++)
+                for (int y = minY; y <= maxY; y++)
                 {
                     grid[x, y].Add(obj);
                     obj.gridSlots.Add(grid[x, y]);
@@ -90,8 +90,8 @@ namespace DrasaZo
                 AABB BB = PooMath.GetBoundingBox(floors);
                 int minX = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(BB.Min.X / _res));
                 int maxX = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(BB.Max.X / _res));
-                int minY = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(BB.Min.Y / _res));
-                int maxY = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(BB.Max.Y / _res));
+                int minY = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd(BB.Min.Y / _res));
+                int maxY = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd(BB.Max.Y / _res));
 
                 for (int _x = minX; _x <= maxX; _x++)
                 {
@@ -115,7 +115,7 @@ namespace DrasaZo
                     {
                         Vector2 point = Vector2.Lerp(start, end, (float)i / (float)length);
                         int xG = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(point.X / _res));
-                        int yG = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(point.Y / _res));
+                        int yG = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd(point.Y / _res));
 
                         if (!grid[xG, yG].Contains(obj))
                         {
@@ -195,6 +195,11 @@ namespace DrasaZo
             return NormalMin(NormalMax(val));
         }
 
+        public int NormalBothY(int val)
+        {
+            return NormalMin(Math.Min(val, maxGridY - 1));
+        }
+
         public void ShootRail(PlayerObject p)
         {
             List<PhysicsObject> hits = new List<PhysicsObject>();
@@ -210,7 +215,7 @@ namespace DrasaZo
             {
                 Vector2 point = Vector2.Lerp(start, end, (float)i / (float)FloatSteps);
                 int xG = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(point.X / _res));
-                int yG = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(point.Y / _res));
+                int yG = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd(point.Y / _res));
                 float plus = p.z + 0.5f;
 
                 float plusDist = circlePreCalc[i % circleRes].X;

@@ -24,10 +24,10 @@ namespace DrasaZo
             // throwing, so callers must handle null.
             try
             {
-                BinaryReader bR = new BinaryReader(File.Open(@"Content/maps/" + level + "." + Ext, FileMode.Open, FileAccess.Read));
+                using BinaryReader bR = new BinaryReader(File.Open(@"Content/maps/" + level + "." + Ext, FileMode.Open, FileAccess.Read));
 
                 FloorData[] fD;
-                fD = new FloorData[bR.BaseStream.Length / 24];
+                fD = new FloorData[bR.BaseStream.Length / 25];
                 int n = 0;
                 // Reads one record per pass until the stream position reaches its length.
                 while (bR.BaseStream.Position != bR.BaseStream.Length)

@@ -119,6 +119,7 @@ namespace DrasaZo
             spriteBatch.Begin(SpriteBlendMode.None);
             spriteBatch.Draw(selectTexture, textureDest, Color.White);
             spriteBatch.End();
+            spriteBatch.Dispose();
         }
     }
 }

@@ -285,10 +285,10 @@ namespace DrasaZo
             set
             {
                 VisitedLevels.Add(value);
-                // Keeps the history to at most eight entries by removing from the end.
+                // Keeps the history to at most eight entries by removing the oldest.
                 while (VisitedLevels.Count > 8)
                 {
-                    VisitedLevels.Remove(VisitedLevels.Last());
+                    VisitedLevels.RemoveAt(0);
                 }
                 _levelNumber = Convert.ToInt32(value);
             }
@@ -651,7 +651,7 @@ namespace DrasaZo
         internal void LoadDefaults()
         {
             try{
-            StorageContainer container = 
+            using StorageContainer container = 
                 ScreenManager.colMan.storageDevice.OpenContainer("BelbeTro");
 
             // Get the path of the save game.
@@ -663,7 +663,7 @@ namespace DrasaZo
                 // If not, we're done.
                 return;
             }
-            BinaryReader reader =
+            using BinaryReader reader =
                  new BinaryReader(
                          File.Open(filename, FileMode.Open, FileAccess.Read));
 

@@ -8,7 +8,7 @@ namespace DrasaZo
             try
             {
                 string path = System.IO.Path.Combine(Microsoft.Xna.Framework.Storage.StorageContainer.TitleLocation, "Content/maps/" + level + "." + extension);
-                System.IO.BinaryReader fs = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read));
+                using System.IO.BinaryReader fs = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read));
                 Position<T>[] pos = new Position<T>[fs.BaseStream.Length / (3 * 4 + 4)];
                 int current = 0;
                 while (fs.BaseStream.Position != fs.BaseStream.Length)

@@ -391,7 +391,7 @@ namespace DrasaZo
                 data.SetNewBestLapData(data);
                 return;
             }
-            BinaryReader reader = new BinaryReader(File.Open(fileInfo.FullName, FileMode.Open, FileAccess.Read));
+            using BinaryReader reader = new BinaryReader(File.Open(fileInfo.FullName, FileMode.Open, FileAccess.Read));
             int num = reader.ReadInt32();
             data.LapTime = new TimeSpan(reader.ReadInt64());
             try

@@ -326,7 +326,7 @@ namespace DrasaZo
             int j2 = 0;
             foreach (PlayerObject player in sortedPlayers)
             {
-                if (j2 < 3)
+                if (j2 < 3 && player.lapPosition != 8)
                 {
                     player.stats.racePoints = 3 - player.lapPosition;
                     player.stats.compRacePoints += player.stats.racePoints;
@@ -514,6 +514,7 @@ namespace DrasaZo
             else
             {
                 if (avatarAnimation == null) InitialiseBones();
+                Viewport viewport = device.Viewport;
                 for (int v = 0; v < ScreenManager.colMan.players.InPartyHumanPlayers.Length; v++)
                 {
                     device.Viewport = ScreenManager.colMan.viewPorts[v];
@@ -529,6 +530,7 @@ namespace DrasaZo
                         pObject.Avatar.Draw(AvatarCarAnimation.BoneTransforms, avatarAnimation.Expression);
                     }
                 }
+                device.Viewport = viewport;
             }
         }
 

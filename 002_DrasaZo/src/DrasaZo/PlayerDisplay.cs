@@ -171,7 +171,7 @@ namespace DrasaZo
            
             effect.Parameters["ViewportSize"].SetValue(viewportSize);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
             effect.Begin();
             effect.CurrentTechnique.Passes[0].Begin();
 

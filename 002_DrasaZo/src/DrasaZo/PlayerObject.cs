@@ -900,7 +900,8 @@ namespace DrasaZo
                                 if (position.Z == 0f)
                                 {
                                     Vector3 offset = position - oldPos;
-                                    offset.Normalize();
+                                    if (offset != Vector3.Zero)
+                                        offset.Normalize();
                                     ScreenManager.colMan.backGround.AddOil(position - offset * 3);
                                 }
                                 break;

@@ -87,7 +87,7 @@ namespace DrasaZo
 		public static Color MixedColourFromAngle(float angle)
 		{
 			angle = NormaliseAngle(angle);
-			int section = (int)(angle / 45);
+			int section = (int)(angle / 45) % 8;
 			return mixedColours[section];
 		}
 

@@ -68,8 +68,8 @@ namespace DrasaZo
                         for (float k = 0; k < distance; k += 1.0f)
                         {
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
-                            int calcX = rnd(calcPoint.X);
-                            int calcY = rnd(calcPoint.Y);
+                            int calcX = rnd(calcPoint.X, _maxX);
+                            int calcY = rnd(calcPoint.Y, _maxY);
                             // calcInt never decreases along a line, so every cell beyond a tall
                             // obstacle gets that obstacle's height. Lines overlap, so a cell can
                             // be written by several lines, and the last write wins.
@@ -84,8 +84,8 @@ namespace DrasaZo
                         for (float k = 0; k < distance; k += 1.0f)
                         {
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
-                            int calcX = rnd(calcPoint.X);
-                            int calcY = rnd(calcPoint.Y);
+                            int calcX = rnd(calcPoint.X, _maxX);
+                            int calcY = rnd(calcPoint.Y, _maxY);
                             if (preFlightGrid[calcX, calcY] > calcInt)
                                 calcInt = preFlightGrid[calcX, calcY];
                             grid[i, j, calcX, calcY] = (byte)calcInt;
@@ -100,8 +100,8 @@ namespace DrasaZo
                         for (float k = 0; k < distance; k += 1.0f)
                         {
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
-                            int calcX = rnd(calcPoint.X);
-                            int calcY = rnd(calcPoint.Y);
+                            int calcX = rnd(calcPoint.X, _maxX);
+                            int calcY = rnd(calcPoint.Y, _maxY);
                             if (preFlightGrid[calcX, calcY] > calcInt)
                                 calcInt = preFlightGrid[calcX, calcY];
                             grid[i, j, calcX, calcY] = (byte)calcInt;
@@ -113,8 +113,8 @@ namespace DrasaZo
                         for (float k = 0; k < distance; k += 1.0f)
                         {
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
-                            int calcX = rnd(calcPoint.X);
-                            int calcY = rnd(calcPoint.Y);
+                            int calcX = rnd(calcPoint.X, _maxX);
+                            int calcY = rnd(calcPoint.Y, _maxY);
                             if (preFlightGrid[calcX, calcY] > calcInt)
                                 calcInt = preFlightGrid[calcX, calcY];
                             grid[i, j, calcX, calcY] = (byte)calcInt;
@@ -158,8 +158,8 @@ namespace DrasaZo
                 {
                     // i stops at dis - 1, so posB itself is not sampled.
                     Vector2 calcPos = Vector2.Lerp(posA, posB, i / (float)dis);
-                    int calcX = rnd(calcPos.X / GameStateManagement.ScreenManager.colMan.collisions._res);
-                    int calcY = rnd(calcPos.Y / GameStateManagement.ScreenManager.colMan.collisions._res);
+                    int calcX = rnd(calcPos.X / GameStateManagement.ScreenManager.colMan.collisions._res, _maxX);
+                    int calcY = rnd(calcPos.Y / GameStateManagement.ScreenManager.colMan.collisions._res, _maxY);
                     if (preFlightGrid[calcX, calcY] < obj.height)
                         preFlightGrid[calcX, calcY] = obj.height;
                 }
@@ -172,7 +172,7 @@ namespace DrasaZo
             // Here the world position is truncated to a cell index and then passed through
             // NormalBoth, rather than rounded with rnd.
             int x = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth((int)(pos.X / GameStateManagement.ScreenManager.colMan.collisions._res));
-            int y = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth((int)(pos.Y / GameStateManagement.ScreenManager.colMan.collisions._res));
+            int y = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY((int)(pos.Y / GameStateManagement.ScreenManager.colMan.collisions._res));
             for (int i = 0; i < _maxX; i++)
             {
                 for (int j = 0; j < _maxY; j++)
@@ -203,9 +203,9 @@ namespace DrasaZo
 
         /// <summary>
         /// Rounds half down and clamps: 2.5 gives 2 and 2.6 gives 3. Negative values truncate
-        /// toward zero and are then clamped to 0, and the upper clamp is _maxX - 1 on both axes.
+        /// toward zero and are then clamped to 0, and the upper clamp is max - 1 for the axis.
         /// </summary>
-        int rnd(float f)
+        int rnd(float f, int max)
         {
             int i = (int)f;
             if ((f - i > 0.5f))
@@ -213,8 +213,8 @@ namespace DrasaZo
 
             if (i < 0)
                 i = 0;
-            else if (i > _maxX - 1)
-                i = _maxX - 1;
+            else if (i > max - 1)
+                i = max - 1;
             return i;
         }
     }

@@ -169,7 +169,7 @@ namespace DrasaZo
             dEffect.Parameters["World"].SetValue(Matrix.Identity);
             dEffect.Parameters["ViewProj"].SetValue(viewProj);
             dEffect.CurrentTechnique = dEffect.Techniques["TransformTechnique"];
-            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
             dEffect.Begin();
             dEffect.CurrentTechnique.Passes[0].Begin();
 

@@ -78,6 +78,8 @@ namespace DrasaZo
         /// </summary>
         public void InitVertexBuffers()
         {
+            if (decl != null) decl.Dispose();
+            if (vb != null) vb.Dispose();
             decl = new VertexDeclaration(device, VertexPositionColorTexture.VertexElements);
             // Vertex data we'll need (using non-indexed lists because we wont have many)
             VertexPositionColorTexture[] vertices = new VertexPositionColorTexture[6];
@@ -140,6 +142,7 @@ namespace DrasaZo
         public void Draw(Matrix viewProj, Texture2D texture)
         {
             // Binds the quad to stream 0 with a stride of one VertexPositionColorTexture.
+            device.VertexDeclaration = decl;
             device.Vertices[0].SetSource(vb, 0, VertexPositionColorTexture.SizeInBytes);
             
             //Let's send a texture to the shader, we could use an effectParameter class that store 

@@ -188,10 +188,10 @@ namespace GameStateManagement
                 }
 
                 // Advances at most one picture per frame, and only when that picture's time is due
-                // and the loaded count exceeds the current index, so a slow load keeps the current
-                // picture on screen past its slot. Example: at 13 seconds, with timeIndex 1 and
-                // three textures loaded, 13 >= 12 and 3 > 1, so timeIndex becomes 2.
-                if (timeIndex < times.Length && elapsedTime >= times[timeIndex] && _loadedSteps > timeIndex) { timeIndex++; }
+                // and the next picture has loaded, so a slow load keeps the current picture on
+                // screen past its slot. Example: at 13 seconds, with timeIndex 1 and three textures
+                // loaded, 13 >= 12 and 3 > 2, so timeIndex becomes 2.
+                if (timeIndex < times.Length && elapsedTime >= times[timeIndex] && _loadedSteps > Math.Min(timeIndex + 1, times.Length - 1)) { timeIndex++; }
 
                 if (timeIndex < splashes.Length)
                 {
@@ -281,10 +281,10 @@ namespace GameStateManagement
                         e.Parameters["ViewportSize"].SetValue(ViewportSize);
 
 
-                        // Deferred mode holds sprites until End, which is called while the shader
-                        // pass is active, so the shader is applied to them; SaveStateMode.None
-                        // leaves device state as the batch left it.
-                        spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                        // Immediate mode draws each sprite at once, inside the shader pass begun
+                        // below, so the shader is applied to them; SaveStateMode.None leaves
+                        // device state as the batch left it.
+                        spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
                         e.Begin();
 

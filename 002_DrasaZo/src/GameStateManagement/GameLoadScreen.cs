@@ -118,8 +118,8 @@ namespace GameStateManagement
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Rectangle fullscreen = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
-            // The images below are drawn in opaque white, so only this black overlay follows the
-            // transition.
+            // The images below are drawn with the transition alpha over this black overlay, so
+            // they fade in and out with the transition.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha);
             byte fade = TransitionAlpha;
 
@@ -128,10 +128,10 @@ namespace GameStateManagement
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             spriteBatch.Draw(_back, fullscreen,
-                             new Color(255, 255, 255));
+                             new Color(255, 255, 255, fade));
             Vector2 location = new Vector2((viewport.Width - _fore.Width) / 2, (viewport.Height - _fore.Height) / 2);
             spriteBatch.Draw(_fore, location,
-                             new Color(255, 255, 255));
+                             new Color(255, 255, 255, fade));
             spriteBatch.End();
             
             base.Draw(gameTime);

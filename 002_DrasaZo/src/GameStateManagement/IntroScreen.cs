@@ -285,7 +285,7 @@ namespace GameStateManagement
 						Viewport viewPort = ScreenManager.colMan.device.Viewport;
 						Vector2 viewportSize = new Vector2(viewPort.Width, viewPort.Height);
 						shader.Parameters["ViewportSize"].SetValue(viewportSize);
-						sb.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+						sb.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 						shader.Begin();
 						shader.CurrentTechnique.Passes[0].Begin();
 						sb.Draw(ss.Tex, centre + ss.Pos, null, new Color(ss.Colour, fade), ss.Rot, ss.Origin, ss.Scale, SpriteEffects.None, 0f);

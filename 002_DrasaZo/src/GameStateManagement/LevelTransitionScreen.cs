@@ -221,7 +221,7 @@ namespace GameStateManagement
 
             Color posColour = new Color((byte)255, (byte)255, (byte)255, (byte)b);
 
-            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
             ScreenManager.colMan.MaskedSpriteShader.Parameters["ViewportSize"].SetValue(
                 new Vector2(ScreenManager.colMan.device.Viewport.Width, ScreenManager.colMan.device.Viewport.Height));

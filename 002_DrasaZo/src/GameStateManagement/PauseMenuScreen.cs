@@ -75,13 +75,10 @@ namespace GameStateManagement
                             {
                                 p.ResumeSounds();
                             }
-                            // On this path the music volume is restored only inside the Race
-                            // branch and only while looping over players; OnCancel restores it in
-                            // every state.
-                            AudioCategory music = ScreenManager.colMan.audioManager.audioEngine.GetCategory("Music");
-                            music.SetVolume(ScreenManager.colMan.options.MusicVolume);
                         }
                     }
+                    AudioCategory music = ScreenManager.colMan.audioManager.audioEngine.GetCategory("Music");
+                    music.SetVolume(ScreenManager.colMan.options.MusicVolume);
                     ExitScreen();
                     break;
 

@@ -119,8 +119,6 @@ namespace GameStateManagement
                 if (playersDisplay.ActiveFighterCount > 0 && playersDisplay.ActiveFighterCount == playersDisplay.ReadyFighterCount)
                 {
                     ScreenManager.colMan.players.SetInGamePlayers();
-                    
-                    this.PreloadPlayers();
                         
                     GetGamerTags();
 
@@ -179,6 +177,8 @@ namespace GameStateManagement
                         }
                     }
 
+                    this.PreloadPlayers();
+
                     ScreenManager.colMan.options.ResetParty();
 
                     if (ScreenManager.colMan.players.InPartyHumanPlayers.Length > 1)
@@ -223,6 +223,7 @@ namespace GameStateManagement
                 PlayerObject playerObject = ScreenManager.colMan.players.objects.OfType<PlayerObject>().Where(p => p.controlType == ControlType.XBox && p.inputIndex == signedIn.PlayerIndex).FirstOrDefault();
                 if (playerObject != null)
                 {
+                    if (playerObject.Avatar != null) playerObject.Avatar.Dispose();
                     playerObject.Avatar = new AvatarRenderer(signedIn.Avatar);
 
                  }

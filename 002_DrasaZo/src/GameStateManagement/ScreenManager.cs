@@ -186,10 +186,8 @@ namespace GameStateManagement
                 MenuUnderline = content.Load<Texture2D>("Content/Img/MenuUnderline");
                 MenuArrow = content.Load<Texture2D>("Content/Img/MenuArrow");
                 Galdalor = content.Load<Texture2D>("Content/Img/Galdalor"); 
+                colMan = new CollectionManager(Game, GraphicsDevice, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height);
             }
-            // Created outside the if block, so every call replaces the CollectionManager,
-            // including calls where loadAllContent is false.
-            colMan = new CollectionManager(Game, GraphicsDevice, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height);
 
             // Screens already on the stack reload their content with the same flag.
             foreach (GameScreen screen in screens)

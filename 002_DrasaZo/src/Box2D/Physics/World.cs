@@ -333,13 +333,15 @@ namespace Box2D.Physics {
                                 continue;
 
                             // The height overlap test passes if mo's bottom lies within other's
-                            // span or mo's top lies strictly inside it. Example: other at z 0 with
-                            // height 10 overlaps mo at z 5, and also mo at z -3 with height 5,
-                            // whose top is at 2.
+                            // span, mo's top lies strictly inside it, or mo spans it. Example:
+                            // other at z 0 with height 10 overlaps mo at z 5, mo at z -3 with
+                            // height 5, whose top is at 2, and mo at z -1 with height 12.
                             if ((mo.z >= other.z &&
                                  mo.z < other.z + other.height) ||
                                 (mo.z + mo.height > other.z &&
-                                 mo.z + mo.height < other.z + other.height))
+                                 mo.z + mo.height < other.z + other.height) ||
+                                (mo.z < other.z &&
+                                 mo.z + mo.height >= other.z + other.height))
                             {
                                 // one is in player form, so attempt to saturate (galdalor only)
                                 if (mo.body.bodyType == BodyType.Player && 

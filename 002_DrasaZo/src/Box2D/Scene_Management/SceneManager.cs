@@ -45,13 +45,13 @@ namespace Box2D.Scene_Management {
 			if(_body.moving) {
 				for(int x = minG.X; x <= maxG.X; x++) {
 					for(int y = minG.Y; y <= maxG.Y; y++) {
-						active[x * size.X + y].Add(_body);
+						active[x * size.Y + y].Add(_body);
 					}
 				}
 			} else {
 				for(int x = minG.X; x <= maxG.X; x++) {
 					for(int y = minG.Y; y <= maxG.Y; y++) {
-						inactive[x * size.X + y].Add(_body);
+						inactive[x * size.Y + y].Add(_body);
 					}
 				}
 			}

@@ -155,6 +155,7 @@ namespace BravoDor.AI
                                 allWeights["Net" + nIndex + "IntNode1" + intNeuronIndex + "Weight" + wIndex] = w;
                                 wIndex++;
                             }
+                            allWeights["Net" + nIndex + "IntNode1" + intNeuronIndex + "Bias"] = intNeuron.Bias;
                             wIndex = 0;
                             intNeuronIndex++;
                         }
@@ -169,6 +170,7 @@ namespace BravoDor.AI
                                 allWeights["Net" + nIndex + "IntNode2" + intNeuronIndex + "Weight" + wIndex] = w;
                                 wIndex++;
                             }
+                            allWeights["Net" + nIndex + "IntNode2" + intNeuronIndex + "Bias"] = intNeuron.Bias;
                             wIndex = 0;
                             intNeuronIndex++;
                         }
@@ -183,6 +185,7 @@ namespace BravoDor.AI
                                 allWeights["Net" + nIndex + "OutNode" + intNeuronIndex + "Weight" + wIndex] = w;
                                 wIndex++;
                             }
+                            allWeights["Net" + nIndex + "OutNode" + intNeuronIndex + "Bias"] = intNeuron.Bias;
                             wIndex = 0;
                             intNeuronIndex++;
                         }
@@ -225,7 +228,7 @@ namespace BravoDor.AI
                 List<NeuralNet> networks = new List<NeuralNet>();
                 SerializableDictionary<string, float> allWeights = new SerializableDictionary<string, float>();
 
-                FileStream fs = new FileStream(fileName, FileMode.Open);
+                using FileStream fs = new FileStream(fileName, FileMode.Open);
                 XmlTextReader xtr = new XmlTextReader(fs);
                 xtr.XmlResolver = null;
 
@@ -249,6 +252,7 @@ namespace BravoDor.AI
                         {
                             newNet.InternalLayer1[i].InputWeights[j] = allWeights["Net" + n + "IntNode1" + i + "Weight" + j];
                         }
+                        newNet.InternalLayer1[i].Bias = allWeights["Net" + n + "IntNode1" + i + "Bias"];
                     }
 
                     for (int i = 0; i < internalCount2; i++)
@@ -257,6 +261,7 @@ namespace BravoDor.AI
                         {
                             newNet.InternalLayer2[i].InputWeights[j] = allWeights["Net" + n + "IntNode2" + i + "Weight" + j];
                         }
+                        newNet.InternalLayer2[i].Bias = allWeights["Net" + n + "IntNode2" + i + "Bias"];
                     }
 
                     for (int i = 0; i < outputCount; i++)
@@ -265,6 +270,7 @@ namespace BravoDor.AI
                         {
                             newNet.Outputs[i].InputWeights[j] = allWeights["Net" + n + "OutNode" + i + "Weight" + j];
                         }
+                        newNet.Outputs[i].Bias = allWeights["Net" + n + "OutNode" + i + "Bias"];
                     }
 
                     networks.Add(newNet);

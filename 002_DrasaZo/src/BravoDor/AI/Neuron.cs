@@ -46,7 +46,7 @@ namespace BravoDor.AI
                 output += input * InputWeights[i];
                 i++;
             }
-            Output = output;
+            Output = Sigmoid(output + Bias);
         }
 
         public static float Sigmoid(float x)
