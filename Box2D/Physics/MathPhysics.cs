@@ -1,9 +1,6 @@
 /*
- * Provides a 2x2 matrix stored as two column vectors, plus scalar and vector helpers for 2D
- * physics. A matrix-vector product sums the columns weighted by the vector's components, and a
- * matrix product applies that column by column. The cross helpers give either the scalar 2D cross
- * product or a perpendicular vector scaled by s.
- * Mat22 itself is declared in 002_DrasaZo/src/Box2D/Physics/Mat22.cs; this file keeps the helpers.
+ * Provides scalar and vector helpers for 2D physics beside Mat22. The cross helpers give either the
+ * scalar 2D cross product or a perpendicular vector scaled by s.
  */
 using Microsoft.Xna.Framework;
 
