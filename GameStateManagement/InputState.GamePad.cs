@@ -1,10 +1,3 @@
-/*
- * Turns keyboard snapshots and player one's gamepad snapshots into edge-triggered menu and game
- * actions by comparing each frame with the one before. Update must run once per frame before any
- * property is read. A property is true only on the frame a key or button goes from up to down, or
- * the left stick crosses zero. The menu move and select properties also play a sound cue whenever
- * they return true.
- */
 #region Using Statements
 using System.Linq;
 using Microsoft.Xna.Framework;

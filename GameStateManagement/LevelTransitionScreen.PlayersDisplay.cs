@@ -1,9 +1,3 @@
-/*
- * Shows the score of each plugged-in, in-game player between levels, fading in over 1.5 seconds
- * and out over 0.5. Space or the Start button advances the level and closes the screen, while
- * Escape or Back closes it without advancing. Drawing uses one sprite batch begun with alpha
- * blending, and the transition alpha becomes the alpha of the draw colour.
- */
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;

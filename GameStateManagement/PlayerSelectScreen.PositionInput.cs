@@ -1,10 +1,7 @@
 /*
  * Runs the fighter-select screen for the four seats shown by PlayerDisplay. Each frame, a
  * plugged-in seat can join by pressing A and, once joined, cycle its fighter with left and right,
- * while an unplugged seat is marked out of the game. Starting the game copies every seat's input
- * index, control type and fighter into the matching PlayerObject in colMan, then hands over to
- * LoadingScreen, which later calls LoadGameplayScreen. Draw shows the seats and, for joined seats,
- * the chosen fighter's name.
+ * while an unplugged seat is marked out of the game.
  */
 #region Using Statements
 using System;
