@@ -1,10 +1,7 @@
 /*
  * Gives the editor its view of the collectibles held in the shared CollectionManager. It saves
  * each live collectible's position and integer subtype through GenericLoader with the col
- * extension, and recreates the collectibles from such a file. Draw renders the current
- * collectibles and, while inSelectMode is set, a pane showing the collectible texture. That
- * texture is read from colMan.collectibles in LoadContent, so the collection's content must
- * already be loaded.
+ * extension, and recreates the collectibles from such a file.
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

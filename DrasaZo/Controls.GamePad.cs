@@ -1,10 +1,6 @@
 /*
- * Reads the current keyboard or gamepad state and returns a fresh PlayerInput describing movement,
- * target and fire buttons, with no input state kept between calls. GetInput chooses the reader by
- * ControlType: keys, an Xbox pad for the given player index, or an empty input. The keyboard
- * readers treat the arrow keys and WASD as the same directions. They set tX and tY to -1 when no
- * target applies, or, in mouse-only play, take the target from the collection manager's grid. The
- * gamepad path turns sticks, D-pad, buttons and triggers into the same on/off flags.
+ * Reads the current gamepad state and returns a fresh PlayerInput describing the target and fire
+ * buttons, with no input state kept between calls.
  */
 using System;
 using System.Linq;

@@ -1,9 +1,7 @@
 /*
  * Gives the editor its view of the enemies held in the shared CollectionManager. It saves a
  * level's live enemies as position-and-type records through GenericLoader with the eny extension,
- * and rebuilds them from such a file. Draw renders the current enemies and, while inSelectMode is
- * set, a pane showing the enemy texture. LoadContent takes that texture from colMan.enemies, so it
- * must run after the enemy collection has loaded its content.
+ * and rebuilds them from such a file.
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,9 +1,6 @@
 /*
  * Implements the level editor's floor-layout tool. It converts the floors in colMan into FloorData
- * records for FloorLoader to save, and rebuilds that collection from a loaded file. It also tracks
- * a Shift-held selection mode from the keyboard and, while that mode is on, draws the floor
- * texture as an overlay. LoadContent only copies the texture reference, so it must run after
- * colMan.floors has its texture.
+ * records for FloorLoader to save, and rebuilds that collection from a loaded file.
  */
 #region Using Statements
 using Microsoft.Xna.Framework;

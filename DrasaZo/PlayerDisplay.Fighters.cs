@@ -1,9 +1,8 @@
 /*
- * Runs the four-way split-screen fighter selection display. The constructor loads every fighter
- * through Loader, and LoadContent then loads the textures and lays out the slots.
+ * Runs the four-way split-screen fighter selection display.
  * DrawPlayerPositions must come after LoadContent, because it uses the graphics device and
  * textures stored there. Each screen quarter is a PlayerPosition slot holding its input source,
- * connection state and chosen fighter, and callers change these through GetXboxStates,
+ * connection state and chosen fighter, and callers change these through
  * AdvanceFighter and SaveGamepadState. When drawing, the player collection decides whether a
  * connected slot shows its fighter or a prompt.
  */
