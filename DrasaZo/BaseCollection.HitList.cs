@@ -1,11 +1,9 @@
 /*
- * Holds a fixed pool of game objects and runs their per-frame update, collision, damage and
- * drawing. Slots 0 to count-1 are the live part of the pool: New reuses the slot at count, and
+ * Holds a fixed pool of game objects and runs their per-frame update, collision and damage.
+ * Slots 0 to count-1 are the live part of the pool, and
  * after each Update inactive objects are swapped past count. Update moves every active object,
  * rebuilds the spatial hit list from their new positions, and only then lets each object test
- * collisions through IsHit, which reads that list. LoadContent must run before Draw, since it
- * loads the texture and effect and builds one quad per cell of the texture atlas; Draw then picks
- * each object's quad from its subType and frame.
+ * collisions through IsHit, which reads that list.
  */
 using System;
 using Microsoft.Xna.Framework;

@@ -1,6 +1,6 @@
 /*
- * Pools collectibles the same way as the power-up pool. Placeholder BaseObjects fill every slot at
- * construction, and New replaces the next free one with a CollectibleObject of the given type
+ * Pools collectibles the same way as the power-up pool: New replaces the next free slot with a
+ * CollectibleObject of the given type
  * before the base class positions it.
  */
 #region Using Statements

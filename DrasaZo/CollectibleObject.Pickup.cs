@@ -1,7 +1,6 @@
 /*
- * Defines a pickup that falls under gravity, is moved by the wave system each frame and dies once
- * its body has no hit points left. Both kill paths play the death cue, spawn smoke and a power-up,
- * but only the overload that takes a source awards score.
+ * Defines a pickup that falls under gravity. Its kill plays the death cue, spawns smoke and a
+ * power-up, and awards score to the given source.
  */
 using GameStateManagement;
 

@@ -1,10 +1,6 @@
 /*
  * Owns every object collection, the physics world, the layout editors, the input and the sound
- * banks, and drives them one level at a time. The constructor builds everything, and LoadContent
- * must follow before anything is drawn. After that, Update runs each frame and either ticks
- * gameplay and steps physics or, in edit mode, ticks the editors and the PageUp/PageDown level
- * switch. A level change clears the collections and physics, loads the grid, walls, enemies,
- * collectibles, floors and background for the level number, then places the four players. Draw and
+ * banks, and drives them one level at a time. The constructor builds everything, and
  * the WorldBoundry helpers share the playfield size bX by bY.
  */
 using System;

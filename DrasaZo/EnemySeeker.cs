@@ -1,10 +1,3 @@
-/*
- * Defines the seeking enemy and the factory that spawns every enemy type. EnemyCollection.New
- * picks a class from the EnemyType, builds it with the bones for that type, writes it into the
- * next free slot and lets ModelCollection place it. Each frame EnemySeeker asks colMan.players for
- * the nearest player and nudges its body velocity toward that player before the shared EnemyObject
- * update runs.
- */
 #region Using Statements
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

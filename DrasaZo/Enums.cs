@@ -1,7 +1,6 @@
 /*
- * Groups the enums shared across the game: bot outcomes, control kinds, directions, visual
- * effects, enemy kinds, text alignment, pivot, pose and player states, spawn and spring kinds, and
- * update levels.
+ * Groups the enums shared across the game: directions, visual
+ * effects, text alignment, pose and player states, and spawn and spring kinds.
  */
 namespace DrasaZo
 {

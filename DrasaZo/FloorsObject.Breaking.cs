@@ -1,9 +1,5 @@
 /*
- * Drives a floor piece that rests on a physics body. Subtype 2 is held at OriginalPos while a
- * timed cycle pushes its spin left and right. Subtype 3 bobs vertically around OriginalPos and
- * eases back to OriginalRot. Subtype 0 is carried by colMan.waves and breaks under strong gForce.
- * Each Update runs the base update, then the subtype motion, then the hit-point check, then
- * rebuilds the bone scale before the subtype 0 check. Breaking always goes through kill, which
+ * Builds a floor piece that rests on a physics body. Its kill
  * adds a smoke burst at the piece's position.
  */
 using System;

@@ -1,9 +1,7 @@
 /*
- * Drives one player's fighter. Each frame Update reads that player's PlayerInput through
- * colMan.controls, lets PlayerMovement change state and pose, runs the shared ModelObject update,
- * applies shockwaves, and fires a shot on a fresh press of the first button. The hit, landing and
+ * Drives one player's fighter. The hit, landing and
  * death overrides adjust weapon level, score and effects, and landing from a falling punch spawns
- * the ground-pound wave. ResetPhysics gives the player a new RigidBody tagged with its number, and
+ * the ground-pound wave, and
  * DrawHealth writes score digits and a life bar into a corner of colMan.Grid.
  */
 #region Using Statements
