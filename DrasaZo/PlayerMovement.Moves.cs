@@ -47,7 +47,7 @@ namespace DrasaZo
         void DoPunchDown(PlayerObject player, float deltaTime, CollectionManager colMan, float acc)
         {
             pose = PlayerPose.FallPunch;
-            player.body.velocity.Y -= acc * (float)deltaTime;
+            player.body.velocity.Y -= acc * deltaTime;
 
             if (player.body.velocity.Y < -60)
             {
@@ -66,21 +66,21 @@ namespace DrasaZo
             {
                 if (dir == Direction.Right)
                 {
-                    player.body.velocity.X += acc * 0.5f * (float)deltaTime;
+                    player.body.velocity.X += acc * 0.5f * deltaTime;
                 }
                 else
                 {
-                    player.body.velocity.X -= acc * 0.5f * (float)deltaTime;
+                    player.body.velocity.X -= acc * 0.5f * deltaTime;
                 }
 
-                player.body.velocity.Y += acc * 3 * (float)deltaTime;
+                player.body.velocity.Y += acc * 3 * deltaTime;
                 punchCount = 1;
             }
 
             state = PlayerState.Punching;
             pose = PlayerPose.Punch;
 
-            player.body.velocity.Y += acc * (float)deltaTime * punchCount;
+            player.body.velocity.Y += acc * deltaTime * punchCount;
 
             punchCount -= deltaTime * 8;
             if (punchCount < 0)
@@ -100,11 +100,11 @@ namespace DrasaZo
                     turnCount = 0;
                 }
 
-                player.body.velocity.X -= acc * (float)deltaTime;
+                player.body.velocity.X -= acc * deltaTime;
             }
             else
             {
-                player.body.velocity.X -= aitAcc * (float)deltaTime;
+                player.body.velocity.X -= aitAcc * deltaTime;
             }
 
             if (player.body.velocity.X < -maxAcc)
@@ -124,11 +124,11 @@ namespace DrasaZo
                     turnCount = 0;
                 }
 
-                player.body.velocity.X += acc * (float)deltaTime;
+                player.body.velocity.X += acc * deltaTime;
             }
             else
             {
-                player.body.velocity.X += aitAcc * (float)deltaTime;
+                player.body.velocity.X += aitAcc * deltaTime;
             }
 
             if (player.body.velocity.X > maxAcc)
