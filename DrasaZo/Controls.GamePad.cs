@@ -75,7 +75,7 @@ namespace DrasaZo
                 // The angle is the negated arctangent of X over Y, in degrees. A stick at (1,1)
                 // gives -45. A stick at (1,0) divides by zero, which gives infinity in float
                 // arithmetic, and atan then gives 90, so the result is -90.
-                playerInput.rot360 = MathHelper.ToDegrees(-(float)Math.Atan((float)curState.ThumbSticks.Right.X / (float)curState.ThumbSticks.Right.Y));
+                playerInput.rot360 = MathHelper.ToDegrees(-(float)Math.Atan(curState.ThumbSticks.Right.X / curState.ThumbSticks.Right.Y));
             }
             // Arctangent only covers half a turn, so a stick pointing down adds 180. For (0,-1)
             // the raw angle is 0 and the result is 180.
