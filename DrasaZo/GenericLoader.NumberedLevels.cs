@@ -18,9 +18,9 @@ namespace DrasaZo
         {
             try
             {
-                String saveDevice = StorageContainer.TitleLocation;
+                String titleLocation = StorageContainer.TitleLocation;
 
-                string path = Path.Combine(saveDevice, "Content\\Maps\\" + level + "." + extension);
+                string path = Path.Combine(titleLocation, "Content\\Maps\\" + level + "." + extension);
                 using BinaryReader br = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read));
 
                 // The record count is the file length divided by 12, so a 36-byte file yields
