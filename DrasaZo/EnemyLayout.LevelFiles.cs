@@ -24,10 +24,10 @@ namespace DrasaZo
 
             for (int i = 0; i < colMan.enemies.count; i++)
             {
-                BaseObject collectible = colMan.enemies.objects[i];
-                positions[i].x = collectible.x;
-                positions[i].y = collectible.y;
-                positions[i].type = (EnemyType)collectible.subType;
+                BaseObject enemy = colMan.enemies.objects[i];
+                positions[i].x = enemy.x;
+                positions[i].y = enemy.y;
+                positions[i].type = (EnemyType)enemy.subType;
             }
             GenericLoader.SaveLevel(level, positions, positions.Length, "eny");
         }
