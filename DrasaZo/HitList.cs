@@ -66,9 +66,7 @@ public int[] GetItems(BaseObject obj)
     int fromY = Grid.WorldYToGrid(obj.y - obj.size);
     int toY = Grid.WorldYToGrid(obj.y + obj.size);
 
-    int[] items = buildList(fromX, toX, fromY, toY);
-    
-    return items;
+    return buildList(fromX, toX, fromY, toY);
 }
 
 public int[] GetItems(float x, float y, float sizeX, float sizeY)
@@ -78,9 +76,7 @@ public int[] GetItems(float x, float y, float sizeX, float sizeY)
     int fromY = Grid.WorldYToGrid(y  - sizeY);
     int toY = Grid.WorldYToGrid(y  + sizeY);
 
-    int[] items = buildList(fromX, toX, fromY, toY);
-
-    return items;
+    return buildList(fromX, toX, fromY, toY);
 }
 
 private int[] buildList(int fromX, int toX, int fromY, int toY)
