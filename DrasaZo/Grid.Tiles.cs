@@ -56,9 +56,9 @@ namespace DrasaZo
 				effect.Parameters["diffuseTexture"].SetValue(texture);
 				effect.Parameters["TextureWidth"].SetValue(1.0f / textureWidth);
 
-				Matrix worldViewProjection = Matrix.Identity;
+				Matrix world = Matrix.Identity;
 
-				effect.Parameters["World"].SetValue(worldViewProjection);
+				effect.Parameters["World"].SetValue(world);
 				effect.Parameters["ViewProj"].SetValue(viewProj);
 				effect.Parameters["lightPos"].SetValue(worldLightPos);
 
@@ -84,9 +84,9 @@ namespace DrasaZo
 			uiEffect.Parameters["TextureWidth"].SetValue(1.0f / pTextureWidth);
 			
 			Matrix wvp;
-			Matrix w = Matrix.CreateTranslation(new Vector3(mouseX*this.w+hw, mouseY*this.w+hw, 0));
+			Matrix pointerWorld = Matrix.CreateTranslation(new Vector3(mouseX*this.w+hw, mouseY*this.w+hw, 0));
 			
-			wvp = w * viewProj;
+			wvp = pointerWorld * viewProj;
 			uiEffect.Parameters["WorldViewProj"].SetValue(wvp);
 			
 			uiEffect.CurrentTechnique = uiEffect.Techniques["textured"];
@@ -108,12 +108,12 @@ namespace DrasaZo
 			uiEffect.Parameters["TextureWidth"].SetValue(1.0f / textureWidth);
 			
 			Matrix wvp;
-			Matrix w;
+			Matrix selectWorld;
 			float s = 1.0f/this.w * 15;
 			
-			w = Matrix.CreateScale(s) * Matrix.CreateTranslation(new Vector3(12 ,11, 0.0f));
+			selectWorld = Matrix.CreateScale(s) * Matrix.CreateTranslation(new Vector3(12 ,11, 0.0f));
 			
-			wvp = w * viewProj;
+			wvp = selectWorld * viewProj;
 			uiEffect.Parameters["WorldViewProj"].SetValue(wvp);
 			
 			uiEffect.CurrentTechnique = uiEffect.Techniques["textured"];
@@ -464,7 +464,7 @@ namespace DrasaZo
 			
 			vg = new VertexPositionNormalTexture[30 * gridX * gridY];
 			
-			int verticesInBuffer = 0;
+			int tilesInBuffer = 0;
 			
 			for(int y = 0; y < gridY; y++)
 			{
@@ -478,28 +478,28 @@ namespace DrasaZo
 						{
 							for(int j = 0; j < 6; j++)
 							{
-								int index = (verticesInBuffer * (6*5)) + 6 * i + j;
+								int index = (tilesInBuffer * (6*5)) + 6 * i + j;
 							
 								vg[index].Position = Vector3.Add(vp[j,i].Position, pos);
 								vg[index].TextureCoordinate = vp[j,i].TextureCoordinate;
 								vg[index].Normal = vp[j,i].Normal;
 							}
 						}
-						verticesInBuffer++;
+						tilesInBuffer++;
 					}
 				}
 			}
 			
-			solidTileCount = verticesInBuffer;
+			solidTileCount = tilesInBuffer;
 			
-			VertexPositionNormalTexture[] temp = new VertexPositionNormalTexture[30 *  verticesInBuffer];
-			for(int i = 0; i < 30 * verticesInBuffer; i++)
+			VertexPositionNormalTexture[] temp = new VertexPositionNormalTexture[30 *  tilesInBuffer];
+			for(int i = 0; i < 30 * tilesInBuffer; i++)
 			{
 				temp[i] = vg[i];
 			}
 			if(solidTileCount > 0)
 			{
-				vb = new VertexBuffer(device, typeof(VertexPositionNormalTexture), 30 * verticesInBuffer, BufferUsage.None);
+				vb = new VertexBuffer(device, typeof(VertexPositionNormalTexture), 30 * tilesInBuffer, BufferUsage.None);
 	  			vb.SetData(temp);
 			}
 
