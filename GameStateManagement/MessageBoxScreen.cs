@@ -139,10 +139,10 @@ namespace GameStateManagement
                                                           (int)textPosition.Y - vPad,
                                                           (int)textSize.X + hPad * 2,
                                                           (int)textSize.Y + vPad * 2);
-            Vector2 spo = ScreenManager.Font.MeasureString("\nOk / Cancel");
+            Vector2 promptSize = ScreenManager.Font.MeasureString("\nOk / Cancel");
             // The prompt block is centred inside the message block. Its leading line break pushes
             // the visible prompt down one line.
-            Vector2 spp = textPosition + (textSize - spo) / 2;
+            Vector2 promptPosition = textPosition + (textSize - promptSize) / 2;
 
             // The text and background fade in and out with the screen transition.
             Color color = new Color(255, 255, 255, TransitionAlpha);
@@ -156,7 +156,7 @@ namespace GameStateManagement
 
             // Draw the message box text.
             ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, message, textPosition, color); 
-            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, "\nOk / Cancel", spp, color);
+            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, "\nOk / Cancel", promptPosition, color);
 
             ScreenManager.SpriteBatch.End();
 
