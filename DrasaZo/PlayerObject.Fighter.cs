@@ -90,22 +90,22 @@ namespace DrasaZo
                         break;
                 }
 
-                string score = this.score.ToString();
+                string scoreText = this.score.ToString();
                 // Fifteen cells beside the corner hold the score, with each digit stored as 54
                 // plus its value and unused cells as 0. Right-hand corners walk leftwards and take
                 // digits from the end, so the number still reads left to right. For player 2 with
                 // score 123, gridX - 2 gets 3, gridX - 3 gets 2 and gridX - 4 gets 1.
                 for (int i = 0; i < 15; i++)
                 {
-                    if (i < score.Length)
+                    if (i < scoreText.Length)
                     {
                         if (xDir > 0)
                         {
-                            colMan.Grid.map[screenX + xDir + i * xDir, screenY] = 54 + Convert.ToInt32(score[i].ToString());
+                            colMan.Grid.map[screenX + xDir + i * xDir, screenY] = 54 + Convert.ToInt32(scoreText[i].ToString());
                         }
                         else
                         {
-                            colMan.Grid.map[screenX + xDir + i * xDir, screenY] = 54 + Convert.ToInt32(score[score.Length - 1 - i].ToString());
+                            colMan.Grid.map[screenX + xDir + i * xDir, screenY] = 54 + Convert.ToInt32(scoreText[scoreText.Length - 1 - i].ToString());
                         }
                     }
                     else
