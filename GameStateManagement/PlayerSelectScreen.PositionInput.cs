@@ -74,18 +74,18 @@ namespace GameStateManagement
                     }
                     else
                     {
-                        GamePadState g = GamePad.GetState(p.playerInputIndex);
+                        GamePadState padState = GamePad.GetState(p.playerInputIndex);
 
                         if ((colMan.players.objects[p.playerObjectIndex] as PlayerObject).inGame)
                         {
                             // A press registers only on the frame the button goes from released to
                             // pressed, so holding the D-pad moves one fighter, not one per frame.
-                            if (g.DPad.Left == ButtonState.Pressed && p.oldPadState.DPad.Left == ButtonState.Released)
+                            if (padState.DPad.Left == ButtonState.Pressed && p.oldPadState.DPad.Left == ButtonState.Released)
                             {
                                 ScreenManager.colMan.soundBank.PlayCue("PlayerSelectMove");
                                 playersDisplay.AdvanceFighter(i, -1);
                             }
-                            else if (g.DPad.Right == ButtonState.Pressed && p.oldPadState.DPad.Right == ButtonState.Released)
+                            else if (padState.DPad.Right == ButtonState.Pressed && p.oldPadState.DPad.Right == ButtonState.Released)
                             {
                                 ScreenManager.colMan.soundBank.PlayCue("PlayerSelectMove");
                                 playersDisplay.AdvanceFighter(i, 1);
@@ -93,7 +93,7 @@ namespace GameStateManagement
                         }
                         else
                         {
-                            if (g.Buttons.A == ButtonState.Pressed && p.oldPadState.Buttons.A == ButtonState.Released)
+                            if (padState.Buttons.A == ButtonState.Pressed && p.oldPadState.Buttons.A == ButtonState.Released)
                             {
                                 ScreenManager.colMan.soundBank.PlayCue("PlayerSelect");
                                 (colMan.players.objects[p.playerObjectIndex] as PlayerObject).inGame = true;
@@ -102,7 +102,7 @@ namespace GameStateManagement
 
                         // Stored after the checks, so the next frame's comparison sees this
                         // frame's buttons.
-                        playersDisplay.SaveGamepadState(i, g);
+                        playersDisplay.SaveGamepadState(i, padState);
                     }
                 }
                 else
