@@ -81,26 +81,25 @@ namespace DrasaZo
         public void SaveLevel(int level)
         {
             System.IO.BinaryWriter bw = new System.IO.BinaryWriter(System.IO.File.Open("maps\\" + level + ".spw", System.IO.FileMode.Create));
-            // The loop variable hides the count field, so the bound is written as this.count.
-            for (int count = 0; count < this.count; count++)
+            for (int i = 0; i < this.count; i++)
             {
-                var obj = (SpawnObject)objects[count];
-                bw.Write(obj.x);
-                bw.Write(obj.y);
-                bw.Write(obj.z);
+                var spawnPoint = (SpawnObject)objects[i];
+                bw.Write(spawnPoint.x);
+                bw.Write(spawnPoint.y);
+                bw.Write(spawnPoint.z);
                 bw.Write(1f);   //Arbitrary natural number only maintained for file read compatibility
                 // subType holds the SpawnType the object was made with and is read back as one.
-                bw.Write(obj.subType);
-                bw.Write((int)obj.enemyType);
-                bw.Write(obj.spawnRate);
-                bw.Write(obj.enemyCount);
-                bw.Write(obj.enemyRadius);
+                bw.Write(spawnPoint.subType);
+                bw.Write((int)spawnPoint.enemyType);
+                bw.Write(spawnPoint.spawnRate);
+                bw.Write(spawnPoint.enemyCount);
+                bw.Write(spawnPoint.enemyRadius);
                 // Rotation is written before shoot rate, the reverse of New's parameter order.
                 // OpenLevel reads them in this written order.
-                bw.Write(obj.enemyRot);
-                bw.Write(obj.enemyShootRate);
-                bw.Write(obj.enemySize);
-                bw.Write(obj.enemyVel);
+                bw.Write(spawnPoint.enemyRot);
+                bw.Write(spawnPoint.enemyShootRate);
+                bw.Write(spawnPoint.enemySize);
+                bw.Write(spawnPoint.enemyVel);
             }
             bw.Close();
         }
