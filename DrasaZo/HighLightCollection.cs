@@ -43,7 +43,7 @@ namespace DrasaZo
 
                         // This is half the string's width at 0.5 per glyph. For "AB", that is 2 ×
                         // 0.5 / 2 = 0.5, so the glyphs land at x - 0.5 and x.
-                        float centwidth = upperText.Length * 0.5f / 2.0f;
+                        float halfWidth = upperText.Length * 0.5f / 2.0f;
                         for (int i = 0; i < upperText.Length; i++)
                         {
                             if (count < maxObjects)
@@ -54,7 +54,7 @@ namespace DrasaZo
                                 if (ascii > 47 && ascii < 91)
                                 {
                                     objects[count] = new HighLightObject(0.5f, ascii - 48, color);
-                                    base.New(x - centwidth + i * 0.5f, y, z, false);
+                                    base.New(x - halfWidth + i * 0.5f, y, z, false);
                                 }
                                 // A skipped character, such as a space, still uses up a slot and
                                 // advances the next position, but its slot keeps whatever object
