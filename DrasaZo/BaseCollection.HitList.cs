@@ -71,22 +71,22 @@ namespace DrasaZo
             int closest = -1;
 
             float closestDist = 100000000;
-            float tmpDist;
-            float distTmp1,distTmp2;
+            float distSq;
+            float distX,distY;
 
             for (int i = 0; i < count; i++)
             {
                 if (objects[i].active)
                 {
-                    distTmp1 = Math.Abs(objects[i].x - x);
-                    distTmp2 = Math.Abs(objects[i].y - y);
-                    tmpDist = distTmp1*distTmp1 +distTmp2*distTmp2;
+                    distX = Math.Abs(objects[i].x - x);
+                    distY = Math.Abs(objects[i].y - y);
+                    distSq = distX*distX +distY*distY;
                     
 
-                    if (tmpDist < closestDist)
+                    if (distSq < closestDist)
                     {
                         closest = i;
-                        closestDist = tmpDist;
+                        closestDist = distSq;
 
                     }
                 }
@@ -98,24 +98,24 @@ namespace DrasaZo
         /// <summary>
         /// Hits each object within damageDist of (x, y), with damage falling off linearly in
         /// squared distance. Example: damageDist 10, strength 50 and an object 6 units away give
-        /// tmp 100, dist 36 and (100 - 36) / 100 * 50 = 32 damage, truncated to an int.
+        /// maxDistSq 100, dist 36 and (100 - 36) / 100 * 50 = 32 damage, truncated to an int.
         /// </summary>
         public void SplashDamage(ref CollectionManager colMan, float x, float y, float strength, float damageDist,int source)
         {
             float dist;
-            float tmp = damageDist * damageDist;
-            float distTmp1, distTmp2;
+            float maxDistSq = damageDist * damageDist;
+            float distX, distY;
 
             for (int i = 0; i < count; i++)
             {
-                distTmp1 = Math.Abs(objects[i].x - x);
-                distTmp2 = Math.Abs(objects[i].y - y);
-                dist = distTmp1*distTmp1 +distTmp2*distTmp2;
+                distX = Math.Abs(objects[i].x - x);
+                distY = Math.Abs(objects[i].y - y);
+                dist = distX*distX +distY*distY;
 
-                if (dist < tmp)
+                if (dist < maxDistSq)
                 {
 
-                    objects[i].HitBullet(ref colMan, (int)((tmp - dist) / tmp * strength),source);
+                    objects[i].HitBullet(ref colMan, (int)((maxDistSq - dist) / maxDistSq * strength),source);
                 }
             }
         }
