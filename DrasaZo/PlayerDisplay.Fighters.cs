@@ -45,9 +45,9 @@ namespace DrasaZo
         /// <summary>
         /// Stores the given state on the slot; nothing in this class reads it back.
         /// </summary>
-        public void SaveGamepadState(int positionNumber, GamePadState gState)
+        public void SaveGamepadState(int positionNumber, GamePadState padState)
         {
-            positions[positionNumber].oldPadState = gState;
+            positions[positionNumber].oldPadState = padState;
         }
 
         public void DrawPlayerPositions(SpriteBatch spriteBatch, Color col,CollectionManager colMan)
@@ -69,15 +69,15 @@ namespace DrasaZo
                     if ((colMan.players.objects[pos.playerObjectIndex] as PlayerObject).inGame)
                     {
                         // The fighter is a square three quarters of the quarter's height, centered
-                        // in it: a 640x360 quarter at (0,0) gives w = 270 and a frame at (185, 45,
+                        // in it: a 640x360 quarter at (0,0) gives side = 270 and a frame at (185, 45,
                         // 270, 270).
-                        int w = (int)(pos.viewPort.Height * 0.75f);
-                        int hW = w / 2;
+                        int side = (int)(pos.viewPort.Height * 0.75f);
+                        int halfSide = side / 2;
 
-                        int bX = pos.viewPort.X + pos.viewPort.Width / 2;
-                        int bY = pos.viewPort.Y + pos.viewPort.Height / 2;
+                        int centreX = pos.viewPort.X + pos.viewPort.Width / 2;
+                        int centreY = pos.viewPort.Y + pos.viewPort.Height / 2;
 
-                        Rectangle fighterFrame = new Rectangle(bX - hW, bY - hW, w, w);
+                        Rectangle fighterFrame = new Rectangle(centreX - halfSide, centreY - halfSide, side, side);
 
                         spriteBatch.Draw(fighterTextures[pos.fighterNumber], fighterFrame, col);
                     }
