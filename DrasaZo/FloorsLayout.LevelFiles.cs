@@ -30,14 +30,14 @@ namespace DrasaZo
 
             for (int i = 0; i < colMan.floors.count; i++)
             {
-                FloorsObject f = colMan.floors.objects[i] as FloorsObject;
-                floorData[i].x = f.x;
-                floorData[i].y = f.y;
-                floorData[i].type = f.subType;
-                floorData[i].rot = f.rotZ;
-                floorData[i].scaleX = f.sizeX;
-                floorData[i].scaleY = f.sizeY;
-                floorData[i].isStatic = f.isStatic;
+                FloorsObject floor = colMan.floors.objects[i] as FloorsObject;
+                floorData[i].x = floor.x;
+                floorData[i].y = floor.y;
+                floorData[i].type = floor.subType;
+                floorData[i].rot = floor.rotZ;
+                floorData[i].scaleX = floor.sizeX;
+                floorData[i].scaleY = floor.sizeY;
+                floorData[i].isStatic = floor.isStatic;
             }
 
             FloorLoader.SaveLevel(level, floorData, floorData.Length);
