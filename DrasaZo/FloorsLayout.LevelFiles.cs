@@ -55,8 +55,7 @@ namespace DrasaZo
                 int length = floorData.Length;
                 for (int i = 0; i < length; i++)
                 {
-                    FloorData f = floorData[i];
-                    colMan.floors.New(f);
+                    colMan.floors.New(floorData[i]);
                 }
             }
         }
