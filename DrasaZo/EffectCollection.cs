@@ -61,9 +61,9 @@ namespace DrasaZo
                                 objects[count] = new SmokeEffect(0.75f + (float)rand.NextDouble() / 4f, (int)((float)rand.NextDouble() * 4f));
                                 float accel = vel + vel / 2f * (float)rand.NextDouble();
                                 // Next(360) always gives a valid index from 0 to 359.
-                                int iR = rand.Next(360);
-                                objects[count].accX = circle[0, iR] * accel;
-                                objects[count].accY = circle[1, iR] * accel;
+                                int degree = rand.Next(360);
+                                objects[count].accX = circle[0, degree] * accel;
+                                objects[count].accY = circle[1, degree] * accel;
                                 // Starting spin falls in -50 to 50, and the particle's own Update
                                 // then grows it each frame.
                                 objects[count].rotZ = (float)rand.NextDouble() * 100f - 50f;
@@ -84,11 +84,11 @@ namespace DrasaZo
                             {
                                 objects[count] = new StarEffect(1.5f, 4 + (int)((float)rand.NextDouble() * 4f));
                                 float accel = 20;
-                                int iR = i * 45;
+                                int degree = i * 45;
                                 // accX and accY take the table's two components scaled by the
                                 // speed, so direction 90 at speed 20 gives (-20, 0).
-                                objects[count].accX = circle[0, iR] * accel;
-                                objects[count].accY = circle[1, iR] * accel;
+                                objects[count].accX = circle[0, degree] * accel;
+                                objects[count].accY = circle[1, degree] * accel;
                                 objects[count].rotZ = (float)rand.NextDouble() * 100f - 50f;
                                 base.New(x, y, z, false);
                             }
@@ -106,9 +106,9 @@ namespace DrasaZo
                             {
                                 objects[count] = new StarEffect(0.2f, 4 + (int)((float)rand.NextDouble() * 4f));
                                 float accel = vel;
-                                int iR = i * 60;
-                                objects[count].accX = circle[0, iR] * accel;
-                                objects[count].accY = circle[1, iR] * accel;
+                                int degree = i * 60;
+                                objects[count].accX = circle[0, degree] * accel;
+                                objects[count].accY = circle[1, degree] * accel;
                                 objects[count].rotZ = (float)rand.NextDouble() * 100f - 50f;
                                 base.New(x, y, z, false);
                             }
@@ -139,9 +139,9 @@ namespace DrasaZo
                             {
                                 objects[count] = new StarEffect(0.4f + (float)rand.NextDouble() / 5f, 8);
                                 float accel = vel;
-                                int iR = i * 24;
-                                objects[count].accX = circle[0, iR] * accel;
-                                objects[count].accY = circle[1, iR] * accel;
+                                int degree = i * 24;
+                                objects[count].accX = circle[0, degree] * accel;
+                                objects[count].accY = circle[1, degree] * accel;
                                 objects[count].rotZ = (float)rand.NextDouble() * 100f - 50f;
                                 base.New(x, y, z, false);
                             }
@@ -156,10 +156,10 @@ namespace DrasaZo
                         objects[count].doRotation = false;
                         // One spark in a random direction (Next(360) gives 0 to 359), at a random
                         // speed from 0 up to vel, with rotation turned off.
-                        int iRs = rand.Next(360);
-                        float accelS = (float)rand.NextDouble() * vel;
-                        objects[count].accX = circle[0, iRs] * accelS;
-                        objects[count].accY = circle[1, iRs] * accelS;
+                        int sparkDegree = rand.Next(360);
+                        float sparkAccel = (float)rand.NextDouble() * vel;
+                        objects[count].accX = circle[0, sparkDegree] * sparkAccel;
+                        objects[count].accY = circle[1, sparkDegree] * sparkAccel;
                         objects[count].rotZ = ((float)rand.NextDouble() - 0.5f) * 100f;
                         base.New(x, y, z, false);
                         break;
