@@ -105,8 +105,8 @@ namespace DrasaZo
             {
                 // Uses the major part of the device's pixel shader version, for example 3 for
                 // version 3.0.
-                var psVerV = device.GraphicsDeviceCapabilities.PixelShaderVersion;
-                psVer = psVerV.Major;
+                var shaderVersion = device.GraphicsDeviceCapabilities.PixelShaderVersion;
+                psVer = shaderVersion.Major;
             }
 
             return psVer;
