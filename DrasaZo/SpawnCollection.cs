@@ -127,7 +127,7 @@ namespace DrasaZo
                     // This value is read only to keep the stream aligned to the record layout.
                     float data = br.ReadSingle();
                     int subType = br.ReadInt32();
-                    int eType = br.ReadInt32();
+                    int enemyType = br.ReadInt32();
                     float spawnRate = br.ReadSingle();
                     int enemyCount = br.ReadInt32();
                     float enemyRadius = br.ReadSingle();
@@ -135,7 +135,7 @@ namespace DrasaZo
                     float enemyShootRate = br.ReadSingle();
                     float enemySize = br.ReadSingle();
                     float enemyVel = br.ReadSingle();
-                    New(x, y, z, spawnRate, enemyCount, enemyRadius, (SpawnType)subType, (EnemyType)eType, enemyShootRate, enemyRot, enemySize, enemyVel);
+                    New(x, y, z, spawnRate, enemyCount, enemyRadius, (SpawnType)subType, (EnemyType)enemyType, enemyShootRate, enemyRot, enemySize, enemyVel);
                 }
                 br.Close();
             }
