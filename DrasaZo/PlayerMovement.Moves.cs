@@ -9,7 +9,7 @@ namespace DrasaZo
         const float maxAcc = 10 * 4;
         const float maxAccY = 15 * 4;
         const float acc = 25 * 4;
-        const float aitAcc = 25;
+        const float airAcc = 25;
         public PlayerPose pose = PlayerPose.Stand;
         public Direction dir = Direction.Right;
         public PlayerState state = PlayerState.Standing;
@@ -89,7 +89,7 @@ namespace DrasaZo
             }
         }
 
-        void DoLeft(PlayerObject player, float deltaTime, float maxAcc, float acc, float aitAcc)
+        void DoLeft(PlayerObject player, float deltaTime, float maxAcc, float acc, float airAcc)
         {
             if (state == PlayerState.Standing)
             {
@@ -104,7 +104,7 @@ namespace DrasaZo
             }
             else
             {
-                player.body.velocity.X -= aitAcc * deltaTime;
+                player.body.velocity.X -= airAcc * deltaTime;
             }
 
             if (player.body.velocity.X < -maxAcc)
@@ -113,7 +113,7 @@ namespace DrasaZo
             }
         }
 
-        void DoRight(PlayerObject player, float deltaTime, float maxAcc, float acc, float aitAcc)
+        void DoRight(PlayerObject player, float deltaTime, float maxAcc, float acc, float airAcc)
         {
             if (state == PlayerState.Standing)
             {
@@ -128,7 +128,7 @@ namespace DrasaZo
             }
             else
             {
-                player.body.velocity.X += aitAcc * deltaTime;
+                player.body.velocity.X += airAcc * deltaTime;
             }
 
             if (player.body.velocity.X > maxAcc)
