@@ -126,19 +126,19 @@ namespace DrasaZo
             // elsewhere.
             for (int i = 0; i < count; i++)
             {
-                HighLightObject obj = objects[i] as HighLightObject;
+                HighLightObject glyph = objects[i] as HighLightObject;
 
-                if (obj.active)
+                if (glyph.active)
                 {
                     // The colour and world matrix change for each glyph, so each one is drawn
                     // inside its own pass Begin/End.
-                    effect.Parameters["UserColour"].SetValue(obj.colour.ToVector4());
+                    effect.Parameters["UserColour"].SetValue(glyph.colour.ToVector4());
                     world = objects[i].Transform();
                     effect.Parameters["World"].SetValue(world);
                     pass.Begin();
                     // Each glyph frame has 4 vertices, drawn as a two-triangle fan. With one frame
                     // per glyph, 'A' (subType 17, frame 0) would start at vertex 68.
-                    device.DrawPrimitives(PrimitiveType.TriangleFan, ((obj.subType) * frameCount + obj.frame) * 4, 2);
+                    device.DrawPrimitives(PrimitiveType.TriangleFan, ((glyph.subType) * frameCount + glyph.frame) * 4, 2);
                     effect.CommitChanges();
                     pass.End();
                 }
