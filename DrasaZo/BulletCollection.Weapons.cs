@@ -123,11 +123,11 @@ namespace DrasaZo
                     default:
                         break;
                 }
-                BulletObject b = (objects[count] as BulletObject);
+                BulletObject bullet = (objects[count] as BulletObject);
                 // The deviation is added after scaling, so it does not depend on speed: at vel 50
                 // each velocity component of a Focus1 shot still varies by at most 1.5.
-                b.body.velocity.X = x1 * vel + dev1;
-                b.body.velocity.Y = y1 * vel + dev2;
+                bullet.body.velocity.X = x1 * vel + dev1;
+                bullet.body.velocity.Y = y1 * vel + dev2;
                 // rotZ keeps the angle in degrees.
                 objects[count].rotZ = rotation;
 
