@@ -11,25 +11,25 @@ namespace BravoDor.AI
             InputWeights = new float[inputs];
         }
 
-        private float[] fw;
+        private float[] inputWeights;
         public float[] InputWeights
         {
-            get { return fw; }
-            set { fw = value; }
+            get { return inputWeights; }
+            set { inputWeights = value; }
         }
 
-        private float fx;
+        private float bias;
         public float Bias
         {
-            get { return fx; }
-            set { fx = value; }
+            get { return bias; }
+            set { bias = value; }
         }
 
-        private float fy;
+        private float output;
         public float Output
         {
-            get { return fy; }
-            set { fy = value; }
+            get { return output; }
+            set { output = value; }
         }
 
 
@@ -39,14 +39,14 @@ namespace BravoDor.AI
             {
                 throw new InvalidOperationException("Inputs does not match the number of input weights");
             }
-            var output = 0f;
+            var weightedSum = 0f;
             var i = 0;
             foreach(var input in inputs)
             {
-                output += input * InputWeights[i];
+                weightedSum += input * InputWeights[i];
                 i++;
             }
-            Output = Sigmoid(output + Bias);
+            Output = Sigmoid(weightedSum + Bias);
         }
 
         public static float Sigmoid(float x)
