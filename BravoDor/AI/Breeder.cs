@@ -42,9 +42,9 @@ namespace BravoDor.AI
             networks.AddRange(ordered);
         }
 
-        static NeuralNet Cross(NeuralNet neuralNet, NeuralNet neuralNet_2, bool mutate)
+        static NeuralNet Cross(NeuralNet parent1, NeuralNet parent2, bool mutate)
         {
-            NeuralNet newNet = new NeuralNet(neuralNet.Inputs.Length, neuralNet.InternalLayer1.Length, neuralNet.InternalLayer2.Length, neuralNet.Outputs.Length);
+            NeuralNet newNet = new NeuralNet(parent1.Inputs.Length, parent1.InternalLayer1.Length, parent1.InternalLayer2.Length, parent1.Outputs.Length);
 
             // internal layer 1
             int i=0;
@@ -52,8 +52,8 @@ namespace BravoDor.AI
             {
                 for (int j = 0; j < n.InputWeights.Length; j++)
                 {
-                    n.InputWeights[j] = (rand.NextDouble() > 0.5) ? Mutate(neuralNet.InternalLayer1[i].InputWeights[j]) :
-                        Mutate(neuralNet_2.InternalLayer1[i].InputWeights[j]);
+                    n.InputWeights[j] = (rand.NextDouble() > 0.5) ? Mutate(parent1.InternalLayer1[i].InputWeights[j]) :
+                        Mutate(parent2.InternalLayer1[i].InputWeights[j]);
                 }
 
                 // mutate
@@ -74,8 +74,8 @@ namespace BravoDor.AI
             {
                 for (int j = 0; j < n.InputWeights.Length; j++)
                 {
-                    n.InputWeights[j] = (rand.NextDouble() > 0.5) ? Mutate(neuralNet.InternalLayer2[i].InputWeights[j]) :
-                        Mutate(neuralNet_2.InternalLayer2[i].InputWeights[j]);
+                    n.InputWeights[j] = (rand.NextDouble() > 0.5) ? Mutate(parent1.InternalLayer2[i].InputWeights[j]) :
+                        Mutate(parent2.InternalLayer2[i].InputWeights[j]);
                 }
 
                 // mutate
@@ -96,8 +96,8 @@ namespace BravoDor.AI
             {
                 for (int j = 0; j < n.InputWeights.Length; j++)
                 {
-                    n.InputWeights[j] = (rand.NextDouble() > 0.5) ? Mutate(neuralNet.Outputs[i].InputWeights[j]) :
-                        Mutate(neuralNet_2.Outputs[i].InputWeights[j]);
+                    n.InputWeights[j] = (rand.NextDouble() > 0.5) ? Mutate(parent1.Outputs[i].InputWeights[j]) :
+                        Mutate(parent2.Outputs[i].InputWeights[j]);
                 }
 
                 // mutate
@@ -111,8 +111,8 @@ namespace BravoDor.AI
                 }
 
                 // bias
-                n.Bias = (rand.NextDouble() > 0.5) ? Mutate(neuralNet.Outputs[i].Bias) :
-                    Mutate(neuralNet_2.Outputs[i].Bias);
+                n.Bias = (rand.NextDouble() > 0.5) ? Mutate(parent1.Outputs[i].Bias) :
+                    Mutate(parent2.Outputs[i].Bias);
 
                 i++;
             }
