@@ -400,7 +400,7 @@ namespace DrasaZo
             Hit(1, source);
         }
 
-        #region Hooks of the first part's object model
+        #region Overloads that take the collection manager
         public virtual void kill(ref CollectionManager colMan, int source)
         {
             kill(source);
