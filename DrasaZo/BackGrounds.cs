@@ -686,7 +686,7 @@ namespace DrasaZo
             {
                 for (int j = 0; j < 16; j++)
                 {
-                    frictionData[(int)((x + (j - 8) + ((y + (i - 8)) * frictionTexture.Width)))].R = (byte)64;
+                    frictionData[x + (j - 8) + ((y + (i - 8)) * frictionTexture.Width)].R = (byte)64;
                 }
             }
 
