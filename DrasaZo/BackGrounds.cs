@@ -842,19 +842,19 @@ namespace DrasaZo
             return col.ToVector3().Y > 0;
         }
         //if out of bounds then value returned will be closest to i.e. 1024
-        public bool NormaliseTextureCoord(ref int val)
+        public bool NormaliseTextureCoord(ref int coord)
         {
             bool success = true;
 
-            if (val >= frictionTexture.Width)
+            if (coord >= frictionTexture.Width)
             {
                 success = false;
-                val = frictionTexture.Width - 1;
+                coord = frictionTexture.Width - 1;
             }
-            else if (val < 0)
+            else if (coord < 0)
             {
                     success = false;
-                    val = 0;
+                    coord = 0;
             }
             return success;
         }
