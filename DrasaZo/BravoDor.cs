@@ -75,7 +75,7 @@ namespace DrasaZo
 			// draw all meshes
 			effect.CurrentTechnique = effect.Techniques["textured"];
 
-			Matrix wvp = Matrix.Identity;
+			Matrix meshWorld = Matrix.Identity;
 			
 			effect.Parameters["lightPos"].SetValue(new Vector4(0, 50, 500, 1));
 			effect.Parameters["diffuseTexture"].SetValue(textures[(int)mode]);
@@ -91,27 +91,27 @@ namespace DrasaZo
 				switch (mode)
 				{
 					case BotMode.Falling:
-						wvp = transforms[mesh.ParentBone.Index] * 
+						meshWorld = transforms[mesh.ParentBone.Index] * 
 							Matrix.CreateRotationY(rot.Y) * Matrix.CreateRotationZ(rot.Z) * Matrix.CreateTranslation(pos);
 						break;
 					case BotMode.Win:
 						if (mesh.Name == "Head"
 							|| mesh.Name == "Crutch" || mesh.Name == "RLeg" || mesh.Name == "LLeg" || mesh.Name == "RFoot" || mesh.Name == "LFoot")
 						{
-						wvp = transforms[mesh.ParentBone.Index] *
+						meshWorld = transforms[mesh.ParentBone.Index] *
 							Matrix.CreateScale(2) * Matrix.CreateTranslation(pos);
 						}
-						else wvp = transforms[mesh.ParentBone.Index] *
+						else meshWorld = transforms[mesh.ParentBone.Index] *
 							Matrix.CreateScale(2) * Matrix.CreateRotationY(rot.Y) * Matrix.CreateTranslation(pos);
 						break;
 					case BotMode.Lose:
-						wvp = transforms[mesh.ParentBone.Index] *
+						meshWorld = transforms[mesh.ParentBone.Index] *
 							Matrix.CreateScale(2) * Matrix.CreateRotationY(rot.Y) * Matrix.CreateTranslation(pos);
 						break;
 				}
 				
-				effect.Parameters["world"].SetValue(wvp);
-				effect.Parameters["worldViewProj"].SetValue(wvp * viewproj);
+				effect.Parameters["world"].SetValue(meshWorld);
+				effect.Parameters["worldViewProj"].SetValue(meshWorld * viewproj);
 
 				p.Begin();
 				foreach (ModelMeshPart mp in mesh.MeshParts)
