@@ -199,13 +199,13 @@ namespace Box2D.Physics {
                         // The push grows toward the centre. With Size 10 (SizeSquared 100), an
                         // object 6 units away has dist 36, giving sqrt(64) = 8, which is then
                         // scaled by 1.2 to 9.6.
-                        float size = (float)Math.Sqrt(boom.SizeSquared - dist);
-                        if (size > boom.Size) size = boom.Size;
-                        size *= 1.2f;
+                        float pushStrength = (float)Math.Sqrt(boom.SizeSquared - dist);
+                        if (pushStrength > boom.Size) pushStrength = boom.Size;
+                        pushStrength *= 1.2f;
 
-                        vect.X *= size;
-                        vect.Y *= size;
-                        vect.Z *= size;
+                        vect.X *= pushStrength;
+                        vect.Y *= pushStrength;
+                        vect.Z *= pushStrength;
                         // Only upward vertical push is kept; a negative Z component is dropped
                         // rather than pulling the object down.
                         if (vect.Z < 0)
