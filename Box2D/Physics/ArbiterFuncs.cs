@@ -26,13 +26,13 @@ namespace Box2D.Physics
         /// </summary>
         public static Arbiter NewArbiter(Arbiter _arb)
         {
-            Arbiter n = new Arbiter();
-            n.contacts = _arb.contacts;
-            n.numContacts = _arb.numContacts;
-            n.body1 = _arb.body1;
-            n.body2 = _arb.body2;
-            n.friction = _arb.friction;
-            return n;
+            Arbiter arbCopy = new Arbiter();
+            arbCopy.contacts = _arb.contacts;
+            arbCopy.numContacts = _arb.numContacts;
+            arbCopy.body1 = _arb.body1;
+            arbCopy.body2 = _arb.body2;
+            arbCopy.friction = _arb.friction;
+            return arbCopy;
         }
 
         /// <summary>
