@@ -76,9 +76,9 @@ namespace Box2D.Physics {
             for (int i = 0; i < 1000; i++) {
                 // Each slot gets its own two-contact array up front, which Add later fills element
                 // by element.
-                arbiters[i].contacts = new Contact[2];
+                arbiters[i].contacts = new Contact[ArbiterFuncs.MAX_POINTS];
             }
-            this.testArb.contacts = new Contact[2];
+            this.testArb.contacts = new Contact[ArbiterFuncs.MAX_POINTS];
             this.sceneManager = new SceneManager(new Point(8, 8), new Vector2(800, 600));
 
             gravity = _gravity;
