@@ -31,8 +31,8 @@ namespace DrasaZo
             // When the pool is full the shot is dropped without any effect.
             if (count < maxObjects)
             {
-                float add = 0;
-                float add2 = 0;
+                float extraVelX = 0;
+                float extraVelY = 0;
                 float rotRadians = MathHelper.ToRadians(rotation);
                 // A heading of 0 degrees points along +Y; at 90 degrees rotX is -1 and rotY is 0,
                 // so the bullet travels along -X.
@@ -61,8 +61,8 @@ namespace DrasaZo
                 bul.power = 1;
                 bul.subType = (int)bullType;
                 bul.target = target;
-                bul.body.velocity.X = rotX * vel + add;
-                bul.body.velocity.Y = rotY * vel + add2;
+                bul.body.velocity.X = rotX * vel + extraVelX;
+                bul.body.velocity.Y = rotY * vel + extraVelY;
                 bul.body.rotation = rotRadians;
 
                 // The spawn point lies between barrelSize and barrelSize + vel * 0.016 along the
