@@ -36,7 +36,7 @@ namespace DrasaZo
                 // Placed in the next free slot before base.New is called. The enum value becomes
                 // the object's sub-type.
                 objects[count] = new CollectibleObject(1f, (int)type, null);
-                CollectibleObject tempOb = objects[count] as CollectibleObject;
+                CollectibleObject newCollectible = objects[count] as CollectibleObject;
 
                 // The z position is raised by 0.25.
                 base.New(x, y, z + .25f, false);
@@ -45,13 +45,13 @@ namespace DrasaZo
                 {
                     // Example: a draw of 37 gives (100 - 37) / 10 = 6.3, and a draw of 150 gives
                     // -5.
-                    tempOb.body.velocity.X =
+                    newCollectible.body.velocity.X =
                         (100 - ScreenManager.colMan.rand.Next(200)) / 10f;
-                    tempOb.body.velocity.Y =
+                    newCollectible.body.velocity.Y =
                         (100 - ScreenManager.colMan.rand.Next(200)) / 10f;
                     // Only scattered collectibles get accZ set here. Unscattered ones keep the
                     // value from their constructor.
-                    tempOb.accZ = 15;
+                    newCollectible.accZ = 15;
                 }
             }
         }
