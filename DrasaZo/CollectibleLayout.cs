@@ -76,11 +76,11 @@ namespace DrasaZo
             if( !colMan.InEditMode )
             {
                 
-                CollectibleObject[] pCollectibles = colMan.collectibles.objects.OfType<CollectibleObject>().Where(c => c.subType == 0).ToArray();
-                int remNum = (int)Math.Floor((double)pCollectibles.Length / 4D) * (4 - colMan.players.InPartyHumanPlayers.Length);
-                for (int i = 0; i < remNum; i++)
+                CollectibleObject[] coins = colMan.collectibles.objects.OfType<CollectibleObject>().Where(c => c.subType == 0).ToArray();
+                int coinsToRemove = (int)Math.Floor((double)coins.Length / 4D) * (4 - colMan.players.InPartyHumanPlayers.Length);
+                for (int i = 0; i < coinsToRemove; i++)
                 {
-                    pCollectibles[i].kill();
+                    coins[i].kill();
                 }
 
             }
