@@ -15,7 +15,7 @@ namespace Box2D.Physics {
 		private Vector2 xy, wh;
 		private int subs;
 		private List<RigidBody> bodies;
-		private GridPiece[] leaves;
+		private GridPiece[] children;
 		public GridPiece(Vector2 _xy, Vector2 _wh, int _subs) {
 			xy = _xy;
 			wh = _wh;
@@ -28,16 +28,16 @@ namespace Box2D.Physics {
 			// Children get half the width and height. For example, wh (100,100) with subs 2 gives
 			// four 50x50 children and sixteen 25x25 leaves.
 			_wh *= 0.5f;
-			leaves = new GridPiece[4];
-			leaves[0] = new GridPiece(new Vector2(_xy.X, _xy.Y), _wh, _subs - 1);
-			leaves[1] = new GridPiece(new Vector2(_xy.X + _wh.X, _xy.Y), _wh, _subs - 1);
-			leaves[2] = new GridPiece(new Vector2(_xy.X, _xy.Y + _wh.Y), _wh, _subs - 1);
-			leaves[3] = new GridPiece(new Vector2(_xy.X + _wh.X, _xy.Y + _wh.Y), _wh, _subs - 1);
+			children = new GridPiece[4];
+			children[0] = new GridPiece(new Vector2(_xy.X, _xy.Y), _wh, _subs - 1);
+			children[1] = new GridPiece(new Vector2(_xy.X + _wh.X, _xy.Y), _wh, _subs - 1);
+			children[2] = new GridPiece(new Vector2(_xy.X, _xy.Y + _wh.Y), _wh, _subs - 1);
+			children[3] = new GridPiece(new Vector2(_xy.X + _wh.X, _xy.Y + _wh.Y), _wh, _subs - 1);
 		}
 		public void Add(RigidBody _body, Vector2 _min, Vector2 _max) {
 			if(subs > 0) {
 				#pragma warning disable 168
-				foreach(GridPiece g in leaves) g.Add(_body, _min, _max);
+				foreach(GridPiece g in children) g.Add(_body, _min, _max);
 				#pragma warning restore 168
 			} else {
 				// The overlap test includes the edges, so a box touching a shared border is stored
@@ -48,7 +48,7 @@ namespace Box2D.Physics {
 		}
 		public void Get(List<RigidBody> _list, Vector2 _min, Vector2 _max) {
 			if(subs > 0) {
-				foreach(GridPiece g in leaves) g.Get(_list, _min, _max);
+				foreach(GridPiece g in children) g.Get(_list, _min, _max);
 			} else {
 				if(_min.X > xy.X + wh.X || _min.Y > xy.Y + wh.Y || _max.X < xy.X || _max.Y < xy.Y) return;
 				foreach(RigidBody r in bodies) {
@@ -62,7 +62,7 @@ namespace Box2D.Physics {
 		public void Clear() {
 			if(subs > 0) {
 				#pragma warning disable 168
-				foreach(GridPiece g in leaves) g.Clear();
+				foreach(GridPiece g in children) g.Clear();
 				#pragma warning restore 168
 			} else {
 				bodies.Clear();
