@@ -441,9 +441,9 @@ namespace DrasaZo
         /// <returns></returns>
         public virtual bool IsHit(float hitX, float hitY, float hitSizeX, float hitSizeY)
         {
-            float dist = sizeY / 2;
-            float distX = sizeX / 2;
-            return x + distX > hitX - hitSizeX && x - distX < hitX + hitSizeX && y + dist > hitY - hitSizeY && y - dist < hitY + hitSizeY;
+            float halfSizeY = sizeY / 2;
+            float halfSizeX = sizeX / 2;
+            return x + halfSizeX > hitX - hitSizeX && x - halfSizeX < hitX + hitSizeX && y + halfSizeY > hitY - hitSizeY && y - halfSizeY < hitY + hitSizeY;
         }
 
         /// <summary>
