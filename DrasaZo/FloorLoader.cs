@@ -60,13 +60,13 @@ namespace DrasaZo
 
             for (int i = 0; i < count; i++)
             {
-                bW.Write((float)positions[i].x);
-                bW.Write((float)positions[i].y);
-                bW.Write((int)positions[i].type);
-                bW.Write((float)positions[i].rot);
-                bW.Write((float)positions[i].scaleX);
-                bW.Write((float)positions[i].scaleY);
-                bW.Write((bool)positions[i].isStatic);
+                bW.Write(positions[i].x);
+                bW.Write(positions[i].y);
+                bW.Write(positions[i].type);
+                bW.Write(positions[i].rot);
+                bW.Write(positions[i].scaleX);
+                bW.Write(positions[i].scaleY);
+                bW.Write(positions[i].isStatic);
             }
             bW.Close();
         }
