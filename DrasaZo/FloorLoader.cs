@@ -18,31 +18,31 @@ namespace DrasaZo
     {
         public static FloorData[] LoadLevel(string level, bool doVisibility)
         {
-            string Ext = "lvl";
+            string extension = "lvl";
 
             // Any exception while opening or reading makes LoadLevel return null instead of
             // throwing, so callers must handle null.
             try
             {
-                using BinaryReader bR = new BinaryReader(File.Open(@"Content/maps/" + level + "." + Ext, FileMode.Open, FileAccess.Read));
+                using BinaryReader reader = new BinaryReader(File.Open(@"Content/maps/" + level + "." + extension, FileMode.Open, FileAccess.Read));
 
-                FloorData[] fD;
-                fD = new FloorData[bR.BaseStream.Length / 25];
+                FloorData[] floors;
+                floors = new FloorData[reader.BaseStream.Length / 25];
                 int n = 0;
                 // Reads one record per pass until the stream position reaches its length.
-                while (bR.BaseStream.Position != bR.BaseStream.Length)
+                while (reader.BaseStream.Position != reader.BaseStream.Length)
                 {
-                    fD[n].x = bR.ReadSingle();
-                    fD[n].y = bR.ReadSingle();
-                    fD[n].type = bR.ReadInt32();
-                    fD[n].rot = bR.ReadSingle();
-                    fD[n].scaleX = bR.ReadSingle();
-                    fD[n].scaleY = bR.ReadSingle();
-                    fD[n].isStatic = bR.ReadBoolean();
+                    floors[n].x = reader.ReadSingle();
+                    floors[n].y = reader.ReadSingle();
+                    floors[n].type = reader.ReadInt32();
+                    floors[n].rot = reader.ReadSingle();
+                    floors[n].scaleX = reader.ReadSingle();
+                    floors[n].scaleY = reader.ReadSingle();
+                    floors[n].isStatic = reader.ReadBoolean();
                     n++;
                 }
-                bR.Close();
-                return fD;
+                reader.Close();
+                return floors;
             }
             catch
             {
@@ -52,23 +52,23 @@ namespace DrasaZo
 
         public static void SaveLevel(string level, FloorData[] positions, int count, bool doVisibility)
         {
-            string Ext = "lvl";
+            string extension = "lvl";
 
             // FileMode.Create replaces any existing file. Only the first count entries are
             // written, so count must not be more than positions.Length.
-            BinaryWriter bW = new BinaryWriter(File.Open(@"Content/maps/" + level + "." + Ext, FileMode.Create));
+            BinaryWriter writer = new BinaryWriter(File.Open(@"Content/maps/" + level + "." + extension, FileMode.Create));
 
             for (int i = 0; i < count; i++)
             {
-                bW.Write(positions[i].x);
-                bW.Write(positions[i].y);
-                bW.Write(positions[i].type);
-                bW.Write(positions[i].rot);
-                bW.Write(positions[i].scaleX);
-                bW.Write(positions[i].scaleY);
-                bW.Write(positions[i].isStatic);
+                writer.Write(positions[i].x);
+                writer.Write(positions[i].y);
+                writer.Write(positions[i].type);
+                writer.Write(positions[i].rot);
+                writer.Write(positions[i].scaleX);
+                writer.Write(positions[i].scaleY);
+                writer.Write(positions[i].isStatic);
             }
-            bW.Close();
+            writer.Close();
         }
     }
 }
