@@ -59,8 +59,8 @@ namespace DrasaZo
             if (tickCount > 1.5f)
             {
                 Firework f = new Firework();
-                f.Pos = basePos + new Vector3((float)(rand.Next(10) - 5f),
-                    (float)(rand.Next(10) - 5f), (float)(rand.Next(10) - 5f));
+                f.Pos = basePos + new Vector3(rand.Next(10) - 5f,
+                    rand.Next(10) - 5f, rand.Next(10) - 5f);
                 f.Vel = new Vector3(0f, 0f, 10f);
                 f.LifeSpan = 2f;
                 items.Add(f);
