@@ -81,7 +81,7 @@ namespace DrasaZo
 
                 if (x1 > x)
                 {
-                    accX += acc * (float)deltaTime;
+                    accX += acc * deltaTime;
                     if (accX > maxAcc)
                     {
                         accX = maxAcc;
@@ -89,7 +89,7 @@ namespace DrasaZo
                 }
                 else
                 {
-                    accX -= acc * (float)deltaTime;
+                    accX -= acc * deltaTime;
                     if (accX < -maxAcc)
                     {
                         accX = -maxAcc;
@@ -97,7 +97,7 @@ namespace DrasaZo
                 }
                 if (y1 > y)
                 {
-                    accY += acc * (float)deltaTime;
+                    accY += acc * deltaTime;
                     if (accY > maxAcc)
                     {
                         accY = maxAcc;
@@ -105,7 +105,7 @@ namespace DrasaZo
                 }
                 else
                 {
-                    accY -= acc * (float)deltaTime;
+                    accY -= acc * deltaTime;
                     if (accY < -maxAcc)
                     {
                         accY = -maxAcc;
