@@ -8,8 +8,8 @@ namespace DrasaZo
     public class EnemyShooter : EnemyObject
     {
 
-        float shotCount1;
-        float shootRate1;
+        float shotTimer;
+        float shotInterval;
         float shotVel;
 
         public EnemyShooter(float accX, float accY, float rotZ,float shotRate,float shotVel,Matrix [] bones)
@@ -21,8 +21,8 @@ namespace DrasaZo
             maxLife = 1;
             maxAcc =40;
             acc =80;
-            shotCount1 = 0;
-            shootRate1 = shotRate;
+            shotTimer = 0;
+            shotInterval = shotRate;
             this.shotVel = shotVel;
             bumpable = false;
         }
@@ -30,14 +30,14 @@ namespace DrasaZo
         public override void Update(float deltaTime,
         ref CollectionManager colMan, float decel,int objNumber)
         {
-            shotCount1 += deltaTime;
+            shotTimer += deltaTime;
 
             // The counter resets to 0 rather than subtracting the rate, so leftover time is
             // dropped. With a rate of 1.5 at 60 updates per second, it fires on the first frame
             // past 1.5 seconds, roughly every 1.517 seconds.
-            if (shotCount1 > shootRate1)
+            if (shotTimer > shotInterval)
             {
-                shotCount1 = 0;
+                shotTimer = 0;
                 frame = 2;
             }
 

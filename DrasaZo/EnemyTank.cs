@@ -6,8 +6,8 @@ namespace DrasaZo
 {
     public class EnemyTank : EnemyObject
     {
-        private float shotCount1;
-        private float shootRate1;
+        private float shotTimer;
+        private float shotInterval;
         private float shotVel;
         float rotRate = 0;
         
@@ -22,8 +22,8 @@ namespace DrasaZo
             maxAcc = 3;
             acc = 3;
 
-            shotCount1 = 0;
-            shootRate1 = shotRate;
+            shotTimer = 0;
+            shotInterval = shotRate;
             this.shotVel = shotVel;
 
             bumpable = false;
@@ -112,10 +112,10 @@ namespace DrasaZo
                     }
                 }
             }
-            shotCount1 += deltaTime;
-            if (shotCount1 > shootRate1)
+            shotTimer += deltaTime;
+            if (shotTimer > shotInterval)
             {
-                shotCount1 = 0;
+                shotTimer = 0;
                 frame = 2;
             }
 

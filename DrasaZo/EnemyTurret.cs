@@ -11,8 +11,8 @@ namespace DrasaZo
 {
     public partial class EnemyTurret : EnemyObject
     {
-        private float shotCount1;
-        private float shootRate1;
+        private float shotTimer;
+        private float shotInterval;
         private float shotVel;
 
         /// <summary>
@@ -28,8 +28,8 @@ namespace DrasaZo
             maxAcc = 40;
             acc = 80;
             
-            shotCount1 = 0;
-            shootRate1 = shotRate;
+            shotTimer = 0;
+            shotInterval = shotRate;
             this.shotVel = shotVel;
             bumpable = true;
             doRotation = true;
@@ -43,13 +43,13 @@ namespace DrasaZo
         {
             if (colMan.options.State == GameState.Race)
             {
-                shotCount1 += deltaTime;
+                shotTimer += deltaTime;
                 // The counter resets to 0 rather than subtracting the rate, so time past the
                 // threshold is dropped. Example: with a rate of 2 and 0.1-second steps, it fires
                 // on the step that reaches about 2.1.
-                if (shotCount1 > shootRate1)
+                if (shotTimer > shotInterval)
                 {
-                    shotCount1 = 0;
+                    shotTimer = 0;
                     GameStateManagement.ScreenManager.colMan.audioManager.Play3DCue("ShootRocket", this);
                     // The rocket heads opposite to the turret's rotZ, and frame 2 shows the firing
                     // pose.
