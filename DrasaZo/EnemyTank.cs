@@ -76,10 +76,10 @@ namespace DrasaZo
                     rotZ -= rotRate * deltaTime;
                 }
 
-                float x1 = colMan.players.objects[targetPlayer].x;
-                float y1 = colMan.players.objects[targetPlayer].y;
+                float targetX = colMan.players.objects[targetPlayer].x;
+                float targetY = colMan.players.objects[targetPlayer].y;
 
-                if (x1 > x)
+                if (targetX > x)
                 {
                     accX += acc * deltaTime;
                     if (accX > maxAcc)
@@ -95,7 +95,7 @@ namespace DrasaZo
                         accX = -maxAcc;
                     }
                 }
-                if (y1 > y)
+                if (targetY > y)
                 {
                     accY += acc * deltaTime;
                     if (accY > maxAcc)
