@@ -249,17 +249,17 @@ namespace DrasaZo
             AABB aabb1 = PooMath.GetBoundingBox(this);
             AABB aabb2 = PooMath.GetBoundingBox(obj);
 
-            bool x = (aabb1.Min.X > aabb2.Min.X && aabb1.Min.X < aabb2.Max.X)
+            bool overlapX = (aabb1.Min.X > aabb2.Min.X && aabb1.Min.X < aabb2.Max.X)
                  || (aabb1.Max.X > aabb2.Min.X && aabb1.Max.X < aabb2.Max.X)
                  || (aabb2.Min.X > aabb1.Min.X && aabb2.Min.X < aabb1.Max.X)
                  || (aabb2.Max.X > aabb1.Min.X && aabb2.Max.X < aabb1.Max.X);
 
-            bool y = (aabb1.Min.Y > aabb2.Min.Y && aabb1.Min.Y < aabb2.Max.Y)
+            bool overlapY = (aabb1.Min.Y > aabb2.Min.Y && aabb1.Min.Y < aabb2.Max.Y)
                  || (aabb1.Max.Y > aabb2.Min.Y && aabb1.Max.Y < aabb2.Max.Y)
                  || (aabb2.Min.Y > aabb1.Min.Y && aabb2.Min.Y < aabb1.Max.Y)
                  || (aabb2.Max.Y > aabb1.Min.Y && aabb2.Max.Y < aabb1.Max.Y);
 
-            return x && y;
+            return overlapX && overlapY;
         }
 
         public override Matrix Transform()
