@@ -213,7 +213,7 @@ namespace DrasaZo
             Vector2 end = new Vector2(start.X - rot_sin * FloatSteps, start.Y + rot_cos * FloatSteps);
             for (int i = 0; i < IntSteps; i++)
             {
-                Vector2 point = Vector2.Lerp(start, end, (float)i / (float)FloatSteps);
+                Vector2 point = Vector2.Lerp(start, end, (float)i / FloatSteps);
                 int xG = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(point.X / _res));
                 int yG = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd(point.Y / _res));
                 float plus = p.z + 0.5f;
