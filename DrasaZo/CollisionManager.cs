@@ -216,12 +216,11 @@ namespace DrasaZo
                 Vector2 point = Vector2.Lerp(start, end, (float)i / FloatSteps);
                 int xG = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(point.X / _res));
                 int yG = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd(point.Y / _res));
-                float plus = p.z + 0.5f;
 
                 float plusDist = circlePreCalc[i % circleRes].X;
                 float x = point.X + plusDist * rot_cos;
                 float y = point.Y + plusDist * rot_sin;
-                float z = plus;
+                float z = p.z + 0.5f;
 
             GameStateManagement.ScreenManager.colMan.particles.NewStar(new Vector3(x, y, z));
 
