@@ -224,10 +224,10 @@ namespace DrasaZo
 
             GameStateManagement.ScreenManager.colMan.particles.NewStar(new Vector3(x, y, z));
 
-                CollisionGridItem grid = this.grid[xG, yG];
-                for (int a = 0; a < grid.Count; a++)
+                CollisionGridItem cell = grid[xG, yG];
+                for (int a = 0; a < cell.Count; a++)
                 {
-                    ModelObject obj = grid.Items[a] as ModelObject;
+                    ModelObject obj = cell.Items[a] as ModelObject;
                     if (obj != null && !hits.Contains(obj))
                     {
                         hits.Add(obj);
