@@ -90,7 +90,7 @@ namespace DrasaZo
         /// <summary>
         /// Holds all eight systems in a fixed order; every loop below walks this array.
         /// </summary>
-        ParticleSystem[] List;
+        ParticleSystem[] particleSystems;
 
         public Particles(Game game)
         {
@@ -103,7 +103,7 @@ namespace DrasaZo
             blackSmokeParticles = new BlackSmokeTrailParticleSystem(game, game.Content);
             roadSmokeParticles = new RoadSmokeTrailParticleSystem(game, game.Content);
 
-            List = new ParticleSystem[]{ fireworkParticles, cashParticles, explosionSmokeParticles, projectileTrailParticles, dirtParticles, dirtPoofParticles, blackSmokeParticles, roadSmokeParticles};
+            particleSystems = new ParticleSystem[]{ fireworkParticles, cashParticles, explosionSmokeParticles, projectileTrailParticles, dirtParticles, dirtPoofParticles, blackSmokeParticles, roadSmokeParticles};
 
             // Draw order is set for every system except the firework system, which keeps its
             // default.
@@ -118,37 +118,37 @@ namespace DrasaZo
 
         public void LoadContent(ContentManager content)
         {
-            for (int i = 0; i < List.Length; i++)
+            for (int i = 0; i < particleSystems.Length; i++)
             {
                 // Each system is initialized before its content loads, and the shared device must
                 // already exist.
-                List[i].Initialize();
-                List[i].LoadContent(ScreenManager.colMan.device,content);
+                particleSystems[i].Initialize();
+                particleSystems[i].LoadContent(ScreenManager.colMan.device,content);
             }
         }
         public void Update(float deltaTime)
         {
-            for (int i = 0; i < List.Length; i++)
-                List[i].Update(deltaTime);
+            for (int i = 0; i < particleSystems.Length; i++)
+                particleSystems[i].Update(deltaTime);
         }
 
         public void PreDraw()
         {
-            for (int i = 0; i < List.Length; i++)
-                List[i].PreDraw();
+            for (int i = 0; i < particleSystems.Length; i++)
+                particleSystems[i].PreDraw();
         }
         public void Draw(Matrix view, Matrix proj)
         {
             // The camera is set on every system before the shared render states are applied once
             // and all systems draw. Afterwards point sprites are switched off and depth writes are
             // restored so later geometry renders normally.
-            for (int i = 0; i < List.Length; i++)
-                List[i].SetCamera(view, proj);
+            for (int i = 0; i < particleSystems.Length; i++)
+                particleSystems[i].SetCamera(view, proj);
 
             ParticleSystem.SetParticleRenderStates(ScreenManager.colMan.device.RenderState);
 
-            for (int i = 0; i < List.Length; i++)
-                List[i].Draw();
+            for (int i = 0; i < particleSystems.Length; i++)
+                particleSystems[i].Draw();
 
             ScreenManager.colMan.device.RenderState.PointSpriteEnable = false;
             ScreenManager.colMan.device.RenderState.DepthBufferWriteEnable = true;
