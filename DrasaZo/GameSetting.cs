@@ -281,16 +281,16 @@ namespace DrasaZo
             }
         }
 
-        public void SetItem(int group)
+        public void SetItem(int groupIndex)
         {
             PresentationParameters pres = ScreenManager.colMan.device.PresentationParameters;
 
-            GameSettingGroup g = Groups[group];
+            GameSettingGroup group = Groups[groupIndex];
 
             int yRange = pres.BackBufferHeight / 4;
 
-            g.Items[g.ActiveItemIndex].TargetPosition = new Vector2(pres.BackBufferWidth - 300, yRange * (g.DisplayIndex+1));
-            g.Items[g.ActiveItemIndex].TargetSize = new Vector2(200, 200);
+            group.Items[group.ActiveItemIndex].TargetPosition = new Vector2(pres.BackBufferWidth - 300, yRange * (group.DisplayIndex+1));
+            group.Items[group.ActiveItemIndex].TargetSize = new Vector2(200, 200);
         }
     }
 }
