@@ -262,8 +262,7 @@ namespace DrasaZo
 
         public void ResetGroup(int index)
         {
-            GameSettingGroup group = Groups[index];
-            ResetGroup(group);
+            ResetGroup(Groups[index]);
         }
 
         static void ResetGroup(GameSettingGroup group)
