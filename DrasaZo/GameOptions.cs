@@ -89,8 +89,7 @@ namespace DrasaZo
             _state = GameState.PlayerSelect;
             MusicVolume = 1.0f;
             SFXVolume = 1.0f;
-            Award[,] blankAward = new Award[3,3];
-            this.Awards = blankAward;
+            this.Awards = new Award[3,3];
             // The field is set directly, so the Class setter does not run here. That is why
             // CCClassDelta is set to 1 below by hand, which matches what the setter gives for
             // cc500.
