@@ -530,7 +530,7 @@ namespace DrasaZo
                 {
                     // The players collection is walked by index up to count; each entry is treated
                     // as a PlayerObject.
-                    PlayerObject player = (PlayerObject)ScreenManager.colMan.players.objects[y] as PlayerObject;
+                    PlayerObject player = (PlayerObject)ScreenManager.colMan.players.objects[y];
                     if (!player.inGame)
                     {
                         player.controlType = ControlType.Ghost;
@@ -597,7 +597,7 @@ namespace DrasaZo
             {
                 for (int y = 0; y < ScreenManager.colMan.players.count; y++)
                 {
-                    PlayerObject player = (PlayerObject)ScreenManager.colMan.players.objects[y] as PlayerObject;
+                    PlayerObject player = (PlayerObject)ScreenManager.colMan.players.objects[y];
                     if (!player.inGame)
                     {
                         player.controlType = ControlType.Ghost;
@@ -628,7 +628,7 @@ namespace DrasaZo
             HasWeaponsEnabled = false;
             for (int y = 0; y < ScreenManager.colMan.players.count; y++)
             {
-                PlayerObject player = (PlayerObject)ScreenManager.colMan.players.objects[y] as PlayerObject;
+                PlayerObject player = (PlayerObject)ScreenManager.colMan.players.objects[y];
                 if (!player.controlType.IsHuman)
                 {
                     player.inGame = false;
