@@ -171,8 +171,8 @@ namespace DrasaZo
             scores = new ScoreDisplay();
             particles = new Particles(game);
 
-            wheels = new WheelCollection(device, "Content\\Wheels", 8, this);
-            players = new PlayerCollection(device, "Content\\Fighters", 8, this);
+            wheels = new WheelCollection(device, "Content\\Wheels", PlayerCollection.MaxPlayers, this);
+            players = new PlayerCollection(device, "Content\\Fighters", PlayerCollection.MaxPlayers, this);
             controls = new Controls();
             backGround = new BackGrounds(device);
 
