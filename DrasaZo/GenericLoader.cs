@@ -8,20 +8,20 @@ namespace DrasaZo
             try
             {
                 string path = System.IO.Path.Combine(Microsoft.Xna.Framework.Storage.StorageContainer.TitleLocation, "Content/maps/" + level + "." + extension);
-                using System.IO.BinaryReader fs = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read));
-                Position<T>[] pos = new Position<T>[fs.BaseStream.Length / (3 * 4 + 4)];
+                using System.IO.BinaryReader reader = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read));
+                Position<T>[] positions = new Position<T>[reader.BaseStream.Length / (3 * 4 + 4)];
                 int current = 0;
-                while (fs.BaseStream.Position != fs.BaseStream.Length)
+                while (reader.BaseStream.Position != reader.BaseStream.Length)
                 {
-                    pos[current].x = fs.ReadSingle();
-                    pos[current].y = fs.ReadSingle();
-                    pos[current].rot = fs.ReadSingle();
-                    pos[current].type = (T)(object)fs.ReadInt32();
+                    positions[current].x = reader.ReadSingle();
+                    positions[current].y = reader.ReadSingle();
+                    positions[current].rot = reader.ReadSingle();
+                    positions[current].type = (T)(object)reader.ReadInt32();
                     current++;
                 }
-                fs.Close();
+                reader.Close();
 
-                return pos;
+                return positions;
             }
             catch (System.Exception)
             {
@@ -30,15 +30,15 @@ namespace DrasaZo
         }
         public static void SaveLevel<T>(string level, Position<T>[] positions, int count, string extension)
         {
-            System.IO.BinaryWriter fs = new System.IO.BinaryWriter(System.IO.File.Open("Content/maps/" + level + "." + extension, System.IO.FileMode.Create));
+            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(System.IO.File.Open("Content/maps/" + level + "." + extension, System.IO.FileMode.Create));
             for (int i = 0; i < count; i++)
             {
-                fs.Write(positions[i].x);
-                fs.Write(positions[i].y);
-                fs.Write(positions[i].rot);
-                fs.Write((int)(object)positions[i].type);
+                writer.Write(positions[i].x);
+                writer.Write(positions[i].y);
+                writer.Write(positions[i].rot);
+                writer.Write((int)(object)positions[i].type);
             }
-            fs.Close();
+            writer.Close();
         }
     }
 }
