@@ -60,12 +60,12 @@ namespace DrasaZo
             effect.Parameters["CelMap"].SetValue(ScreenManager.colMan.toonLookup);
         }
 
-        public int GetNextLapMarker(int lapMarkerCount)
+        public int GetNextLapMarker(int markerIndex)
         {
             if (lapMarkers.Count == 0)
                 return -1;
 
-            int id = lapMarkerCount + 1;
+            int id = markerIndex + 1;
             while (id >= lapMarkers.Count)
                 id -= lapMarkers.Count;
 
