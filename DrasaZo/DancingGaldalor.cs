@@ -97,18 +97,18 @@ namespace DrasaZo
                     player.Avatar.View = view;
                     player.Avatar.Projection = proj;
                     player.Avatar.Draw(avatarAni.BoneTransforms, avatarAni.Expression);
-                    var pb = PlayerCollection.AvatarBalloonMatrix * bonesWorldSpace[19];
+                    var balloonBase = PlayerCollection.AvatarBalloonMatrix * bonesWorldSpace[19];
                     if (player.stats.penaltyCount > 0 && GameStateManagement.ScreenManager.colMan.options.PenaltiesEnabled)
                     {
                         GameStateManagement.ScreenManager.colMan.players.DrawModel
                             (GameStateManagement.ScreenManager.colMan.device,
-                            vp, pb, 0, 1.0f,
+                            vp, balloonBase, 0, 1.0f,
                             GameStateManagement.ScreenManager.colMan.players.BalloonTex, GameStateManagement.ScreenManager.colMan.players.BalloonHat,
                            null, Microsoft.Xna.Framework.Graphics.Color.White.ToVector4(), false, 1.0f);
 
                         GameStateManagement.ScreenManager.colMan.players.DrawModel
                             (GameStateManagement.ScreenManager.colMan.device,
-                            vp, balloonMatrix * pb, 0, 1.0f,
+                            vp, balloonMatrix * balloonBase, 0, 1.0f,
                             GameStateManagement.ScreenManager.colMan.players.BalloonTex, GameStateManagement.ScreenManager.colMan.players.Balloon,
                             null, Microsoft.Xna.Framework.Graphics.Color.White.ToVector4(), false, 1.0f);
                     }
