@@ -90,10 +90,10 @@ namespace DrasaZo
 
         private void DrawEnemySelect()
         {
-            Rectangle r1 = new Rectangle(0, 0, 512, 512);
+            Rectangle textureDest = new Rectangle(0, 0, 512, 512);
            SpriteBatch sb = new SpriteBatch(colMan.device);
             sb.Begin(SpriteBlendMode.None);
-            sb.Draw(selectTexture, r1, Color.White);
+            sb.Draw(selectTexture, textureDest, Color.White);
             sb.End();
         }
 
