@@ -15,7 +15,7 @@ using BloomPostprocess;
 
 namespace DrasaZo
 {
-    #region BulletTrail
+    #region ExplosionSmoke
     class ExplosionSmokeParticleSystem : ParticleSystem
     {
         // Construct the particle system, passing the game and content
