@@ -84,10 +84,10 @@ namespace DrasaZo
             }
 
             ClearObject(obj);
-            FloorsObject floors = obj as FloorsObject;
-            if (floors != null && floors.doScaleY)
+            FloorsObject floor = obj as FloorsObject;
+            if (floor != null && floor.doScaleY)
             {
-                AABB BB = PooMath.GetBoundingBox(floors);
+                AABB BB = PooMath.GetBoundingBox(floor);
                 int minX = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(BB.Min.X / _res));
                 int maxX = GameStateManagement.ScreenManager.colMan.collisions.NormalBoth(rnd(BB.Max.X / _res));
                 int minY = GameStateManagement.ScreenManager.colMan.collisions.NormalBothY(rnd(BB.Min.Y / _res));
