@@ -362,7 +362,7 @@ namespace DrasaZo
             PitWaitCount -= deltaTime;
             ShootWaitCount += deltaTime;
             PlayerInput p = new PlayerInput();
-            float d2 = Vector3.DistanceSquared(position, oldPos);
+            float movedSquared = Vector3.DistanceSquared(position, oldPos);
 
             foreach (PlayerItem i in items)
                 i.Update(deltaTime);
@@ -394,8 +394,8 @@ namespace DrasaZo
 
                     if (!(ScreenManager.colMan.options.GameType == GameType.Battle))
                     {
-                        stats.raceDistanceSquared += d2;
-                        if (d2 < 0.025f)
+                        stats.raceDistanceSquared += movedSquared;
+                        if (movedSquared < 0.025f)
                         {
                             stallCount += deltaTime;
                             if (!controlType.IsHuman)
@@ -523,10 +523,10 @@ namespace DrasaZo
 
                     engine.ParticlesPerSecond = movement.carDet.hitCount * 50;
                     float offset = 0.7f;
-                    float f2 = body.rotation;
-                    float df1 = (float)Math.Sin(f2);
-                    float df2 = (float)Math.Cos(f2);
-                    engine.Update(deltaTime, new Vector3(body.position.X - (df1 * offset), body.position.Y + (df2 * offset), position.Z + (float)0.5));
+                    float rotation = body.rotation;
+                    float sin = (float)Math.Sin(rotation);
+                    float cos = (float)Math.Cos(rotation);
+                    engine.Update(deltaTime, new Vector3(body.position.X - (sin * offset), body.position.Y + (cos * offset), position.Z + (float)0.5));
                 }
                 if (z == (float)0)
                 {
@@ -576,9 +576,9 @@ namespace DrasaZo
 
         public void UpdateCamera(float deltaTime)
         {
-            float f2 = body.rotation;
-            float df1 = (float)Math.Sin(f2);
-            float df2 = (float)Math.Cos(f2);
+            float rotation = body.rotation;
+            float sin = (float)Math.Sin(rotation);
+            float cos = (float)Math.Cos(rotation);
             float zOffset = -4.5f;
             float vertOffset = 2.5f;
             float catchUp = 5;
@@ -588,7 +588,7 @@ namespace DrasaZo
                 catchUp = 2;
                 oldCatchUp = 2;
             }
-            Vector3 cPos = new Vector3(body.position.X - (df1 * zOffset), body.position.Y + (df2 * zOffset), vertOffset);
+            Vector3 cPos = new Vector3(body.position.X - (sin * zOffset), body.position.Y + (cos * zOffset), vertOffset);
             camPos = oldCamPos + ((cPos - oldCamPos) * deltaTime * catchUp);
             oldCamPos = camPos;
 
@@ -612,9 +612,9 @@ namespace DrasaZo
             UpdateDelta(ref raceLineOffsetDelta, targetRaceLineOffsetDelta, deltaTime);
 
             GhostData data = ScreenManager.colMan.trackGhost.data;
-            float f = (float)onTrackIndex + (float)((onTrackTime * perfomanceDelta) / (data.LapTime.TotalSeconds / (float)data.LapData.Count));
-            float delta = f - (int)f;
-            int laptimeIndex = (int)f % data.LapData.Count;
+            float packetPos = (float)onTrackIndex + (float)((onTrackTime * perfomanceDelta) / (data.LapTime.TotalSeconds / (float)data.LapData.Count));
+            float delta = packetPos - (int)packetPos;
+            int laptimeIndex = (int)packetPos % data.LapData.Count;
             int laptimeIndex2 = (laptimeIndex + 1) % data.LapData.Count;
 
             AIIndex = laptimeIndex;
@@ -625,9 +625,9 @@ namespace DrasaZo
             Vector3 wantedPosition = Vector3.Lerp(p.GetRaceLinePosition(raceLineOffsetDelta), p2.GetRaceLinePosition(raceLineOffsetDelta), delta);
             Vector3 wantedRotation = Vector3.Lerp(p.Rotations, p2.Rotations, delta);
 
-            Vector3 oldP = position;
+            Vector3 previousPosition = position;
             position += (wantedPosition - position) * 10f * deltaTime;
-            Vector3 velocity3 = position - oldP;
+            Vector3 velocity3 = position - previousPosition;
             body.velocity = new Vector2(velocity3.X, velocity3.Y) / deltaTime;
 
             body.angularVelocity = 0f;
@@ -700,12 +700,12 @@ namespace DrasaZo
         private void DoWheelEffects(Vector3 pos)
         {
 
-            float f = ScreenManager.colMan.backGround.GetFriction(new Vector2(pos.X, pos.Y));
-            if (movement.sliding && f > 0.75f)
+            float surfaceFriction = ScreenManager.colMan.backGround.GetFriction(new Vector2(pos.X, pos.Y));
+            if (movement.sliding && surfaceFriction > 0.75f)
             {
                 ScreenManager.colMan.particles.NewSmoke(pos, Vector3.Zero);
             }
-            if (f == 1f)
+            if (surfaceFriction == 1f)
             {
                 lowFreqRumble = SpeedDelta / 2f;
             }
@@ -861,13 +861,13 @@ namespace DrasaZo
                                 break;
                             case PlayerItemType.HeatSeeker:
                                 ScreenManager.colMan.audioManager.Play3DCue("ShootRocket", this);
-                                int target = -1;
+                                int targetNumber = -1;
                                 if (lapPosition > 0)
                                 {
-                                    PlayerObject p = ScreenManager.colMan.players.InGamePlayers.Where(p2 => (p2.lapPosition == (this.lapPosition - 1))).FirstOrDefault();
-                                    if (p != null)
+                                    PlayerObject playerAhead = ScreenManager.colMan.players.InGamePlayers.Where(p2 => (p2.lapPosition == (this.lapPosition - 1))).FirstOrDefault();
+                                    if (playerAhead != null)
                                     {
-                                        target = p.pNumber;
+                                        targetNumber = playerAhead.pNumber;
                                     }
                                 }
                                 ScreenManager.colMan.bullets.New(x, y, z,
@@ -875,7 +875,7 @@ namespace DrasaZo
                                                 body.velocity.Y,
                                                 rot,
                                                 vel, 2.3f, BulletType.HeatSeeker,
-                                                this, maskColour, target);
+                                                this, maskColour, targetNumber);
                                 break;
                             case PlayerItemType.Mine:
                                 ScreenManager.colMan.audioManager.Play3DCue("ShootMine", this);
@@ -907,11 +907,11 @@ namespace DrasaZo
                                 break;
                             case PlayerItemType.Flare:
                                 ScreenManager.colMan.audioManager.Play3DCue("ShootRocket", this);
-                                int target3 = ScreenManager.colMan.bullets.FindClosest(x, y, this);
-                                if (target3 > -1)
+                                int closestBullet = ScreenManager.colMan.bullets.FindClosest(x, y, this);
+                                if (closestBullet > -1)
                                 {
-                                    BulletObject p3 = ScreenManager.colMan.bullets.objects[target3] as BulletObject;
-                                    float angle = PooMath.AngleTo(rotZ, this.body.position, p3.body.position);
+                                    BulletObject bullet = ScreenManager.colMan.bullets.objects[closestBullet] as BulletObject;
+                                    float angle = PooMath.AngleTo(rotZ, this.body.position, bullet.body.position);
 
                                     ScreenManager.colMan.bullets.New(x, y, z,
                                                                 body.velocity.X,
@@ -962,7 +962,7 @@ namespace DrasaZo
 
         private void DoShootDefence()
         {
-            int origin = this.currentWeapon;
+            int savedWeapon = this.currentWeapon;
             for (int i = 0; i < items.Length; ++i)
             {
                 var item = items[i];
@@ -976,7 +976,7 @@ namespace DrasaZo
                     }
                 }
             }
-            this.currentWeapon = origin;
+            this.currentWeapon = savedWeapon;
         }
 
         private float normalizeDiff(float diff)
@@ -1055,10 +1055,10 @@ namespace DrasaZo
 				}
 			}
 
-			PlayerObject p = source as PlayerObject;
-			if (p != null)
+			PlayerObject attacker = source as PlayerObject;
+			if (attacker != null)
 			{
-				p.stats.hits++;
+				attacker.stats.hits++;
 			}
             
 			ScreenManager.colMan.audioManager.Play3DCue(noSound, this);
@@ -1118,27 +1118,27 @@ namespace DrasaZo
 				ScreenManager.colMan.PartyHUD.AddPenalty(this);
 
 				// Respot
-				FloorsObject p = nextLapMarker;
+				FloorsObject respotMarker = nextLapMarker;
 				if (lapMarkerCount > 2)
 				{
-					int target = lapMarkerCount--;
-					if (target < 0)
-						target = ScreenManager.colMan.floors.lapMarkerCount - 1;
-					p = ScreenManager.colMan.floors.lapMarkers[target];
+					int markerIndex = lapMarkerCount--;
+					if (markerIndex < 0)
+						markerIndex = ScreenManager.colMan.floors.lapMarkerCount - 1;
+					respotMarker = ScreenManager.colMan.floors.lapMarkers[markerIndex];
 				}
 				if (!controlType.IsHuman)
 				{
 					BreakBestLineSnap();
 				}
 				
-				SetPosition(p.position);
+				SetPosition(respotMarker.position);
 				z = 10f;
 				accZ = 0f;
 				IsFalling = false;
 				movement.dirtOnTyres = 0;
 				movement.friction = 1;
 				movement.dirtFriction = 1;
-				body.rotation = p.body.rotation;
+				body.rotation = respotMarker.body.rotation;
 			}
 			else if (ScreenManager.colMan.options.GameType == GameType.Battle)
 			{
