@@ -650,7 +650,7 @@ namespace DrasaZo
             rotZ = oldRotation.Z;
 
             body.rotation = MathHelper.ToRadians(rotZ);
-            wheels.UpdateRotations((float)deltaTime, (float)1, p.Steering);
+            wheels.UpdateRotations(deltaTime, (float)1, p.Steering);
             movement.IsBoosting = p.IsBoosting;
             movement.sliding = p.IsSliding;
             movement.UpdateBoosters(this, deltaTime);
@@ -1189,12 +1189,12 @@ namespace DrasaZo
 
                 Matrix rotMatrix2 = Matrix.CreateRotationY(MathHelper.ToRadians(-rotX)) *
                     Matrix.CreateRotationX(MathHelper.ToRadians(rotY));
-                finalMatrix = scaleMatrix * rotMatrix * rotMatrix2 * Matrix.CreateTranslation(new Vector3(x, y, carDet.bodyHeight + (float)z));
+                finalMatrix = scaleMatrix * rotMatrix * rotMatrix2 * Matrix.CreateTranslation(new Vector3(x, y, carDet.bodyHeight + z));
 
                 float sin = (float)Math.Sin(MathHelper.ToRadians(rotZ));
                 float cos = (float)Math.Cos(MathHelper.ToRadians(rotZ));
                 Matrix headBaseMatrix = Matrix.CreateTranslation(new Vector3(-sin * carDet.headPos.Y, cos * carDet.headPos.Y, carDet.headPos.Z)) *
-                    Matrix.CreateTranslation(new Vector3(x, y, carDet.bodyHeight + (float)z));
+                    Matrix.CreateTranslation(new Vector3(x, y, carDet.bodyHeight + z));
                 galdalorBaseMatrix = rotMatrix * rotMatrix2 * headBaseMatrix;
 
                 float dirRotZ = sin * rotY;
