@@ -169,7 +169,7 @@ namespace DrasaZo
             }
             else
             {
-                Colour = PooMath.MixedColourFromAngle(playerNumber * 45);
+                Colour = PooMath.MixedColourFromAngle(playerNumber * PlayerCollection.colourAngle);
             }
 
             podBurnerMatrix = Matrix.CreateTranslation(new Vector3(0, -1f, 0.3f));
@@ -177,8 +177,8 @@ namespace DrasaZo
             engine = ScreenManager.colMan.particles.NewBlackSmokeEmitter(this.position);
             lBurner = ScreenManager.colMan.particles.NewProjectileTrailEmitter(lBurnerMatrix.Translation);
             rBurner = ScreenManager.colMan.particles.NewProjectileTrailEmitter(rBurnerMatrix.Translation);
-            bonesWorldSpace = new List<Matrix>(71);
-            for (int i = 0; i < 71; i++) bonesWorldSpace.Add(Matrix.Identity);
+            bonesWorldSpace = new List<Matrix>(AvatarRenderer.BoneCount);
+            for (int i = 0; i < AvatarRenderer.BoneCount; i++) bonesWorldSpace.Add(Matrix.Identity);
         }
   
         public void StartRace()
