@@ -69,17 +69,17 @@ namespace DrasaZo
 			angle = NormaliseAngle(angle) / 60;
 			int section = (int)angle;
 			float remainder = angle - section;
-			float remainder2 = 0;
-			float remainder3 = 1 - remainder;
-			float remainder4 = 1 - (1 - remainder);
+			float off = 0;
+			float falling = 1 - remainder;
+			float rising = 1 - (1 - remainder);
 			switch (section)
 			{
-				case 0: return new Color(new Vector3(1, remainder4, remainder2));
-				case 1: return new Color(new Vector3(remainder3, 1, remainder2));
-				case 2: return new Color(new Vector3(remainder2, 1, remainder4));
-				case 3: return new Color(new Vector3(remainder2, remainder3, 1));
-				case 4: return new Color(new Vector3(remainder4, remainder2, 1));
-				case 5: return new Color(new Vector3(1, remainder2, remainder3));
+				case 0: return new Color(new Vector3(1, rising, off));
+				case 1: return new Color(new Vector3(falling, 1, off));
+				case 2: return new Color(new Vector3(off, 1, rising));
+				case 3: return new Color(new Vector3(off, falling, 1));
+				case 4: return new Color(new Vector3(rising, off, 1));
+				case 5: return new Color(new Vector3(1, off, falling));
 			}
 			return Color.Red;
 		}
@@ -122,18 +122,18 @@ namespace DrasaZo
 			// get the two reference colours
 			ushort color0 = (ushort)(*blockStorage + (*(blockStorage + 1) << 8));
 			ushort color1 = (ushort)(*(blockStorage + 2) + (*(blockStorage + 3) << 8));
-			uint r = (uint)((color0 >> 11) * 255 + 16);
-			byte r0 = (byte)((r/32+r)/32);
-			r = (uint)(((color0 & 0x07E0) >> 5) * 255 + 32);
-			byte g0 = (byte)((r/64+r)/64);
-			r = (uint)((color0 & 0x001F) * 255 + 16);
-			byte b0 = (byte)((r/32+r)/32);
-			r = (uint)((color1 >> 11) * 255 + 16);
-			byte r1 = (byte)((r/32+r)/32);
-			r = (uint)(((color1 & 0x07E0) >> 5) * 255 + 32);
-			byte g1 = (byte)((r/64+r)/64);
-			r = (uint)((color1 & 0x001F) * 255 + 16);
-			byte b1 = (byte)((r/32+r)/32);
+			uint channel = (uint)((color0 >> 11) * 255 + 16);
+			byte r0 = (byte)((channel/32+channel)/32);
+			channel = (uint)(((color0 & 0x07E0) >> 5) * 255 + 32);
+			byte g0 = (byte)((channel/64+channel)/64);
+			channel = (uint)((color0 & 0x001F) * 255 + 16);
+			byte b0 = (byte)((channel/32+channel)/32);
+			channel = (uint)((color1 >> 11) * 255 + 16);
+			byte r1 = (byte)((channel/32+channel)/32);
+			channel = (uint)(((color1 & 0x07E0) >> 5) * 255 + 32);
+			byte g1 = (byte)((channel/64+channel)/64);
+			channel = (uint)((color1 & 0x001F) * 255 + 16);
+			byte b1 = (byte)((channel/32+channel)/32);
 
 			uint code = (uint)(((*(blockStorage + 4)) | (*(blockStorage + 5) << 8) | (*(blockStorage + 6) << 16) | (*(blockStorage + 7) << 24)));
 
@@ -330,12 +330,12 @@ namespace DrasaZo
 
 		public static AABB GetBoundingBox(ModelObject obj)
 		{
-			float x = (float)Math.Abs(Math.Sin(MathHelper.ToRadians(obj.rotZ)));
-			float y = (float)Math.Abs(Math.Cos(MathHelper.ToRadians(obj.rotZ)));
+			float absSin = (float)Math.Abs(Math.Sin(MathHelper.ToRadians(obj.rotZ)));
+			float absCos = (float)Math.Abs(Math.Cos(MathHelper.ToRadians(obj.rotZ)));
 			float hw = obj.sizeX/2;
 			float hh = obj.sizeY/2;
-			float newhw = hw*y+hh*x;
-			float newhh = hw*x+hh*y;
+			float newhw = hw*absCos+hh*absSin;
+			float newhh = hw*absSin+hh*absCos;
 			Vector2 min = new Vector2(obj.x-newhw, obj.y-newhh);
 			Vector2 max = new Vector2(obj.x+newhw, obj.y+newhh);
 			return new AABB(min, max);
