@@ -58,7 +58,7 @@ namespace DrasaZo
                     {
                         int y = 0;
                         Vector2 edgePoint = new Vector2(x, y);
-                        float calcInt = 0.0f;
+                        float heightSoFar = 0.0f;
                         float distance = Vector2.Distance(point, edgePoint);
                         // Samples are taken one cell length apart, and the end cell itself (k
                         // equal to distance) is never sampled. From (0,0) to (3,4) the distance is
@@ -70,54 +70,54 @@ namespace DrasaZo
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
                             int calcX = rnd(calcPoint.X, _maxX);
                             int calcY = rnd(calcPoint.Y, _maxY);
-                            // calcInt never decreases along a line, so every cell beyond a tall
+                            // heightSoFar never decreases along a line, so every cell beyond a tall
                             // obstacle gets that obstacle's height. Lines overlap, so a cell can
                             // be written by several lines, and the last write wins.
-                            if (preFlightGrid[calcX, calcY] > calcInt)
-                                calcInt = preFlightGrid[calcX, calcY];
-                            grid[i, j, calcX, calcY] = (byte)calcInt;
+                            if (preFlightGrid[calcX, calcY] > heightSoFar)
+                                heightSoFar = preFlightGrid[calcX, calcY];
+                            grid[i, j, calcX, calcY] = (byte)heightSoFar;
                         }
                         y = _maxVisY - 1;
                         edgePoint = new Vector2(x, y);
-                        calcInt = 0.0f;
+                        heightSoFar = 0.0f;
                         distance = Vector2.Distance(point, edgePoint);
                         for (float k = 0; k < distance; k += 1.0f)
                         {
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
                             int calcX = rnd(calcPoint.X, _maxX);
                             int calcY = rnd(calcPoint.Y, _maxY);
-                            if (preFlightGrid[calcX, calcY] > calcInt)
-                                calcInt = preFlightGrid[calcX, calcY];
-                            grid[i, j, calcX, calcY] = (byte)calcInt;
+                            if (preFlightGrid[calcX, calcY] > heightSoFar)
+                                heightSoFar = preFlightGrid[calcX, calcY];
+                            grid[i, j, calcX, calcY] = (byte)heightSoFar;
                         }
                     }
                     for (int y = 0; y < _maxVisY; y++)
                     {
                         int x = 0;
                         Vector2 edgePoint = new Vector2(x, y);
-                        float calcInt = 0.0f;
+                        float heightSoFar = 0.0f;
                         float distance = Vector2.Distance(point, edgePoint);
                         for (float k = 0; k < distance; k += 1.0f)
                         {
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
                             int calcX = rnd(calcPoint.X, _maxX);
                             int calcY = rnd(calcPoint.Y, _maxY);
-                            if (preFlightGrid[calcX, calcY] > calcInt)
-                                calcInt = preFlightGrid[calcX, calcY];
-                            grid[i, j, calcX, calcY] = (byte)calcInt;
+                            if (preFlightGrid[calcX, calcY] > heightSoFar)
+                                heightSoFar = preFlightGrid[calcX, calcY];
+                            grid[i, j, calcX, calcY] = (byte)heightSoFar;
                         }
                         x = _maxVisX - 1;
                         edgePoint = new Vector2(x, y);
-                        calcInt = 0.0f;
+                        heightSoFar = 0.0f;
                         distance = Vector2.Distance(point, edgePoint);
                         for (float k = 0; k < distance; k += 1.0f)
                         {
                             Vector2 calcPoint = Vector2.Lerp(point, edgePoint, k / distance);
                             int calcX = rnd(calcPoint.X, _maxX);
                             int calcY = rnd(calcPoint.Y, _maxY);
-                            if (preFlightGrid[calcX, calcY] > calcInt)
-                                calcInt = preFlightGrid[calcX, calcY];
-                            grid[i, j, calcX, calcY] = (byte)calcInt;
+                            if (preFlightGrid[calcX, calcY] > heightSoFar)
+                                heightSoFar = preFlightGrid[calcX, calcY];
+                            grid[i, j, calcX, calcY] = (byte)heightSoFar;
                         }
                     }
                 }
@@ -132,38 +132,38 @@ namespace DrasaZo
         public void RegisterStaticObject(ModelObject obj)
         {
             //An obect that will not mvoe and be deformed can leave it's footprint in this level
-            float xx = obj.body.position.X;
-            float yy = obj.body.position.Y;
+            float centreX = obj.body.position.X;
+            float centreY = obj.body.position.Y;
             float sin = (float)Math.Sin(obj.body.rotation);
             float cos = (float)Math.Cos(obj.body.rotation);
-            float posx = obj.body.scale.X/5.0f;
-            float posy = obj.body.scale.Y/5.0f;
-            float it = 0.2f; 
+            float halfExtentX = obj.body.scale.X/5.0f;
+            float halfExtentY = obj.body.scale.Y/5.0f;
+            float rowStep = 0.2f; 
 
-            float _y = posy;
+            float rowY = halfExtentY;
 
-            while (_y > -posy)
+            while (rowY > -halfExtentY)
             {
-                // posA and posB are the two ends of one row, at local x of +posx and -posx and
-                // local y of _y, rotated and then offset by the object's position.
-                Vector2 posA = new Vector2(xx + (cos * posx + sin * _y), yy + (sin * posx - cos * _y));
-                Vector2 posB = new Vector2(xx + (-cos * posx + sin * _y), yy + (-sin * posx - cos * _y));
+                // posA and posB are the two ends of one row, at local x of +halfExtentX and -halfExtentX and
+                // local y of rowY, rotated and then offset by the object's position.
+                Vector2 posA = new Vector2(centreX + (cos * halfExtentX + sin * rowY), centreY + (sin * halfExtentX - cos * rowY));
+                Vector2 posB = new Vector2(centreX + (-cos * halfExtentX + sin * rowY), centreY + (-sin * halfExtentX - cos * rowY));
                 obj.noMansLand = false;
 
                 // Samples per row are twice scale.X divided by the collision cell size _res;
                 // scale.X 10 with _res 2 gives 10 samples. Dividing positions by _res turns world
                 // units into cell indices.
-                int dis = (int)(obj.body.scale.X / GameStateManagement.ScreenManager.colMan.collisions._res * 2.0f);
-                for (int i = 0; i < dis; i++)
+                int sampleCount = (int)(obj.body.scale.X / GameStateManagement.ScreenManager.colMan.collisions._res * 2.0f);
+                for (int i = 0; i < sampleCount; i++)
                 {
-                    // i stops at dis - 1, so posB itself is not sampled.
-                    Vector2 calcPos = Vector2.Lerp(posA, posB, i / (float)dis);
+                    // i stops at sampleCount - 1, so posB itself is not sampled.
+                    Vector2 calcPos = Vector2.Lerp(posA, posB, i / (float)sampleCount);
                     int calcX = rnd(calcPos.X / GameStateManagement.ScreenManager.colMan.collisions._res, _maxX);
                     int calcY = rnd(calcPos.Y / GameStateManagement.ScreenManager.colMan.collisions._res, _maxY);
                     if (preFlightGrid[calcX, calcY] < obj.height)
                         preFlightGrid[calcX, calcY] = obj.height;
                 }
-                _y -= it;
+                rowY -= rowStep;
             }
         }
 
