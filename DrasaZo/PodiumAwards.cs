@@ -54,7 +54,7 @@ namespace DrasaZo
         {
             var viewPort = GameStateManagement.ScreenManager.colMan.device.Viewport;
             var y = viewPort.Height / 2 + 260;
-            var podX = y - 100;
+            var podiumY = y - 100;
             for (int i = 0; i < galdalors.Length; i++)
             {
                 DancingGaldalor d = galdalors[2 - Awards[i]];
@@ -64,7 +64,7 @@ namespace DrasaZo
                     {
                         Vel[i]++;
                         Y[i] += Vel[i];
-                        int targetY = podX - AwardOffsets[i];
+                        int targetY = podiumY - AwardOffsets[i];
                         if (Y[i] > targetY)
                         {
                             Y[i] = targetY;

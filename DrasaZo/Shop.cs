@@ -125,11 +125,11 @@ namespace DrasaZo
 
                 if (p.inShop)
                 {
-                    PlayerInput pI = ScreenManager.colMan.controls.GetInput(0, p.controlType, p.inputIndex, p);
-                    UpdateWeaponSelect(p, pI, p.oldP);
+                    PlayerInput input = ScreenManager.colMan.controls.GetInput(0, p.controlType, p.inputIndex, p);
+                    UpdateWeaponSelect(p, input, p.oldP);
                     // Keeps this frame's input so the next frame reacts only to newly pressed
                     // buttons.
-                    p.oldP = pI;
+                    p.oldP = input;
                 }
                 else if (p.shopTransition > 0.0f)
                 {
@@ -266,15 +266,15 @@ namespace DrasaZo
         /// </summary>
         private bool GetIsActive()
         {
-            int res = 0;
+            int activeCount = 0;
             for (int i = 0; i < ScreenManager.colMan.players.InPartyHumanPlayers.Length; i++)
             {
                 PlayerObject playerObject = ScreenManager.colMan.players.InPartyHumanPlayers[i];
                 if (playerObject.inShop || playerObject.shopTransition > 0.0f)
-                    res++;
+                    activeCount++;
             }
 
-            return res > 0;
+            return activeCount > 0;
         }
     }
 }

@@ -191,11 +191,11 @@ namespace DrasaZo
         /// Clamps a coordinate to the 0–511 range of the 512-pixel texture. Example: 600 becomes
         /// 511 and −3 becomes 0.
         /// </summary>
-        public static int NormaliseTextureCoord(int val)
+        public static int NormaliseTextureCoord(int coord)
         {
-            if (val > 511) val = 511;
-            else if (val < 0) val = 0;
-            return val;
+            if (coord > 511) coord = 511;
+            else if (coord < 0) coord = 0;
+            return coord;
         }
 
     }

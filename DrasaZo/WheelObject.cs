@@ -49,19 +49,19 @@ namespace DrasaZo
             Matrix suspensionRR = car.rearR < 1f ? Matrix.CreateRotationY((1f - car.rearR) * 1f) : Matrix.Identity;
             // Left wheels spin by -rotX and right wheels by rotX, mirroring the rotation across
             // the two sides.
-            Matrix spin = Matrix.CreateRotationX(-rotX);
+            Matrix leftSpin = Matrix.CreateRotationX(-rotX);
             // Turn maps to steering of up to 30 degrees, negated, so turn 1 gives -30 degrees;
             // only the front wheels use it.
             Matrix steering = Matrix.CreateRotationZ(MathHelper.ToRadians(turn * -30));
-            Matrix spin2 = Matrix.CreateRotationX(rotX);
+            Matrix rightSpin = Matrix.CreateRotationX(rotX);
             CarDetails details = CarDetails.List[player.carIndex];
             Matrix trans = Matrix.CreateTranslation(new Vector3(0f, 0f, details.wheelHeight));
             // Order matters: tilt and spin act in the wheel's own frame before steering, then the
             // car's base matrix and the wheel-height lift place the wheel on the body.
-            frontL = suspensionFL * spin * steering * details.baseFrontL * trans;
-            frontR = suspensionFR * spin2 * steering * details.baseFrontR * trans;
-            backL  = suspensionRL * spin * details.baseBackL * trans ;
-            backR  = suspensionRR * spin2 * details.baseBackR * trans;
+            frontL = suspensionFL * leftSpin * steering * details.baseFrontL * trans;
+            frontR = suspensionFR * rightSpin * steering * details.baseFrontR * trans;
+            backL  = suspensionRL * leftSpin * details.baseBackL * trans ;
+            backR  = suspensionRR * rightSpin * details.baseBackR * trans;
 
         }
         /// <summary>

@@ -149,7 +149,7 @@ namespace DrasaZo
             //texture paameter too, including the texture itself...
             effect.Parameters["UserTexture"].SetValue(texture);
             
-            Matrix iView;
+            Matrix worldViewProj;
 
             //Modif, adding a simple scale, size of the billboard
             float aScale = 0.65f;
@@ -160,7 +160,7 @@ namespace DrasaZo
             // Scale comes before translation, so the quad is scaled about its center and then
             // moved. With the translation (10,10), it covers 0..20 on x and y.
             WorldMatrix = (Matrix.CreateScale(scale) * Matrix.CreateTranslation(new Vector3(10, 10, 0)));
-            iView = WorldMatrix * viewProj;
+            worldViewProj = WorldMatrix * viewProj;
             
             //vertex Shader variables
             effect.Parameters["World"].SetValue(WorldMatrix);
