@@ -125,8 +125,8 @@ namespace GameStateManagement
 
             float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
             GameScreen[] screens = ScreenManager.GetScreens();
-            GameScreen gs = screens.Last();
-            if (!gs.ShowsLogo)
+            GameScreen topScreen = screens.Last();
+            if (!topScreen.ShowsLogo)
             {
                 logoY -= dt * 500;
                 if (logoY < -300)
@@ -143,7 +143,7 @@ namespace GameStateManagement
                 }
             }
 
-            mode = gs.BackMode;
+            mode = topScreen.BackMode;
 
             Viewport vp = ScreenManager.GraphicsDevice.Viewport;
 
@@ -268,7 +268,7 @@ namespace GameStateManagement
             Rectangle backRect = new Rectangle(0, 0, vp.Width, vp.Height);
             byte fade = TransitionAlpha;
 
-            float dt = (float)gameTime.TotalGameTime.TotalSeconds;
+            float totalSeconds = (float)gameTime.TotalGameTime.TotalSeconds;
 
             // Draw the background rectangle.
             ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);

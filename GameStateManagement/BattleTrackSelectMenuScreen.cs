@@ -49,14 +49,14 @@ namespace GameStateManagement
 
         protected override void OnSelectEntry(int entryIndex)
         {
-            var GameOptions = ScreenManager.colMan.options;
+            var gameOptions = ScreenManager.colMan.options;
 
             switch (entryIndex)
             {
                 case 0:
                 case 1:
                 case 2:
-                    GameOptions.CurrentLevel = entryIndex.ToString();
+                    gameOptions.CurrentLevel = entryIndex.ToString();
                     LoadingScreen.Load(this.ScreenManager, this.StartGame, true);
                     break;
                 case 3: //back
@@ -67,18 +67,18 @@ namespace GameStateManagement
 
         void StartGame(object sender, EventArgs e)
         {
-           var GameOptions = ScreenManager.colMan.options;
+           var gameOptions = ScreenManager.colMan.options;
 
-           this.ScreenManager.AddScreen(GameOptions.StartBattle());
+           this.ScreenManager.AddScreen(gameOptions.StartBattle());
 
             ExitScreen();
         }
 
         protected override void OnCancel()
         {
-            var GameOptions = ScreenManager.colMan.options;
+            var gameOptions = ScreenManager.colMan.options;
 
-            switch (GameOptions.GameType)
+            switch (gameOptions.GameType)
             {
                 case DrasaZo.GameType.Race:
                     this.ScreenManager.AddScreen(new RaceTrackSelectMenuScreen());

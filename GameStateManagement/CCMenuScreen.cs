@@ -67,7 +67,7 @@ namespace GameStateManagement
         {
             base.OnSelectEntry(entryIndex);
 
-            GameOptions o = ScreenManager.colMan.options;
+            GameOptions gameOptions = ScreenManager.colMan.options;
 
             switch (entryIndex)
             {
@@ -76,7 +76,7 @@ namespace GameStateManagement
                 case 2:
                     // The entry index is cast straight to the class, so the entry order must match
                     // the CCClass values.
-                    o.Class = (CCClass)entryIndex;
+                    gameOptions.Class = (CCClass)entryIndex;
 
                     if (ScreenManager.colMan.options.GameType != GameType.TimeTrial)
                     {

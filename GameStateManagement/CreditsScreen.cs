@@ -250,9 +250,9 @@ namespace GameStateManagement
         public override void Draw(GameTime gameTime)
         {
             byte newAlpha = TransitionAlpha;
-            // Despite its name this colour is white with the transition alpha; it is the text
+            // White with the transition alpha; it is the text
             // colour, and blackFaded is the shadow.
-            Color black = new Color(255, 255, 255, newAlpha);
+            Color textColour = new Color(255, 255, 255, newAlpha);
 
             Viewport vp = ScreenManager.colMan.device.Viewport;
 
@@ -323,7 +323,7 @@ namespace GameStateManagement
                     // The caption is drawn twice, first as a faded black copy offset by 2 pixels
                     // and then as the light copy, which gives a drop shadow.
                     spriteBatch.DrawString(ScreenManager.Font, splash.Text, new Vector2(202, 602), blackFaded);
-                    spriteBatch.DrawString(ScreenManager.Font, splash.Text, new Vector2(200, 600), black);
+                    spriteBatch.DrawString(ScreenManager.Font, splash.Text, new Vector2(200, 600), textColour);
 
                     //draw credit lines
 
@@ -334,7 +334,7 @@ namespace GameStateManagement
                     // viewport after 10 seconds, the first line is at y 220.
                     for (int x = 0; x < CreditLines.Length; x++)
                     {
-                        ScreenManager.DrawCentreAligned(CreditLines[x], new Vector2(slidingOrigin.X, slidingOrigin.Y + ScreenManager.FontSmall.LineSpacing * x), ScreenManager.FontSmall, spriteBatch, black, blackFaded);
+                        ScreenManager.DrawCentreAligned(CreditLines[x], new Vector2(slidingOrigin.X, slidingOrigin.Y + ScreenManager.FontSmall.LineSpacing * x), ScreenManager.FontSmall, spriteBatch, textColour, blackFaded);
                     }
 
 

@@ -26,8 +26,8 @@ namespace GameStateManagement
         public override void Update(GameTime gameTime, bool otherScreenHasFocus,
                                                        bool coveredByOtherScreen)
         {
-            float et = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            ScreenManager.colMan.GameSettings.Update(et);
+            float deltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            ScreenManager.colMan.GameSettings.Update(deltaTime);
             if (!ignoreInput && !IsExiting)
                     ScreenManager.colMan.GameSettings.Groups[3].ActiveItemIndex =
                         selectedEntry;

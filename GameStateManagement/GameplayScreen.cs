@@ -131,8 +131,8 @@ namespace GameStateManagement
 
             }
 
-            float s = deltaTime * 10;
-            ScreenManager.colMan.editCamPos += (ScreenManager.colMan.editCamTargetPos - ScreenManager.colMan.editCamPos) * s;
+            float smoothFactor = deltaTime * 10;
+            ScreenManager.colMan.editCamPos += (ScreenManager.colMan.editCamTargetPos - ScreenManager.colMan.editCamPos) * smoothFactor;
             ScreenManager.colMan.view = Matrix.CreateLookAt(ScreenManager.colMan.editCamPos, new Vector3(ScreenManager.colMan.editCamPos.X, ScreenManager.colMan.editCamPos.Y, 0), new Vector3(0, 1, 0));
             ScreenManager.colMan.proj = Matrix.CreatePerspectiveFieldOfView(FIELD_OF_VIEW, ASPECT_RATIO, NEAR_CLIP, FAR_CLIP);
         }
