@@ -43,7 +43,7 @@ namespace DrasaZo
                 if (GameStateManagement.ScreenManager.colMan.GameSettings.Groups[3].ActiveItemIndex > -1 &&
                     GameStateManagement.ScreenManager.colMan.GameSettings.Groups[3].ActiveItemIndex < 3)
                 {
-                    Microsoft.Xna.Framework.Graphics.Texture2D tex2 = GameStateManagement.ScreenManager.colMan.GameSettings.Groups[3].Items[(int)
+                    Microsoft.Xna.Framework.Graphics.Texture2D tex2 = GameStateManagement.ScreenManager.colMan.GameSettings.Groups[3].Items[
                         GameStateManagement.ScreenManager.colMan.GameSettings.Groups[3].ActiveItemIndex].Tex;
                     sBatch.Draw(tex2, rec2, c);
                 }

@@ -90,7 +90,7 @@ namespace DrasaZo
             device.SetRenderTarget(0, null);
 
             // grab the texture
-            shadowMap = (Texture2D)renderTarget.GetTexture();
+            shadowMap = renderTarget.GetTexture();
 
             // clear scene
             device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.Black, 1.0f, 0);

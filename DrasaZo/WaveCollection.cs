@@ -117,7 +117,7 @@ namespace DrasaZo
 
             // Set the parameters
             diffuseTexParam.SetValue(texture);
-            texWidthParam.SetValue(1.0f / (float)textureWidth);
+            texWidthParam.SetValue(1.0f / textureWidth);
             viewProjParam.SetValue(viewProj);
 
             // Set the quad info
