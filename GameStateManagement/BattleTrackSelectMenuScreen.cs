@@ -95,8 +95,7 @@ namespace GameStateManagement
         public override void Draw(GameTime gameTime)
         {
             base.Draw(gameTime);
-            byte TransitionAlpha = this.TransitionAlpha;
-            Color color = new Color(255, 255, 255, (byte)TransitionAlpha);
+            Color color = new Color(255, 255, 255, TransitionAlpha);
             SpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             if (levelTexture != null)
