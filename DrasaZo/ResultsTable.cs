@@ -50,12 +50,12 @@ namespace DrasaZo
             {
                 // Row Y uses a fixed 468-pixel height, not table.Height, with rows 39 pixels
                 // apart. At 720 pixels high, row 1 sits at 126 + 39 = 165 and row 2 at 204.
-                Vector2 tPos = new Vector2(topLeft.X + 5, (ScreenManager.colMan.device.Viewport.Height - 468) / 2 + 39 * (i));
+                Vector2 tPos = new Vector2(topLeft.X + 5, (ScreenManager.colMan.device.Viewport.Height - PartyPoints.listHeight) / 2 + PartyPoints.listItemHeight * (i));
                 // The shadow is drawn first, at the shadow offset in colour sc, so the main text
                 // lands on top of it.
                 sBatch.DrawString(ScreenManager.FontSmall, i.ToString(), tPos + ScreenManager.ShadowOffset, sc);
                 sBatch.DrawString(ScreenManager.FontSmall, i.ToString(), tPos, textColor);
-                tPos = new Vector2(topLeft.X + 30, (ScreenManager.colMan.device.Viewport.Height - 468) / 2 + 39 * (i));
+                tPos = new Vector2(topLeft.X + 30, (ScreenManager.colMan.device.Viewport.Height - PartyPoints.listHeight) / 2 + PartyPoints.listItemHeight * (i));
                 sBatch.DrawString(ScreenManager.FontSmall, rt, tPos + ScreenManager.ShadowOffset, sc);
                 sBatch.DrawString(ScreenManager.FontSmall, rt, tPos, textColor);
 
