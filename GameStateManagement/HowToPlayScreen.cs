@@ -24,7 +24,7 @@ namespace GameStateManagement
         /// <summary>
         /// Seconds active (GameScreen's timer); input waits until it passes 1.
         /// </summary>
-        private float fade { get { return aj; } }
+        private float secondsActive { get { return aj; } }
 
         private InstructionStep _activeStep
         {
@@ -125,7 +125,7 @@ namespace GameStateManagement
             if (input == null)
                 throw new ArgumentNullException("input");
                 
-            if (fade > 1 && (input.StartGame || input.PauseGame || input.MenuCancel))
+            if (secondsActive > 1 && (input.StartGame || input.PauseGame || input.MenuCancel))
             {
                 DoExit();
             }
@@ -190,11 +190,11 @@ namespace GameStateManagement
             {
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
                 Vector2 measure = ScreenManager.Font.MeasureString("Next Screen Loading...");
-                string text = "Next Screen Loading...";
+                string message = "Next Screen Loading...";
 
                 ScreenManager.SpriteBatch.DrawString(
                     ScreenManager.Font,
-                    text,
+                    message,
                     new Vector2(
                         viewport.TitleSafeArea.Width - measure.X,
                         viewport.TitleSafeArea.Height - measure.Y),
