@@ -191,9 +191,9 @@ namespace GameStateManagement
 				}
 				if (timeIndex < splashes.Length)
 				{
-					foreach (Splash ss in splashes[timeIndex])
+					foreach (Splash splash in splashes[timeIndex])
 					{
-						ss.Update(delta);
+						splash.Update(delta);
 					}
 				}
 				else
@@ -277,9 +277,9 @@ namespace GameStateManagement
 			SpriteBatch sb = this.ScreenManager.SpriteBatch;
 			if (timeIndex < splashes.Length)
 			{
-				foreach (Splash ss in splashes[timeIndex])
+				foreach (Splash splash in splashes[timeIndex])
 				{
-					if (ss.IsMasked)
+					if (splash.IsMasked)
 					{
 						Effect shader = ScreenManager.colMan.MaskedSpriteShader;
 						Viewport viewPort = ScreenManager.colMan.device.Viewport;
@@ -288,7 +288,7 @@ namespace GameStateManagement
 						sb.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 						shader.Begin();
 						shader.CurrentTechnique.Passes[0].Begin();
-						sb.Draw(ss.Tex, centre + ss.Pos, null, new Color(ss.Colour, fade), ss.Rot, ss.Origin, ss.Scale, SpriteEffects.None, 0f);
+						sb.Draw(splash.Tex, centre + splash.Pos, null, new Color(splash.Colour, fade), splash.Rot, splash.Origin, splash.Scale, SpriteEffects.None, 0f);
 						sb.End();
 						shader.CurrentTechnique.Passes[0].End();
 						shader.End();
@@ -296,14 +296,14 @@ namespace GameStateManagement
 					else
 					{
 						sb.Begin(SpriteBlendMode.AlphaBlend);
-						sb.Draw(ss.Tex, centre + ss.Pos, null, new Color(ss.Colour, fade), ss.Rot, ss.Origin, ss.Scale, SpriteEffects.None, 0f);
+						sb.Draw(splash.Tex, centre + splash.Pos, null, new Color(splash.Colour, fade), splash.Rot, splash.Origin, splash.Scale, SpriteEffects.None, 0f);
 						sb.End();
 					}
 
 					sb.Begin(SpriteBlendMode.AlphaBlend);
 
-					sb.DrawString(ScreenManager.Font, ss.Text, new Vector2(202f, 602f), new Color(Color.Black, fade));
-					sb.DrawString(ScreenManager.Font, ss.Text, new Vector2(200f, 600f), col);
+					sb.DrawString(ScreenManager.Font, splash.Text, new Vector2(202f, 602f), new Color(Color.Black, fade));
+					sb.DrawString(ScreenManager.Font, splash.Text, new Vector2(200f, 600f), col);
 
 					sb.End();
 				}
