@@ -217,9 +217,9 @@ namespace GameStateManagement
             GameplayScreen.SetDeviceRenderState(ScreenManager.colMan.device);
 
             int i = 0;
-            byte b = TransitionAlpha;
+            byte alpha = TransitionAlpha;
 
-            Color posColour = new Color((byte)255, (byte)255, (byte)255, (byte)b);
+            Color posColour = new Color((byte)255, (byte)255, (byte)255, (byte)alpha);
 
             ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
@@ -233,7 +233,7 @@ namespace GameStateManagement
             i = 0;
             foreach (PlayerObject p in players)
             {
-                Color c = new Color(p.Colour.R, p.Colour.G, p.Colour.B, (byte)b);
+                Color c = new Color(p.Colour.R, p.Colour.G, p.Colour.B, (byte)alpha);
 
                 Rectangle r = new Rectangle()
                 {
