@@ -219,7 +219,7 @@ namespace GameStateManagement
             int i = 0;
             byte alpha = TransitionAlpha;
 
-            Color posColour = new Color((byte)255, (byte)255, (byte)255, (byte)alpha);
+            Color posColour = new Color((byte)255, (byte)255, (byte)255, alpha);
 
             ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
@@ -233,7 +233,7 @@ namespace GameStateManagement
             i = 0;
             foreach (PlayerObject p in players)
             {
-                Color c = new Color(p.Colour.R, p.Colour.G, p.Colour.B, (byte)alpha);
+                Color c = new Color(p.Colour.R, p.Colour.G, p.Colour.B, alpha);
 
                 Rectangle r = new Rectangle()
                 {
