@@ -264,10 +264,10 @@ namespace GameStateManagement
             int posx = centre - 450;
             int posx2 = centre - 330;
 
-            int coloursx = centre - 80;
-            int coloursx2 = centre;
+            int pointsx = centre - 80;
+            int pointsx2 = centre;
 
-            int penaltiesx = centre + 40;
+            int coloursx = centre + 40;
             int penaltiesx2 = centre + 90;
             int penaltiesx3 = centre + 120;
 
@@ -279,8 +279,8 @@ namespace GameStateManagement
 
             DrawCentreAligned("Position", new Vector2(posx + 20, posy), 0, posColour, ShadowColour);
             DrawCentreAligned("Player", new Vector2(posx2+30, posy), 0, posColour, ShadowColour);
-            DrawCentreAligned("Points", new Vector2(coloursx+20, posy), 0, posColour, ShadowColour);
-            DrawCentreAligned("Colors", new Vector2(penaltiesx-7, posy), 0, posColour, ShadowColour);
+            DrawCentreAligned("Points", new Vector2(pointsx+20, posy), 0, posColour, ShadowColour);
+            DrawCentreAligned("Colors", new Vector2(coloursx-7, posy), 0, posColour, ShadowColour);
             DrawCentreAligned("Penalties", new Vector2(penaltiesx3 + 20, posy), 0, posColour, ShadowColour);
             DrawCentreAligned("Awards", new Vector2(awardsx3, posy), 0, posColour, ShadowColour);
 
@@ -301,7 +301,7 @@ namespace GameStateManagement
                 if (p.stats.racePoints > 0)
                 {
                     string score = "(+" + p.stats.racePoints + ")";
-                    pos = new Vector2(coloursx, (int)lines[1, i]);
+                    pos = new Vector2(pointsx, (int)lines[1, i]);
                     ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, score, pos + ScreenManager.ShadowOffset, ShadowColour);
                     ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, score, pos, posColour);
                 }
@@ -310,7 +310,7 @@ namespace GameStateManagement
                 {
                     //colours
                     string total = (p.stats.totalColours <= colourCount) ? p.stats.totalColours.ToString() : colourCount.ToString();
-                    pos = new Vector2(penaltiesx, (int)lines[1, i]);
+                    pos = new Vector2(coloursx, (int)lines[1, i]);
                     ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos + ScreenManager.ShadowOffset, ShadowColour);
                     ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos, posColour);
 
