@@ -309,10 +309,10 @@ namespace GameStateManagement
                 if (step > DisplayStep.ColourCount-1)
                 {
                     //colours
-                    string total = (p.stats.totalColours <= colourCount) ? p.stats.totalColours.ToString() : colourCount.ToString();
+                    string cellText = (p.stats.totalColours <= colourCount) ? p.stats.totalColours.ToString() : colourCount.ToString();
                     pos = new Vector2(coloursx, (int)lines[1, i]);
-                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos + ScreenManager.ShadowOffset, ShadowColour);
-                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos, posColour);
+                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos + ScreenManager.ShadowOffset, ShadowColour);
+                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos, posColour);
 
                     if (step > DisplayStep.Penalties-1)
                     {
@@ -324,10 +324,10 @@ namespace GameStateManagement
                             ScreenManager.SpriteBatch.Draw(ScreenManager.colMan.PartyHUD.penaltyTex, r, posColour);
 
                             //total
-                            total = " x " + p.stats.racePenaltyCount;
+                            cellText = " x " + p.stats.racePenaltyCount;
                             pos = new Vector2(penaltiesx3, (int)lines[1, i]);                     
-                            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos + ScreenManager.ShadowOffset, ShadowColour);
-                            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos, posColour);
+                            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos + ScreenManager.ShadowOffset, ShadowColour);
+                            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos, posColour);
                         }
 
                         if (step > DisplayStep.Awards - 1)
@@ -342,17 +342,17 @@ namespace GameStateManagement
 
 
                                     //award count
-                                    total = " x " + p.stats.awardTotal;
+                                    cellText = " x " + p.stats.awardTotal;
                                     pos = new Vector2(awardsx2, (int)lines[1, i]);
-                                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos + ScreenManager.ShadowOffset, ShadowColour);
-                                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos, posColour);
+                                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos + ScreenManager.ShadowOffset, ShadowColour);
+                                    ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos, posColour);
                                 }
 
                                 //award description
-                                total = p.stats.awardString.TrimEnd(',');
+                                cellText = p.stats.awardString.TrimEnd(',');
                                 pos = new Vector2(awardsx3, (int)lines[1, i]);
-                                ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos + ScreenManager.ShadowOffset, ShadowColour);
-                                ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, total, pos, posColour);
+                                ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos + ScreenManager.ShadowOffset, ShadowColour);
+                                ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, cellText, pos, posColour);
                             }
                         }
                     }                   
