@@ -30,7 +30,7 @@ namespace GameStateManagement
 
         int top;
         int lineHeight = 60;
-        float[,] lines = new float[2, 8];
+        float[,] lines = new float[2, PlayerCollection.MaxPlayers];
 
         bool resultsToggle = true;
 
@@ -63,9 +63,9 @@ namespace GameStateManagement
             colourDotTex = content.Load<Texture2D>("Content/Img/PlayerColour");
             vp = ScreenManager.colMan.device.Viewport;
             lineHeight = 70;
-            top = (vp.Height - lineHeight * 8) / 2;
+            top = (vp.Height - lineHeight * PlayerCollection.MaxPlayers) / 2;
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < PlayerCollection.MaxPlayers; i++)
             {
                 lines[0, i] = top + i * lineHeight;
                 lines[1, i] = -400 + i * lineHeight;
@@ -151,7 +151,7 @@ namespace GameStateManagement
 
                 if (TransitionPosition == 0)
                 {                  
-                    for (int i = 0; i < 8; i++)
+                    for (int i = 0; i < PlayerCollection.MaxPlayers; i++)
                         lines[1, i] -= (lines[1, i] - lines[0, i]) * dt * 0.5f * (3 + i);
                 }
             }
