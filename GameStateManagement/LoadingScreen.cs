@@ -57,7 +57,7 @@ namespace GameStateManagement
 
 
         /// <summary>
-        /// The constructor is private: screens should use the LoadScreen method
+        /// The constructor is private: screens should use the static Load method
         /// to add a loading screen to the stack.
         /// </summary>
         private LoadingScreen()
