@@ -235,30 +235,30 @@ namespace GameStateManagement
 
             // Right-aligns the trial badge at the top of the title-safe area: x is the safe area's
             // right edge minus the badge texture's width.
-            Rectangle resSize = ScreenManager.colMan.device.Viewport.TitleSafeArea;
-            Vector2 xy = new Vector2(
-                resSize.X + resSize.Width-ScreenManager.colMan.trialTex.Width,
-                resSize.Y);
+            Rectangle titleSafeArea = ScreenManager.colMan.device.Viewport.TitleSafeArea;
+            Vector2 badgePosition = new Vector2(
+                titleSafeArea.X + titleSafeArea.Width-ScreenManager.colMan.trialTex.Width,
+                titleSafeArea.Y);
 
             SpriteBatch sb = ScreenManager.SpriteBatch;
             sb.Begin(SpriteBlendMode.AlphaBlend);
             if (ScreenManager.colMan.isTrial)
-                    sb.Draw(ScreenManager.colMan.trialTex, xy, transColor);
+                    sb.Draw(ScreenManager.colMan.trialTex, badgePosition, transColor);
 
             #region Draw the twins
-            // startx (half the viewport height plus 100) is used as the vertical coordinate and
-            // starty (half the width minus 64) as the horizontal one; on a 1280x720 viewport they
-            // come to 460 and 576.
-            int startx = ScreenManager.colMan.device.Viewport.Height / 2+100;
-            int starty = ScreenManager.colMan.device.Viewport.Width / 2-64;
+            // gridTop (half the viewport height plus 100) is the vertical coordinate and gridLeft
+            // (half the width minus 64) the horizontal one; on a 1280x720 viewport they come to
+            // 460 and 576.
+            int gridTop = ScreenManager.colMan.device.Viewport.Height / 2+100;
+            int gridLeft = ScreenManager.colMan.device.Viewport.Width / 2-64;
             Rectangle boy, girl;
 
             for (int i = 0; i < 2; i++)
             {
                 // boy first
-                boy = new Rectangle(starty-68, startx + i * 64, 64, 64);
+                boy = new Rectangle(gridLeft-68, gridTop + i * 64, 64, 64);
                 // Two 64-pixel icons, items 1 and 2 of Groups[3], are stacked in a column 68
-                // pixels left of starty; with the 1280x720 numbers they sit at (508, 460) and
+                // pixels left of gridLeft; with the 1280x720 numbers they sit at (508, 460) and
                 // (508, 524).
                 sb.Draw(ScreenManager.colMan.GameSettings.Groups[3].
                     Items[i+1].Tex, boy, transColor);
@@ -270,22 +270,22 @@ namespace GameStateManagement
                 }
             }
             // draw their underline
-            sb.Draw(ScreenManager.MenuUnderline, new Vector2(starty-80, startx - 2),
+            sb.Draw(ScreenManager.MenuUnderline, new Vector2(gridLeft-80, gridTop - 2),
                 transColor);
             #endregion
 
             int j;
-            Rectangle mem, awd;
+            Rectangle classIcon, awd;
             Award winner;
             // Draws three columns 68 pixels apart, each with a Groups[1] icon 65 pixels above
-            // startx and two award slots below it, at startx and startx + 64.
+            // gridTop and two award slots below it, at gridTop and gridTop + 64.
             for (int i = 0; i < 3; i++)
             {
-                mem = new Rectangle(starty + i * 68, startx - 65, 64, 64);
-                awd = new Rectangle(starty + i * 68, startx, 64, 64);
+                classIcon = new Rectangle(gridLeft + i * 68, gridTop - 65, 64, 64);
+                awd = new Rectangle(gridLeft + i * 68, gridTop, 64, 64);
 
                 sb.Draw(ScreenManager.colMan.GameSettings.Groups[1].
-                    Items[i].Tex, mem, transColor);
+                    Items[i].Tex, classIcon, transColor);
                 
                 for (j = 0; j < 2; j++)
                 {
