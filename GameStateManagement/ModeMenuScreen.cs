@@ -55,7 +55,7 @@ namespace GameStateManagement
             base.OnSelectEntry(entryIndex);
 
             //Track player options
-            GameOptions o = ScreenManager.colMan.options;
+            GameOptions options = ScreenManager.colMan.options;
 
             //0=race,1=battle,2=dragrace
             switch (entryIndex)
@@ -83,9 +83,9 @@ namespace GameStateManagement
                     ScreenManager.colMan.options.GameType = (GameType)entryIndex;
                     // SetItem(0) runs while CurrentLevel is "2", and CurrentLevel is then set to
                     // "0" before the drag game loads.
-                    o.CurrentLevel = entryIndex.ToString();
+                    options.CurrentLevel = entryIndex.ToString();
                     ScreenManager.colMan.GameSettings.SetItem(0);
-                    o.CurrentLevel = "0";
+                    options.CurrentLevel = "0";
                     // StartGame runs when loading finishes and adds the screen that StartDrag
                     // returns.
                     LoadingScreen.Load(this.ScreenManager, new EventHandler<EventArgs>(StartGame), true);
@@ -95,8 +95,8 @@ namespace GameStateManagement
         }
         void StartGame(object sender, EventArgs e)
         {
-            GameOptions o = ScreenManager.colMan.options; 
-            this.ScreenManager.AddScreen(o.StartDrag());
+            GameOptions options = ScreenManager.colMan.options; 
+            this.ScreenManager.AddScreen(options.StartDrag());
             ExitScreen();
         }
 
