@@ -62,7 +62,7 @@ namespace GameStateManagement
         {
             base.OnSelectEntry(entryIndex);
 
-            GameOptions OPTIONS = ScreenManager.colMan.options;
+            GameOptions options = ScreenManager.colMan.options;
 
             switch (entryIndex)
             {
@@ -99,22 +99,22 @@ namespace GameStateManagement
                     ExitScreen();
                     break;
                 case 6:
-                    OPTIONS.MaxPartyRoundCount += 5;
+                    options.MaxPartyRoundCount += 5;
 
-                    if (OPTIONS.MaxPartyRoundCount > 10) OPTIONS.MaxPartyRoundCount = 5;
+                    if (options.MaxPartyRoundCount > 10) options.MaxPartyRoundCount = 5;
                     SetPartyRounds();
                     break;
 
                 case 9:
-                    OPTIONS.HumanOnly = !OPTIONS.HumanOnly;
+                    options.HumanOnly = !options.HumanOnly;
                     SetOponents();
                     break;
                 case 10:
-                    OPTIONS.PenaltiesEnabled = !OPTIONS.PenaltiesEnabled;
+                    options.PenaltiesEnabled = !options.PenaltiesEnabled;
                     SetPenalties();
                     break;
                 case 11:
-                    OPTIONS.ShopEnabled = !OPTIONS.ShopEnabled;
+                    options.ShopEnabled = !options.ShopEnabled;
                     SetItems();
                     break;
 
@@ -123,26 +123,26 @@ namespace GameStateManagement
 
         private void SetPartyRounds()
         {
-            GameOptions OPTIONS = ScreenManager.colMan.options;
-            MenuEntries[6] = new MenuEntry("Party Rounds: " + OPTIONS.MaxPartyRoundCount);
+            GameOptions options = ScreenManager.colMan.options;
+            MenuEntries[6] = new MenuEntry("Party Rounds: " + options.MaxPartyRoundCount);
         }
 
         private void SetOponents()
         {
-            GameOptions OPTIONS = ScreenManager.colMan.options;
-            MenuEntries[9] = new MenuEntry("CPU Oponents: " + (OPTIONS.HumanOnly ? "Off" : "On"));
+            GameOptions options = ScreenManager.colMan.options;
+            MenuEntries[9] = new MenuEntry("CPU Oponents: " + (options.HumanOnly ? "Off" : "On"));
         }
 
         private void SetPenalties()
         {
-            GameOptions OPTIONS = ScreenManager.colMan.options;
-            MenuEntries[10] = new MenuEntry("Penalties:   " + (OPTIONS.PenaltiesEnabled ? "On" : "Off"));
+            GameOptions options = ScreenManager.colMan.options;
+            MenuEntries[10] = new MenuEntry("Penalties:   " + (options.PenaltiesEnabled ? "On" : "Off"));
         }
 
         private void SetItems()
         {
-            GameOptions OPTIONS = ScreenManager.colMan.options;
-            MenuEntries[11] = new MenuEntry("Items:       " + (OPTIONS.ShopEnabled ? "Shop" : "Pick-up"));
+            GameOptions options = ScreenManager.colMan.options;
+            MenuEntries[11] = new MenuEntry("Items:       " + (options.ShopEnabled ? "Shop" : "Pick-up"));
         }
         /// <summary>
         /// When the user cancels this menu, go back to the player select screen.
