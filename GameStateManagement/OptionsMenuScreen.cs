@@ -316,33 +316,33 @@ namespace GameStateManagement
             // the left and 1280 - 40 - 32 = 1208 on the right.
             int yPos = (vp.Height - overscanArrow.Height) / 2;
 
-            Vector2 arrow1 = new Vector2(CollectionManager.safeX,
+            Vector2 leftArrowPosition = new Vector2(CollectionManager.safeX,
                 yPos);
 
-            Vector2 arrow2 = new Vector2(vp.Width - CollectionManager.safeX - overscanArrow.Width, yPos);
+            Vector2 rightArrowPosition = new Vector2(vp.Width - CollectionManager.safeX - overscanArrow.Width, yPos);
 
-            Vector2 arrow3 = new Vector2(halfWidth, CollectionManager.safeY);
+            Vector2 topArrowPosition = new Vector2(halfWidth, CollectionManager.safeY);
 
             // Rotated 90 degrees, the arrow's width runs down the screen, so the bottom arrow is
             // raised by Width, not Height, to end safeY pixels above the bottom.
-            Vector2 arrow4 = new Vector2(halfWidth, vp.Height - CollectionManager.safeY - overscanArrow.Width);
+            Vector2 bottomArrowPosition = new Vector2(halfWidth, vp.Height - CollectionManager.safeY - overscanArrow.Width);
 
 
             if (selectedEntry == 3)
             {
                 // The left arrow is the same texture mirrored, so the two arrows of each pair face
                 // opposite ways.
-                spriteBatch.Draw(overscanArrow, arrow1, null, baseColor, 0, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
+                spriteBatch.Draw(overscanArrow, leftArrowPosition, null, baseColor, 0, Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
 
-                spriteBatch.Draw(overscanArrow, arrow2, null, baseColor, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
+                spriteBatch.Draw(overscanArrow, rightArrowPosition, null, baseColor, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
 
             }
 
             if (selectedEntry == 4)
             {
-                spriteBatch.Draw(overscanArrow, arrow3, null, baseColor, MathHelper.ToRadians(90), Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
+                spriteBatch.Draw(overscanArrow, topArrowPosition, null, baseColor, MathHelper.ToRadians(90), Vector2.Zero, 1, SpriteEffects.FlipHorizontally, 0);
 
-                spriteBatch.Draw(overscanArrow, arrow4, null, baseColor, MathHelper.ToRadians(90), Vector2.Zero, 1, SpriteEffects.None, 0);
+                spriteBatch.Draw(overscanArrow, bottomArrowPosition, null, baseColor, MathHelper.ToRadians(90), Vector2.Zero, 1, SpriteEffects.None, 0);
 
             }
 
