@@ -170,9 +170,9 @@ namespace GameStateManagement
 
             this.ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             Viewport viewport = this.ScreenManager.GraphicsDevice.Viewport;
-            string s = "Party Complete";
-            Vector2 v = ScreenManager.Font.MeasureString(s);
-            this.ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, s, new Vector2(viewport.Width / 2 - v.X / 2, 20), colour);
+            string title = "Party Complete";
+            Vector2 titleSize = ScreenManager.Font.MeasureString(title);
+            this.ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, title, new Vector2(viewport.Width / 2 - titleSize.X / 2, 20), colour);
 
             // Awards are drawn inside the same sprite batch as the title and share its fade
             // colour.
