@@ -129,10 +129,10 @@ namespace GameStateManagement
             ScreenManager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             GameOptions options = ScreenManager.colMan.options;
 
-            string text = "Party Results";
-            Viewport view = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 size = ScreenManager.Font.MeasureString(text);
-            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, text, new Vector2(view.Width / 2 - size.X / 2, 20f), col);
+            string title = "Party Results";
+            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
+            Vector2 titleSize = ScreenManager.Font.MeasureString(title);
+            ScreenManager.SpriteBatch.DrawString(ScreenManager.Font, title, new Vector2(viewport.Width / 2 - titleSize.X / 2, 20f), col);
 
             ScreenManager.colMan.resultsTable.Draw(ScreenManager.SpriteBatch, col, ShadowColour);
             
