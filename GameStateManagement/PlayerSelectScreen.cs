@@ -128,51 +128,51 @@ namespace GameStateManagement
 
                     foreach (BaseObject obj in ScreenManager.colMan.players.objects)
                     {
-                        PlayerObject o = obj as PlayerObject;
-                        if (o.inGame == false)
+                        PlayerObject player = obj as PlayerObject;
+                        if (player.inGame == false)
                         {
-                            o.targetPosition = position;
+                            player.targetPosition = position;
                             position++;
 
                             offsetLine -= 0.01f;
-                            o.raceLineOffsetDelta = offsetLineDelta;
+                            player.raceLineOffsetDelta = offsetLineDelta;
                             offsetLineDelta += 0.125f;
                             
                             // Make sure the head index doesn't match another player.
                             do {
-                                o.headIndex++;
-                                if (o.headIndex >= 8)
-                                    o.headIndex = 0;
-                                o.Name = ScreenManager.colMan.players.galdalorNames[o.headIndex];
+                                player.headIndex++;
+                                if (player.headIndex >= 8)
+                                    player.headIndex = 0;
+                                player.Name = ScreenManager.colMan.players.galdalorNames[player.headIndex];
                             } 
-                            while(ScreenManager.colMan.players.objects.Select(other => other as PlayerObject).Where(p => p.headIndex == o.headIndex).Count() > 1);
+                            while(ScreenManager.colMan.players.objects.Select(other => other as PlayerObject).Where(p => p.headIndex == player.headIndex).Count() > 1);
 
-                            if (ScreenManager.colMan.players.galdalorColours[o.headIndex] == Color.White)
+                            if (ScreenManager.colMan.players.galdalorColours[player.headIndex] == Color.White)
                             {
-                                while (ScreenManager.colMan.players.objects.Select(other => other as PlayerObject).Where(p => ScreenManager.colMan.players.galdalorColours[p.headIndex] == Color.White && p.colourIndex == o.colourIndex).Count() > 1)
+                                while (ScreenManager.colMan.players.objects.Select(other => other as PlayerObject).Where(p => ScreenManager.colMan.players.galdalorColours[p.headIndex] == Color.White && p.colourIndex == player.colourIndex).Count() > 1)
                                 {
-                                    o.colourIndex++;
-                                    if (o.colourIndex >= 8)
-                                        o.colourIndex = 0;
+                                    player.colourIndex++;
+                                    if (player.colourIndex >= 8)
+                                        player.colourIndex = 0;
                                 }
-                                o.Colour = PooMath.MixedColourFromAngle(o.colourIndex * 45);
+                                player.Colour = PooMath.MixedColourFromAngle(player.colourIndex * 45);
                             }
                             else
                             {
-                                o.Colour = ScreenManager.colMan.players.galdalorColours[o.headIndex];
+                                player.Colour = ScreenManager.colMan.players.galdalorColours[player.headIndex];
                             }
                             
                             if (position < 3)
                             {
-                                o.carIndex = 2;
+                                player.carIndex = 2;
                             }
                             else if (position < 5)
                             {
-                                o.carIndex = 0;
+                                player.carIndex = 0;
                             }
                             else
                             {
-                                o.carIndex = 1;
+                                player.carIndex = 1;
                             }
                         }
                     }
