@@ -152,10 +152,10 @@ namespace GameStateManagement
                                 while (ScreenManager.colMan.players.objects.Select(other => other as PlayerObject).Where(p => ScreenManager.colMan.players.galdalorColours[p.headIndex] == Color.White && p.colourIndex == player.colourIndex).Count() > 1)
                                 {
                                     player.colourIndex++;
-                                    if (player.colourIndex >= 8)
+                                    if (player.colourIndex >= PlayerCollection.colours)
                                         player.colourIndex = 0;
                                 }
-                                player.Colour = PooMath.MixedColourFromAngle(player.colourIndex * 45);
+                                player.Colour = PooMath.MixedColourFromAngle(player.colourIndex * PlayerCollection.colourAngle);
                             }
                             else
                             {
@@ -332,7 +332,7 @@ namespace GameStateManagement
                             if (playersInGame.Count(pl => pl.headIndex < 8 && pl.headIndex == playerObject.headIndex) < 1)
                                 break;
                             playerObject.headIndex++;
-                            if (playerObject.headIndex >= 9)
+                            if (playerObject.headIndex >= PlayerCollection.heads)
                                 playerObject.headIndex = 0;
                         } 
                         
@@ -349,10 +349,10 @@ namespace GameStateManagement
                             while (ScreenManager.colMan.players.objects.Select(obj => obj as PlayerObject).Where(p => p.inGame == true && ScreenManager.colMan.players.galdalorColours[p.headIndex] == Color.White && p.colourIndex == playerObject.colourIndex).Count() > 1)
                             {
                                 playerObject.colourIndex++;
-                                if (playerObject.colourIndex >= 8)
+                                if (playerObject.colourIndex >= PlayerCollection.colours)
                                     playerObject.colourIndex = 0;
                             }
-                            playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * 45);
+                            playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * PlayerCollection.colourAngle);
                         }
                         
                         Vector2 namePos = new Vector2(pos.safeArea.Left + 10, pos.safeArea.Top + 10);
@@ -400,23 +400,23 @@ namespace GameStateManagement
             {
                 if (ScreenManager.colMan.players.galdalorColours.Contains(playerObject.Colour))
                 {
-                    playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * 45);
+                    playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * PlayerCollection.colourAngle);
                 }
                 if (newState.rightStick.X != 0.0f || newState.rightStick.Y != 0.0f)
                 {
                     float angle = 180.0f + MathHelper.ToDegrees((float)Math.Atan2((double)newState.rightStick.X, (double)newState.rightStick.Y));
                     playerObject.colourIndex = (int)(angle / 45.0f);
 
-                    if (playerObject.colourIndex >= 8)
+                    if (playerObject.colourIndex >= PlayerCollection.colours)
                         playerObject.colourIndex = 0;
 
                     while (ScreenManager.colMan.players.objects.Select(obj => obj as PlayerObject).Where(p => p.inGame == true && ScreenManager.colMan.players.galdalorColours[p.headIndex] == Color.White && p.colourIndex == playerObject.colourIndex).Count() > 1)
                     {
                         playerObject.colourIndex++;
-                        if (playerObject.colourIndex >= 8)
+                        if (playerObject.colourIndex >= PlayerCollection.colours)
                             playerObject.colourIndex = 0;
                     }
-                    playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * 45);
+                    playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * PlayerCollection.colourAngle);
                 }
                 
             }
@@ -468,7 +468,7 @@ namespace GameStateManagement
                 if (newState.leftStick.X > moveDeadzone)
                 {
                     playerObject.carIndex++;
-                    if (playerObject.carIndex >= 3)
+                    if (playerObject.carIndex >= PlayerCollection.cars)
                         playerObject.carIndex = 0;
                     ScreenManager.colMan.audioManager.soundBank.PlayCue("MenuMove");
                 }
@@ -511,7 +511,7 @@ namespace GameStateManagement
                     if (newState.leftStick.X > moveDeadzone)
                     {
                          playerObject.headIndex++;
-                         if (playerObject.headIndex >= 9)
+                         if (playerObject.headIndex >= PlayerCollection.heads)
                                 playerObject.headIndex = 0;
                            ScreenManager.colMan.audioManager.soundBank.PlayCue("MenuMove");
                     }
@@ -532,10 +532,10 @@ namespace GameStateManagement
                         while (ScreenManager.colMan.players.objects.Select(obj => obj as PlayerObject).Where(p => ScreenManager.colMan.players.galdalorColours[p.headIndex] == Color.White && p.colourIndex == playerObject.colourIndex).Count() > 1)
                         {
                             playerObject.colourIndex++;
-                            if (playerObject.colourIndex >= 8)
+                            if (playerObject.colourIndex >= PlayerCollection.colours)
                                 playerObject.colourIndex = 0;
                         }
-                        playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * 45);
+                        playerObject.Colour = PooMath.MixedColourFromAngle(playerObject.colourIndex * PlayerCollection.colourAngle);
                     }
 
             }
