@@ -56,7 +56,7 @@ namespace GameStateManagement
 
             // With fewer than three players only that many figures get a player; the rest keep the
             // null set just below.
-            int bottom3 = sortPlayers.Length <3?sortPlayers.Length:3;
+            int racersOnPodium = sortPlayers.Length <3?sortPlayers.Length:3;
 
             DancingGaldalor[] dirchs = ScreenManager.colMan.galdalors;
 
@@ -66,7 +66,7 @@ namespace GameStateManagement
                 dir.player = null;
             }
             
-            for (int i = 0; i < bottom3; i++)
+            for (int i = 0; i < racersOnPodium; i++)
             {
                 dirchs[i].player = sortPlayers[i];
             }
