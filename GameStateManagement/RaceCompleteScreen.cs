@@ -49,10 +49,9 @@ namespace GameStateManagement
             TransitionOnTime = TimeSpan.FromSeconds(2.0);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
 
-            PlayerObject[] p = ScreenManager.colMan.players.InGamePlayers;
             // OrderBy is ascending and stable, so the lowest LastRacePosition comes first and ties
             // keep the InGamePlayers order.
-            PlayerObject[] sortPlayers = p.OrderBy(s => s.stats.LastRacePosition).ToArray();
+            PlayerObject[] sortPlayers = ScreenManager.colMan.players.InGamePlayers.OrderBy(s => s.stats.LastRacePosition).ToArray();
 
             // With fewer than three players only that many figures get a player; the rest keep the
             // null set just below.
