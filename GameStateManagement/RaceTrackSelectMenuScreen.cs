@@ -72,14 +72,14 @@ namespace GameStateManagement
             {
                 case 0: //Random
                     options.Series = GameSeries.Party;
-                    int c = 0;
-                    string rnd = ScreenManager.colMan.rand.Next(ScreenManager.colMan.maxLevels).ToString();
-                    while (options.VisitedLevels.Contains(rnd) && c < ScreenManager.colMan.maxLevels)
+                    int attempts = 0;
+                    string randomLevel = ScreenManager.colMan.rand.Next(ScreenManager.colMan.maxLevels).ToString();
+                    while (options.VisitedLevels.Contains(randomLevel) && attempts < ScreenManager.colMan.maxLevels)
                     {
-                        rnd = ScreenManager.colMan.rand.Next(ScreenManager.colMan.maxLevels).ToString();
-                        c++;
+                        randomLevel = ScreenManager.colMan.rand.Next(ScreenManager.colMan.maxLevels).ToString();
+                        attempts++;
                     }
-                    options.CurrentLevel = rnd;
+                    options.CurrentLevel = randomLevel;
                     LoadingScreen.Load(ScreenManager, StartGame, true);
                     break;
                 case 1: //Select
