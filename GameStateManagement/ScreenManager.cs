@@ -493,16 +493,16 @@ namespace GameStateManagement
         #region static misc methods
         public static void DrawCentreAligned(string name, Vector2 centre, SpriteFont font, SpriteBatch sb, Color c, Color b)
         {
-            Vector2 vect = font.MeasureString(name);
+            Vector2 textSize = font.MeasureString(name);
 
             // Centres horizontally only, and centre.Y becomes the top of the text. Example: a
             // 120-pixel-wide string centred at (400, 300) starts at (340, 300).
-            Vector2 v = centre + new Vector2(-(vect.X) / 2, 0);
+            Vector2 textPos = centre + new Vector2(-(textSize.X) / 2, 0);
             // The shadow is drawn first, in colour b, one pixel down and right. The main text in
             // colour c is then drawn over it.
-            sb.DrawString(font, name, v + Vector2.One,
+            sb.DrawString(font, name, textPos + Vector2.One,
                             b,0f,new Vector2(0,0),1f, SpriteEffects.None, 0f);
-            sb.DrawString(font, name, v, c, 0f,
+            sb.DrawString(font, name, textPos, c, 0f,
             new Vector2(0,0),1f, SpriteEffects.None, 0f);
 
         }
