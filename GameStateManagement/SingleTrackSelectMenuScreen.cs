@@ -24,7 +24,7 @@ namespace GameStateManagement
         Texture2D levelTexture;
         Texture2D difficultyStarFull;
         Texture2D difficultyStarEmpty;
-        Texture2D difficulty;
+        Texture2D difficultyLabel;
         public SingleTrackSelectMenuScreen()
             : base()
         {
@@ -42,7 +42,7 @@ namespace GameStateManagement
         }
         public override void LoadGraphicsContent(bool loadAllContent)
         {
-            difficulty = ScreenManager.Content.Load<Texture2D>(@"Content\Img\DStarFont");
+            difficultyLabel = ScreenManager.Content.Load<Texture2D>(@"Content\Img\DStarFont");
             difficultyStarEmpty = ScreenManager.Content.Load<Texture2D>(@"Content\Img\DStarEmpty");
             difficultyStarFull = ScreenManager.Content.Load<Texture2D>(@"Content\Img\DStarFull");
             base.LoadGraphicsContent(loadAllContent);
@@ -171,7 +171,7 @@ namespace GameStateManagement
                     // difficulty label is drawn so that it ends at that point.
                     int x = (viewport.Width - 512) / 2 + 285;
                     int y = (viewport.Height - 512) / 2 + 480;
-                    spriteBatch.Draw(this.difficulty, new Rectangle(x - this.difficulty.Width, y, this.difficulty.Width, 64), alphaColor);
+                    spriteBatch.Draw(this.difficultyLabel, new Rectangle(x - this.difficultyLabel.Width, y, this.difficultyLabel.Width, 64), alphaColor);
                     
                     // The level's star count fills slots from the left, and empty stars fill the
                     // rest up to three. Example: 2 stars puts full stars at x and x+66 and an
