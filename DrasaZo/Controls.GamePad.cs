@@ -33,7 +33,7 @@ namespace DrasaZo
         {
         }
 
-        private PlayerInput GetXBoxPad1(PlayerIndex playerIndex, ref CollectionManager colMan)
+        private PlayerInput GetXBoxPad(PlayerIndex playerIndex, ref CollectionManager colMan)
         {
             // Reads the pad for the requested player. A disconnected pad yields an input with tX
             // and tY at -1 and pluggedIn false.

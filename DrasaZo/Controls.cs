@@ -27,7 +27,7 @@ namespace DrasaZo
             if (controlType == ControlType.Keys)
                 return GetPlayerKeysOnly();
 			else if (controlType == ControlType.XBox)
-                return GetXBoxPad1(playerIndex);
+                return GetXBoxPad(playerIndex);
 			else if (controlType == ControlType.NNet)
 				return AIRacers.GetAIInput(player);
             else if (controlType == ControlType.StateMachine)
@@ -167,7 +167,7 @@ namespace DrasaZo
             return p;
         }
 
-        private PlayerInput GetXBoxPad1(PlayerIndex playerIndex)
+        private PlayerInput GetXBoxPad(PlayerIndex playerIndex)
         {
             GamePadState curState = GamePad.GetState(playerIndex);
             PlayerInput p = new PlayerInput();

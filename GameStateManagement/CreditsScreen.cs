@@ -104,7 +104,7 @@ namespace GameStateManagement
         /// <summary>
         /// Seconds active: GameScreen's timer, restarted on the first active Update.
         /// </summary>
-        float elapsedTime { get { return aj; } set { aj = value; } }
+        float elapsedTime { get { return animationTimer; } set { animationTimer = value; } }
 
         /// <summary>
         /// Counts down by elapsed seconds in Update and stops at zero.

@@ -191,7 +191,7 @@ namespace GameStateManagement
         /// Accumulates seconds only in the uncovered, non-exiting branch of Update, so it pauses
         /// while the screen is covered or leaving.
         /// </summary>
-        protected float aj = 0;
+        protected float animationTimer = 0;
 
         #endregion
 
@@ -261,7 +261,7 @@ namespace GameStateManagement
                     screenState = ScreenState.Active;
                 }
                 // also increment the animation timer
-                aj += (float)gameTime.ElapsedGameTime.TotalSeconds;
+                animationTimer += (float)gameTime.ElapsedGameTime.TotalSeconds;
             }
         }
 

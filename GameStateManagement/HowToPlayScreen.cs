@@ -24,7 +24,7 @@ namespace GameStateManagement
         /// <summary>
         /// Seconds active (GameScreen's timer); input waits until it passes 1.
         /// </summary>
-        private float secondsActive { get { return aj; } }
+        private float secondsActive { get { return animationTimer; } }
 
         private InstructionStep _activeStep
         {

@@ -21,7 +21,7 @@ namespace GameStateManagement
 		/// <summary>
 		/// Seconds active: GameScreen's timer, restarted when the intro music starts.
 		/// </summary>
-		float time { get { return aj; } set { aj = value; } }
+		float time { get { return animationTimer; } set { animationTimer = value; } }
 
 		Texture2D flashTex;
         Texture2D galdalorTex;

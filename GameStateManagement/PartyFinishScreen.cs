@@ -122,8 +122,8 @@ namespace GameStateManagement
             if (input == null)
                 throw new ArgumentNullException("input");
 
-            // Start, pause or select each leave the screen, but only once aj exceeds 1.
-            if (aj > 1.0f && (input.StartGame || input.PauseGame || input.MenuSelect))
+            // Start, pause or select each leave the screen, but only once animationTimer exceeds 1.
+            if (animationTimer > 1.0f && (input.StartGame || input.PauseGame || input.MenuSelect))
             {
                 // The best award is recorded only when exactly one human took part; with several
                 // humans nothing is stored.

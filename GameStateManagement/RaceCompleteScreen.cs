@@ -41,7 +41,7 @@ namespace GameStateManagement
         /// <summary>
         /// Seconds active: GameScreen's timer.
         /// </summary>
-        float AliveTimer { get { return aj; } }
+        float AliveTimer { get { return animationTimer; } }
         
         public RaceCompleteScreen()
         {

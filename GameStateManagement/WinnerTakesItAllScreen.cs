@@ -70,7 +70,7 @@ namespace GameStateManagement
             if (input == null)
                 throw new ArgumentNullException("input");
 
-            if (this.aj > 1.0f && (input.StartGame || input.PauseGame || input.MenuSelect))
+            if (this.animationTimer > 1.0f && (input.StartGame || input.PauseGame || input.MenuSelect))
             {
                 ScreenManager.colMan.options.WinnerTakesItAll = true;
                 if (ScreenManager.colMan.options.Series == DrasaZo.GameSeries.Party)
