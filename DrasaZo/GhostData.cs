@@ -42,9 +42,9 @@ namespace DrasaZo
         {
             float racingLineOffset = 1.5f;
 
-            float num2 = -Heading + MathHelper.ToRadians(90f);
-                    float sin = (float)Math.Sin(num2);
-                    float cos = (float)Math.Cos(num2);
+            float sideAngle = -Heading + MathHelper.ToRadians(90f);
+                    float sin = (float)Math.Sin(sideAngle);
+                    float cos = (float)Math.Cos(sideAngle);
             Position0 = Position + new Vector3(sin * -racingLineOffset, cos * -racingLineOffset, 0f);
             Position1 = Position + new Vector3(sin * racingLineOffset, cos * racingLineOffset, 0f);
 
@@ -116,32 +116,32 @@ namespace DrasaZo
 
         public Matrix GetMatrix(float deltaTime)
         {
-            int num = (int)(stepCount / step);
-            if (num < 0)
+            int packetIndex = (int)(stepCount / step);
+            if (packetIndex < 0)
             {
-                num = 0;
+                packetIndex = 0;
             }
             
             
-            int num2 = num + 1;
-            if (num2 > (LapData.Count - 1))
+            int nextIndex = packetIndex + 1;
+            if (nextIndex > (LapData.Count - 1))
             {
                 
                 return Matrix.CreateTranslation(LapData.Last().Position);
             }
-            float amount = (stepCount - (num * step)) / step; 
+            float amount = (stepCount - (packetIndex * step)) / step; 
             
-            PlayerGhostPacket packet = LapData[num];
-            PlayerGhostPacket packet2 = LapData[num2];
+            PlayerGhostPacket packet = LapData[packetIndex];
+            PlayerGhostPacket nextPacket = LapData[nextIndex];
             
-            Vector3 position = Vector3.Lerp(packet.Position, packet2.Position, amount);
+            Vector3 position = Vector3.Lerp(packet.Position, nextPacket.Position, amount);
             position.Z += 0.2f;
-            Vector3 rotations = Vector3.Lerp(packet.Rotations, packet2.Rotations, amount);
+            Vector3 rotations = Vector3.Lerp(packet.Rotations, nextPacket.Rotations, amount);
 
-            Matrix matrix = Matrix.CreateRotationY(MathHelper.ToRadians(-rotations.X)) * Matrix.CreateRotationX(MathHelper.ToRadians(rotations.Y));
-            Matrix matrix2 = Matrix.CreateRotationZ(MathHelper.ToRadians(rotations.Z));
+            Matrix tiltRotation = Matrix.CreateRotationY(MathHelper.ToRadians(-rotations.X)) * Matrix.CreateRotationX(MathHelper.ToRadians(rotations.Y));
+            Matrix headingRotation = Matrix.CreateRotationZ(MathHelper.ToRadians(rotations.Z));
 
-            return (matrix2 * matrix) * Matrix.CreateTranslation(position);
+            return (headingRotation * tiltRotation) * Matrix.CreateTranslation(position);
         }
 
 
@@ -168,38 +168,38 @@ namespace DrasaZo
                 {
                     player.AIIndex = 0;
                 }
-                int num2 = player.AIIndex + 1;
-                if (num2 >= LapData.Count)
+                int nextIndex = player.AIIndex + 1;
+                if (nextIndex >= LapData.Count)
                 {
-                    num2 = 0;
+                    nextIndex = 0;
                 }
-                int num3 = 1;
-                float num4 = Vector3.DistanceSquared(player.position, LapData[player.AIIndex].GetRaceLinePosition(player.raceLineOffsetDelta));
-                float num5 = Vector3.DistanceSquared(player.position, LapData[num2].GetRaceLinePosition(player.raceLineOffsetDelta));
-                while (num4 > num5 && num3 < 5)
+                int stepsTaken = 1;
+                float distToCurrent = Vector3.DistanceSquared(player.position, LapData[player.AIIndex].GetRaceLinePosition(player.raceLineOffsetDelta));
+                float distToNext = Vector3.DistanceSquared(player.position, LapData[nextIndex].GetRaceLinePosition(player.raceLineOffsetDelta));
+                while (distToCurrent > distToNext && stepsTaken < 5)
                 {
-                    player.AIIndex = num2;
-                    num4 = num5;
-                    num2++;
-                    if (num2 >= LapData.Count)
+                    player.AIIndex = nextIndex;
+                    distToCurrent = distToNext;
+                    nextIndex++;
+                    if (nextIndex >= LapData.Count)
                     {
-                        num2 = 0;
+                        nextIndex = 0;
                     }
-                    num3++;
-                    num5 = Vector3.DistanceSquared(player.position, LapData[num2].GetRaceLinePosition(player.raceLineOffsetDelta));
+                    stepsTaken++;
+                    distToNext = Vector3.DistanceSquared(player.position, LapData[nextIndex].GetRaceLinePosition(player.raceLineOffsetDelta));
                 }
                 PlayerGhostPacket packet = LapData[player.AIIndex];
                 Vector3 raceLinePosition = packet.GetRaceLinePosition(player.raceLineOffsetDelta);
-                Vector2 vector2 = new Vector2(player.x, player.y);
-                Vector2 vector3 = new Vector2(raceLinePosition.X, raceLinePosition.Y);
-                float objB = player.rotZ.NormaliseAngle();
-                float val = (PooMath.AngleTo(objB, vector3, vector2) + 180f).NormaliseAngle();
-                float mAX_VALUE = playerAIParams.AdjDist;
+                Vector2 playerPos = new Vector2(player.x, player.y);
+                Vector2 linePos = new Vector2(raceLinePosition.X, raceLinePosition.Y);
+                float playerHeading = player.rotZ.NormaliseAngle();
+                float angleToLine = (PooMath.AngleTo(playerHeading, linePos, playerPos) + 180f).NormaliseAngle();
+                float adjustDist = playerAIParams.AdjDist;
                 if (!player.onTrack)
                 {
                     player.offTrackTime += deltaTime;
                 }
-                if (num4 < 1f && !player.onTrack && ScreenManager.colMan.options.GameType != GameType.Drag)
+                if (distToCurrent < 1f && !player.onTrack && ScreenManager.colMan.options.GameType != GameType.Drag)
                 {
                     if (player.offTrackTime > 0.5f)
                     {
@@ -215,35 +215,35 @@ namespace DrasaZo
                 }
                 if (!input.shoot3)
                 {
-                    float f = MathHelper.ToDegrees(packet.Heading).NormaliseAngle();
-                    if (Math.Abs((f - val)) > 180f)
+                    float packetHeading = MathHelper.ToDegrees(packet.Heading).NormaliseAngle();
+                    if (Math.Abs((packetHeading - angleToLine)) > 180f)
                     {
-                        if (f > val)
+                        if (packetHeading > angleToLine)
                         {
-                            val += 360f;
+                            angleToLine += 360f;
                         }
                         else
                         {
-                            f += 360f;
+                            packetHeading += 360f;
                         }
                     }
-                    float num10 = (num4 > mAX_VALUE) ? val : MathHelper.Lerp(f, val, num4 / mAX_VALUE).NormaliseAngle();
-                    float num11 = player.rotZ.NormaliseAngle();
-                    float num12 = Math.Abs(num10 - num11);
-                    if (num12 > 180f)
+                    float targetAngle = (distToCurrent > adjustDist) ? angleToLine : MathHelper.Lerp(packetHeading, angleToLine, distToCurrent / adjustDist).NormaliseAngle();
+                    float currentAngle = player.rotZ.NormaliseAngle();
+                    float angleDiff = Math.Abs(targetAngle - currentAngle);
+                    if (angleDiff > 180f)
                     {
-                        if (num10 > num11)
+                        if (targetAngle > currentAngle)
                         {
-                            num11 += 360f;
+                            currentAngle += 360f;
                         }
                         else
                         {
-                            num10 += 360f;
+                            targetAngle += 360f;
                         }
-                        num12 = Math.Abs(num10 - num11);
+                        angleDiff = Math.Abs(targetAngle - currentAngle);
                     }
-                    input.tY = (num12 < 90) ? 1f : 1f - (num12 / 360f);
-                    if (num10 > num11)
+                    input.tY = (angleDiff < 90) ? 1f : 1f - (angleDiff / 360f);
+                    if (targetAngle > currentAngle)
                     {
                         input.tX = -1f;
                     }
@@ -252,9 +252,9 @@ namespace DrasaZo
                         input.tX = 1f;
                     }
                 }
-                if (player.state == GameState.Race && player.position.Z == 0f && num4 < playerAIParams.RacingLineBandingDist)
+                if (player.state == GameState.Race && player.position.Z == 0f && distToCurrent < playerAIParams.RacingLineBandingDist)
                 {
-                    player.body.position += (vector3 - vector2) * playerAIParams.RacingLineBandingFactor * deltaTime;
+                    player.body.position += (linePos - playerPos) * playerAIParams.RacingLineBandingFactor * deltaTime;
                 }
                 player.DoAIWeapons();
             }
@@ -319,36 +319,36 @@ namespace DrasaZo
         {
             PlayerInput input;
             input = new PlayerInput();
-            int num = player.AIIndex + 1;
-            if (num >= LapData.Count)
+            int nextIndex = player.AIIndex + 1;
+            if (nextIndex >= LapData.Count)
             {
-                num = 0;
+                nextIndex = 0;
             }
-            float d = Vector3.DistanceSquared(player.position, LapData[player.AIIndex].Position);
-            float num3 = Vector3.DistanceSquared(player.position, LapData[num].Position);
-            while (d > num3)
+            float distToCurrent = Vector3.DistanceSquared(player.position, LapData[player.AIIndex].Position);
+            float distToNext = Vector3.DistanceSquared(player.position, LapData[nextIndex].Position);
+            while (distToCurrent > distToNext)
             {
-                player.AIIndex = num;
-                num++;
-                if (num >= LapData.Count)
+                player.AIIndex = nextIndex;
+                nextIndex++;
+                if (nextIndex >= LapData.Count)
                 {
-                    num = 0;
+                    nextIndex = 0;
                 }
-                d = num3;
-                num3 = Vector3.DistanceSquared(player.position, LapData[num].Position);
+                distToCurrent = distToNext;
+                distToNext = Vector3.DistanceSquared(player.position, LapData[nextIndex].Position);
             }
             PlayerGhostPacket packet = LapData[player.AIIndex];
-            Vector2 position = new Vector2(player.x, player.y);
-            Vector2 vector2 = new Vector2(packet.Position.X, packet.Position.Y);
-            float num4 = PooMath.AngleTo(player.rotZ, position, vector2) + 180f;
-            float num5 = Vector2.DistanceSquared(position, vector2);
+            Vector2 playerPos = new Vector2(player.x, player.y);
+            Vector2 packetPos = new Vector2(packet.Position.X, packet.Position.Y);
+            float packetAngle = PooMath.AngleTo(player.rotZ, playerPos, packetPos) + 180f;
+            float distToPacket = Vector2.DistanceSquared(playerPos, packetPos);
             return input;
         }
 
         public static void SaveGhost(string ccClass, string level, GhostData data)
         {
-            string text = "ghst";
-            BinaryWriter writer = new BinaryWriter(File.Open(@"Content/maps/" + ccClass + " - " + level + "." + text, FileMode.Create));
+            string fileExtension = "ghst";
+            BinaryWriter writer = new BinaryWriter(File.Open(@"Content/maps/" + ccClass + " - " + level + "." + fileExtension, FileMode.Create));
             writer.Write(data.LapData.Count);
             writer.Write(data.LapTime.Ticks);
             foreach (PlayerGhostPacket packet in data.LapData)
@@ -374,8 +374,8 @@ namespace DrasaZo
             data.LapData.Clear();
             data.LapTime = TimeSpan.MaxValue;
             data.IsActive = false;
-            string text = "ghst";
-            var fileInfo = new FileInfo(@"Content/maps/" + ccClass + " - " + level + "." + text);
+            string fileExtension = "ghst";
+            var fileInfo = new FileInfo(@"Content/maps/" + ccClass + " - " + level + "." + fileExtension);
             if (!fileInfo.Exists)
             {
                 data.LapData.Clear();
@@ -392,11 +392,11 @@ namespace DrasaZo
                 return;
             }
             using BinaryReader reader = new BinaryReader(File.Open(fileInfo.FullName, FileMode.Open, FileAccess.Read));
-            int num = reader.ReadInt32();
+            int packetCount = reader.ReadInt32();
             data.LapTime = new TimeSpan(reader.ReadInt64());
             try
             {
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < packetCount; i++)
                 {
                     PlayerGhostPacket packet = new PlayerGhostPacket();
                     packet.Position = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
