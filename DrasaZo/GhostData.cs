@@ -276,39 +276,39 @@ namespace DrasaZo
             switch (player.headIndex)
             {
                 case 0:
-                    player.items[0].subType = 3;
-                    player.items[1].subType = 3;
+                    player.items[0].subType = (int)PlayerItemType.RocketSalvo;
+                    player.items[1].subType = (int)PlayerItemType.RocketSalvo;
                     return;
                 case 1:
-                    player.items[0].subType = 6;
-                    player.items[2].subType = 3;
+                    player.items[0].subType = (int)PlayerItemType.HeatSeeker;
+                    player.items[2].subType = (int)PlayerItemType.RocketSalvo;
                     return;
                 case 2:
-                    player.items[0].subType = 6;
-                    player.items[1].subType = 4;
-                    player.items[2].subType = 2;
+                    player.items[0].subType = (int)PlayerItemType.HeatSeeker;
+                    player.items[1].subType = (int)PlayerItemType.Mine;
+                    player.items[2].subType = (int)PlayerItemType.Oil;
                     return;
                 case 3:
-                    player.items[0].subType = 6;
-                    player.items[1].subType = 3;
+                    player.items[0].subType = (int)PlayerItemType.HeatSeeker;
+                    player.items[1].subType = (int)PlayerItemType.RocketSalvo;
                     return;
                 case 4:
-                    player.items[0].subType = 3;
-                    player.items[1].subType = 6;
-                    player.items[2].subType = 3;
+                    player.items[0].subType = (int)PlayerItemType.RocketSalvo;
+                    player.items[1].subType = (int)PlayerItemType.HeatSeeker;
+                    player.items[2].subType = (int)PlayerItemType.RocketSalvo;
                     return;
                 case 5:
-                    player.items[0].subType = 4;
-                    player.items[1].subType = 3;
+                    player.items[0].subType = (int)PlayerItemType.Mine;
+                    player.items[1].subType = (int)PlayerItemType.RocketSalvo;
                     return;
                 case 6:
-                    player.items[0].subType = 3;
-                    player.items[1].subType = 6;
+                    player.items[0].subType = (int)PlayerItemType.RocketSalvo;
+                    player.items[1].subType = (int)PlayerItemType.HeatSeeker;
                     return;
                 case 7:
-                    player.items[0].subType = 2;
-                    player.items[1].subType = 3;
-                    player.items[2].subType = 3;
+                    player.items[0].subType = (int)PlayerItemType.Oil;
+                    player.items[1].subType = (int)PlayerItemType.RocketSalvo;
+                    player.items[2].subType = (int)PlayerItemType.RocketSalvo;
                     return;
                 default:
                     return;
