@@ -63,7 +63,7 @@ namespace DrasaZo
 
         public override void Update(float deltaTime, ref CollectionManager colMan, float decel, int objNumber)
         {
-            shotCount += (float)deltaTime;
+            shotCount += deltaTime;
 
             if (body.hitPoints < 1)
                 kill();
@@ -168,7 +168,7 @@ namespace DrasaZo
                         Vector2 me = new Vector2(x, y);
                         Vector2 enemyPosition = new Vector2(colMan.players.objects[target].x, colMan.players.objects[target].y);
 
-                        float targetRotation = -MathHelper.ToDegrees((float)Math.Atan((float)(me.X - enemyPosition.X) / (float)(me.Y - enemyPosition.Y)));
+                        float targetRotation = -MathHelper.ToDegrees((float)Math.Atan((me.X - enemyPosition.X) / (me.Y - enemyPosition.Y)));
 
                         if (enemyPosition.Y >= me.Y)
                         {
