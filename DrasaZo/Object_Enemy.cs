@@ -157,10 +157,10 @@ namespace DrasaZo
                 if (target > -1)
                 {
                     // get AI to follow
-                    float xx = colMan.players.objects[target].x;
-                    float yy = colMan.players.objects[target].y;
-                    float rangeX = Math.Abs(x - xx);
-                    float rangeY = Math.Abs(y - yy);
+                    float targetX = colMan.players.objects[target].x;
+                    float targetY = colMan.players.objects[target].y;
+                    float rangeX = Math.Abs(x - targetX);
+                    float rangeY = Math.Abs(y - targetY);
 
                     if (rangeX < vision && rangeY < vision)
                     {
