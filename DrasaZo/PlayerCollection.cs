@@ -96,9 +96,9 @@ namespace DrasaZo
         public void SetInGamePlayers()
         {
             ScreenManager.colMan.audioManager.listeners.Clear();
-            List<PlayerObject> ep = new List<PlayerObject>();
-            List<PlayerObject> ip = new List<PlayerObject>();
-            List<PlayerObject> iphp = new List<PlayerObject>();
+            List<PlayerObject> inGameList = new List<PlayerObject>();
+            List<PlayerObject> inPartyList = new List<PlayerObject>();
+            List<PlayerObject> inPartyHumanList = new List<PlayerObject>();
             foreach (PlayerObject player in objects)
             {
                 if (galdalorColours[player.headIndex] != Color.White)
@@ -107,7 +107,7 @@ namespace DrasaZo
                 }
                 if (player.inGame)
                 {
-                    ep.Add(player);
+                    inGameList.Add(player);
 
                     player.wheels.IsVisible = true;
                     
@@ -121,12 +121,12 @@ namespace DrasaZo
                 }
                 if (player.inParty)
                 {
-                    ip.Add(player);
+                    inPartyList.Add(player);
                 }
                 if (player.inGame && 
                     (player.controlType.IsHuman))
                 {
-                    iphp.Add(player);
+                    inPartyHumanList.Add(player);
                     player.cameraListener.Position = new Vector3(0, 1000, 0);
                     ScreenManager.colMan.audioManager.listeners.Add(new GaldalorListener(player.cameraListener));
                 }
@@ -139,9 +139,9 @@ namespace DrasaZo
                     player.Name = galdalorNames[player.headIndex];
                 }
             }
-            InGamePlayers = ep.ToArray<PlayerObject>();
-            InPartyPlayers = ip.ToArray<PlayerObject>();
-            InPartyHumanPlayers = iphp.ToArray<PlayerObject>();
+            InGamePlayers = inGameList.ToArray<PlayerObject>();
+            InPartyPlayers = inPartyList.ToArray<PlayerObject>();
+            InPartyHumanPlayers = inPartyHumanList.ToArray<PlayerObject>();
         }
 
         public Texture2D GetText()
@@ -376,9 +376,9 @@ namespace DrasaZo
                     agro.stats.awardString += "Agro,";
                     agro.stats.awardTotal += 1;
                 }
-                PlayerObject distance = InGamePlayers.OrderByDescending(p => p.stats.RaceDistance).First<PlayerObject>();
-                distance.stats.awardString += "Journeyman,";
-                distance.stats.awardTotal ++;
+                PlayerObject journeyman = InGamePlayers.OrderByDescending(p => p.stats.RaceDistance).First<PlayerObject>();
+                journeyman.stats.awardString += "Journeyman,";
+                journeyman.stats.awardTotal ++;
             }
 
             foreach (PlayerObject playerObject in sortedPlayers)
@@ -419,12 +419,12 @@ namespace DrasaZo
         
         public bool AllDead()
         {
-            bool dag = false;
+            bool anyActive = false;
             foreach (BaseObject playerObject in objects)
             {
-                dag = dag || playerObject.active;
+                anyActive = anyActive || playerObject.active;
             }
-            return !dag;
+            return !anyActive;
         }
 
         public void AddScore(float x, float y, int amount, int playerNumber)
