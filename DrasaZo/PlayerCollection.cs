@@ -70,7 +70,7 @@ namespace DrasaZo
         public int lastStartPos = 0;
         #region Constructor
         public PlayerCollection(GraphicsDevice device, string textureName, int maxObjects, CollectionManager colMan)
-            : base(device, textureName, MaxPlayers, "PerPixelToon", 3, colMan)
+            : base(device, textureName, MaxPlayers, "PerPixelToon", cars, colMan)
         {
             clearInactive = false;
             galdalorModels = new Model[heads];
@@ -409,10 +409,10 @@ namespace DrasaZo
             {
 
                 player.stats.awardString = player.stats.awardString.TrimEnd(',');
-                int screenx = ScreenManager.colMan.device.Viewport.Width / 2 - (200 * ScreenManager.colMan.players.InPartyPlayers.Length) / 2 + 100 + (200) * scoreAnimCount;
+                int screenx = ScreenManager.colMan.device.Viewport.Width / 2 - (PartyPoints.listWidth * ScreenManager.colMan.players.InPartyPlayers.Length) / 2 + PartyPoints.halfListWidth + (PartyPoints.listWidth) * scoreAnimCount;
                 int racePoints = player.stats.racePoints;
                 String positionText = ScoreDisplay.positions[player.stats.LastRacePosition] + (player.stats.racePoints > 0 ? " (+" + racePoints + ")" : "");
-                player.PartyPoints.Add(new PartyPoints { Text = positionText, Points = racePoints, Pos = new Vector2(screenx, 1000), TargetPos = new Vector2(screenx - ScreenManager.FontSmall.MeasureString(positionText).X / 2, (ScreenManager.colMan.device.Viewport.Height - 468) / 2 + 39 * (1 + player.PartyPoints.Count)) });
+                player.PartyPoints.Add(new PartyPoints { Text = positionText, Points = racePoints, Pos = new Vector2(screenx, 1000), TargetPos = new Vector2(screenx - ScreenManager.FontSmall.MeasureString(positionText).X / 2, (ScreenManager.colMan.device.Viewport.Height - PartyPoints.listHeight) / 2 + PartyPoints.listItemHeight * (1 + player.PartyPoints.Count)) });
                 scoreAnimCount++;
             }
         }
