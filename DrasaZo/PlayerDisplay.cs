@@ -31,11 +31,11 @@ namespace DrasaZo
         {
             get
             {
-                int num = 0;
+                int humanCount = 0;
                 foreach (PlayerPosition position in positions)
                     if (position.player.inGame && position.player.controlType.IsHuman)
-                        num ++;
-                return num;
+                        humanCount ++;
+                return humanCount;
             }
         }
 
@@ -43,11 +43,11 @@ namespace DrasaZo
         {
             get
             {
-                int num = 0;
+                int readyCount = 0;
                 foreach (PlayerPosition position in positions)
                     if (position.player.inGame && position.player.controlType.IsHuman && position.player.state == GameState.Ready)
-                        num++;
-                return num;
+                        readyCount++;
+                return readyCount;
             }
         }
 
@@ -205,20 +205,20 @@ namespace DrasaZo
                 {
                     if (p.player.inGame && p.player.controlType.IsHuman)
                     {
-                        float v = col.A / 256f;
+                        float carScale = col.A / 256f;
                         if (p.tickCount < 0.5f)
-                            v = p.tickCount * 2f;
-                        int posLeg = 0;
+                            carScale = p.tickCount * 2f;
+                        int carTechnique = 0;
                         if (p.player.state == GameState.PostRace && p.player.lapPosition == 0)
-                            posLeg = 3;
+                            carTechnique = 3;
                         else
                         {
                             if (p.player.state == GameState.Complete && p.player.stats.LastRacePosition == 0)
-                                posLeg = 3;
+                                carTechnique = 3;
                         }
-                        Matrix scale = Matrix.CreateScale(v);
+                        Matrix scale = Matrix.CreateScale(carScale);
                         scale *= Matrix.CreateRotationZ(tickCount);
-                        baseRotation = Matrix.CreateScale(v);
+                        baseRotation = Matrix.CreateScale(carScale);
                         baseRotation *= Matrix.CreateTranslation(
                             new Vector3(0f, 0f, (float)CarDetails.List[p.player.carIndex].bodyHeight));
                         baseRotation *= Matrix.CreateRotationZ(tickCount);
@@ -227,12 +227,12 @@ namespace DrasaZo
 
 
                         Viewport oldViewPort = graphicsDevice.Viewport;
-                        Viewport v2 = graphicsDevice.Viewport;
-                        v2.X = p.viewPort.X;
-                        v2.Y = p.viewPort.Y;
-                        v2.Width = p.viewPort.Width;
-                        v2.Height = p.viewPort.Height;
-                        graphicsDevice.Viewport = v2;
+                        Viewport slotViewport = graphicsDevice.Viewport;
+                        slotViewport.X = p.viewPort.X;
+                        slotViewport.Y = p.viewPort.Y;
+                        slotViewport.Width = p.viewPort.Width;
+                        slotViewport.Height = p.viewPort.Height;
+                        graphicsDevice.Viewport = slotViewport;
 
                         headTranslation = Matrix.CreateTranslation(CarDetails.List[p.player.carIndex].headPos);
 
@@ -241,7 +241,7 @@ namespace DrasaZo
                             view, proj);
 
                         ScreenManager.colMan.players.DrawModel(graphicsDevice, viewProj,
-                            baseRotation, posLeg, p.player.carIndex, p.player.maskColour, false, 1.0f);
+                            baseRotation, carTechnique, p.player.carIndex, p.player.maskColour, false, 1.0f);
 
                         ScreenManager.colMan.wheels.Draw(graphicsDevice, viewProj, p.player.wheels);
                         graphicsDevice.Viewport = oldViewPort;
