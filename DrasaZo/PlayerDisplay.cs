@@ -220,7 +220,7 @@ namespace DrasaZo
                         scale *= Matrix.CreateRotationZ(tickCount);
                         baseRotation = Matrix.CreateScale(carScale);
                         baseRotation *= Matrix.CreateTranslation(
-                            new Vector3(0f, 0f, (float)CarDetails.List[p.player.carIndex].bodyHeight));
+                            new Vector3(0f, 0f, CarDetails.List[p.player.carIndex].bodyHeight));
                         baseRotation *= Matrix.CreateRotationZ(tickCount);
                         p.player.wheels.UpdateRotations(0, 0f, 0f);
                         p.player.wheels.UpdateParentMatrix(scale);
