@@ -108,7 +108,7 @@ namespace DrasaZo
             positions[3].player = ScreenManager.colMan.players.objects[3] as PlayerObject;
             positions[3].player.inputIndex = PlayerIndex.Four;
 
-            ScreenManager.colMan.players.count = 8;
+            ScreenManager.colMan.players.count = PlayerCollection.MaxPlayers;
 
             positions[0].player.controlType = ControlType.XBox;
             positions[0].pluggedIn = false;
