@@ -7,8 +7,7 @@ namespace DrasaZo
     {
         protected override InstancedModel Read(ContentReader input, InstancedModel existingInstance)
         {
-            InstancedModel mod = new InstancedModel(input);
-            return mod;
+            return new InstancedModel(input);
         }
     }
 
