@@ -15,7 +15,7 @@ namespace DrasaZo
 {
     public class InstructionStep
     {
-	    const int MaxsSteps=10;
+	    const int MaxFrames=10;
         const float CycleTime = 0.5f;
 
         string _title;
@@ -49,7 +49,7 @@ namespace DrasaZo
                     // Tries ten frame names and skips any that fail to load, so the list holds
                     // only the frames that exist, in order. The stored size is that of the last
                     // frame loaded.
-                    for (int x = 0; x < MaxsSteps;x++) 
+                    for (int x = 0; x < MaxFrames;x++) 
                     {
                         try
                         {
