@@ -68,11 +68,11 @@ namespace DrasaZo
                 case 4: Damage(ref engine); break;
             }
         }
-        void Damage(ref float f)
+        void Damage(ref float partHealth)
         {
             System.Random rand = GameStateManagement.ScreenManager.colMan.rand;
-            f -= 0.25f + ((float)rand.NextDouble() * 0.25f);
-            if (f < 0.5f) f = 0.5f;
+            partHealth -= 0.25f + ((float)rand.NextDouble() * 0.25f);
+            if (partHealth < 0.5f) partHealth = 0.5f;
         }
         internal void Destroy()
         {
