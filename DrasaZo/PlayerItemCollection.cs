@@ -11,12 +11,12 @@ namespace DrasaZo
         public string Description;
         public float RechargeRate;
         public bool IsDefence;
-        public PlayerItemDef(string name, string desc, float rech, int price, bool isDefence)
+        public PlayerItemDef(string name, string desc, float rechargeRate, int price, bool isDefence)
         {
             Name = name;
             Description = desc;
             Price = price;
-            RechargeRate = rech;
+            RechargeRate = rechargeRate;
             IsDefence = isDefence;
         }
     }
