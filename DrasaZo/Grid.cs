@@ -169,14 +169,14 @@ namespace DrasaZo
                     {
                         if (ScreenManager.colMan.options.GameType == GameType.TimeTrial)
                         {
-                            GhostData dd = ScreenManager.colMan.trackGhost.data;
+                            GhostData trackGhostData = ScreenManager.colMan.trackGhost.data;
 
                             PlayerObject player = ScreenManager.colMan.players.InGamePlayers[0];
                             // Gives the first in-game player's ghost a ten-minute lap time and
                             // passes it as the new best lap. The player then gets a fresh, empty
                             // lap packet list.
                             player.GhostData.LapTime = System.TimeSpan.FromMinutes(10);
-                            dd.SetNewBestLapData(player.GhostData);
+                            trackGhostData.SetNewBestLapData(player.GhostData);
                             player.GhostData.LapData = new List<PlayerGhostPacket>();
                         }
                     }
