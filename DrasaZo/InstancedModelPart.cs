@@ -72,19 +72,19 @@ namespace DrasaZo
             indexBuffer.GetData<ushort>(data);
             indexBuffer.Dispose();
 
-            ushort[] data2 = new ushort[indexCount * maxInstances];
+            ushort[] replicatedData = new ushort[indexCount * maxInstances];
             int inc = 0;
             for (int i = 0; i < maxInstances; i++)
             {
-                int newVertCount = i * vertexCount;
+                int vertexOffset = i * vertexCount;
                 for (int j = 0; j < indexCount; j++)
                 {
-                    data2[inc] = (ushort)(data[j] + newVertCount);
+                    replicatedData[inc] = (ushort)(data[j] + vertexOffset);
                     inc++;
                 }
             }
-            indexBuffer = new IndexBuffer(graphicsDevice, 2 * data2.Length, BufferUsage.None, IndexElementSize.SixteenBits);
-            indexBuffer.SetData<ushort>(data2);
+            indexBuffer = new IndexBuffer(graphicsDevice, 2 * replicatedData.Length, BufferUsage.None, IndexElementSize.SixteenBits);
+            indexBuffer.SetData<ushort>(replicatedData);
         }
 
         // During drawing, we don't redo all the work for each effect parameter, specifically getting the parameters from the names given in the shader
