@@ -47,7 +47,7 @@ namespace DrasaZo
         /// Number of entries filled per sub-type by the last pass. It is also the instance count
         /// passed to the draw calls.
         /// </summary>
-        private int[] subTypeIndex;
+        private int[] instanceCounts;
 
         /// <summary>
         /// Starts true, so the first Update builds the arrays.
@@ -66,7 +66,7 @@ namespace DrasaZo
             modelPath = textureName + "\\";
             this.typeCount = typeCount;
 
-            subTypeIndex = new int[this.typeCount];
+            instanceCounts = new int[this.typeCount];
             matrixArray = new Matrix[this.typeCount][];
             colourArray = new Vector4[this.typeCount][];
             heights = new float[this.typeCount];
@@ -193,14 +193,14 @@ namespace DrasaZo
             {
                 // Sub-types with no entries are skipped, which avoids an empty draw call and its
                 // parameter changes.
-                if (subTypeIndex[i] > 0)
+                if (instanceCounts[i] > 0)
                 {
                     MaxHeight.SetValue(heights[i]);
                     AniVector.SetValue(ScreenManager.colMan.aniVector);
                     diffuseTexParam.SetValue(textures[i]);
                     lightPosParam.SetValue(ScreenManager.colMan.worldLightPostion);
                     models[i].DrawSingleViewInstances(matrixArray[i],
-                        colourArray[i], subTypeIndex[i],techniques[i]);
+                        colourArray[i], instanceCounts[i],techniques[i]);
                 }
             }
         }
@@ -217,12 +217,12 @@ namespace DrasaZo
 
             for (int i = 0; i < typeCount; i++)
             {
-                subTypeIndex[i] = 0;
+                instanceCounts[i] = 0;
             }
 
             // Groups the objects by sub-type in list order. Example: objects with sub-types [1, 0,
             // 1], all visible, give matrixArray[0][0] = object 0's neighbour object 1,
-            // matrixArray[1][0] = object 0, matrixArray[1][1] = object 2, and subTypeIndex = {1,
+            // matrixArray[1][0] = object 0, matrixArray[1][1] = object 2, and instanceCounts = {1,
             // 2}.
             for (int i = 0; i < count; i++)
             {
@@ -234,13 +234,13 @@ namespace DrasaZo
                 {
                     if (tempOb.IsVisible)
                     {
-                        matrixArray[tempOb.subType][subTypeIndex[tempOb.subType]] =
+                        matrixArray[tempOb.subType][instanceCounts[tempOb.subType]] =
                             tempOb.worldMatrix;
-                        colourArray[tempOb.subType][subTypeIndex[tempOb.subType]] =
+                        colourArray[tempOb.subType][instanceCounts[tempOb.subType]] =
                             new
                              Vector4(tempOb.maskColour.X, tempOb.maskColour.Y,
                             tempOb.maskColour.Z, tempOb.saturation);
-                        subTypeIndex[tempOb.subType]++;
+                        instanceCounts[tempOb.subType]++;
                     }
                 }
             }
@@ -255,7 +255,7 @@ namespace DrasaZo
         {
             for (int i = 0; i < typeCount; i++)
             {
-                subTypeIndex[i] = 0;
+                instanceCounts[i] = 0;
             }
 
             for (int i = 0; i < count; i++)
@@ -266,10 +266,10 @@ namespace DrasaZo
                 {
                     if (tempOb.IsVisible)
                     {
-                        matrixArray[tempOb.subType][subTypeIndex[tempOb.subType]] =
+                        matrixArray[tempOb.subType][instanceCounts[tempOb.subType]] =
                             tempOb.worldMatrix;
 
-                        subTypeIndex[tempOb.subType]++;
+                        instanceCounts[tempOb.subType]++;
                     }
                 }
             }
@@ -283,7 +283,7 @@ namespace DrasaZo
         {
             for (int i = 0; i < typeCount; i++)
             {
-                subTypeIndex[i] = 0;
+                instanceCounts[i] = 0;
             }
 
             for (int i = 0; i < count; i++)
@@ -294,12 +294,12 @@ namespace DrasaZo
                 {
                     if (tempOb.IsVisible)
                     {
-                        colourArray[tempOb.subType][subTypeIndex[tempOb.subType]] =
+                        colourArray[tempOb.subType][instanceCounts[tempOb.subType]] =
                             new
                              Vector4(tempOb.maskColour.X, tempOb.maskColour.Y,
                             tempOb.maskColour.Z,tempOb.saturation);
 
-                        subTypeIndex[tempOb.subType]++;
+                        instanceCounts[tempOb.subType]++;
                     }
                 }
             }
@@ -310,14 +310,14 @@ namespace DrasaZo
 
             for (int i = 0; i < typeCount; i++)
             {
-                if (subTypeIndex[i] > 0)
+                if (instanceCounts[i] > 0)
                 {
                     MaxHeight.SetValue(heights[i]);
                     AniVector.SetValue(ScreenManager.colMan.aniVector);
                     diffuseTexParam.SetValue(textures[i]);
                     lightPosParam.SetValue(ScreenManager.colMan.worldLightPostion);
                     models[i].DrawInstances(matrixArray[i],
-                        colourArray[i], subTypeIndex[i],techniques[i]);
+                        colourArray[i], instanceCounts[i],techniques[i]);
                 }
             }
 
