@@ -495,7 +495,7 @@ namespace DrasaZo
                 // number of party players. For example, with width 1280 and four party players:
                 // 640 - 400 + 100 = 340, then 540, 740 and 940. offCnt advances for every player
                 // object, including those not in the party.
-                int partyX = ScreenManager.colMan.device.Viewport.Width / 2 - (200 * ScreenManager.colMan.players.InPartyPlayers.Length / 2) + 100 + (200 * offCnt);
+                int partyX = ScreenManager.colMan.device.Viewport.Width / 2 - (PartyPoints.listWidth * ScreenManager.colMan.players.InPartyPlayers.Length / 2) + PartyPoints.halfListWidth + (PartyPoints.listWidth * offCnt);
                 player.PartyPoints.SetListCentre(partyX);
                 offCnt++;
             }

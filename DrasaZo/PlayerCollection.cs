@@ -25,7 +25,7 @@ namespace DrasaZo
         public const int colours = 8;
         public const int colourAngle = 45;
         public bool FirstHumanIn = false;
-        Matrix[] avatarBones = new Matrix[71];
+        Matrix[] avatarBones = new Matrix[AvatarRenderer.BoneCount];
         public static Matrix GaldalorMatrix = Matrix.CreateRotationX(MathHelper.ToRadians(90));
         public static Matrix AvatarBalloonMatrix = Matrix.CreateRotationX(MathHelper.ToRadians(90)) * Matrix.CreateRotationZ(MathHelper.ToRadians(180)) * Matrix.CreateTranslation(0,-0.05f,0);
         public int fighterCount;

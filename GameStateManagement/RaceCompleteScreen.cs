@@ -169,7 +169,7 @@ namespace GameStateManagement
                             // Columns are 200 pixels apart and centred on the viewport. With width
                             // 1280 and 4 players, 640 - 400 + 100 + 200 * pos gives 340, 540, 740
                             // and 940, which is symmetric about 640.
-                            int cPos = (ScreenManager.colMan.device.Viewport.Width / 2) - 200 * ScreenManager.colMan.players.InPartyPlayers.Length / 2 + 100 + 200 * pos;
+                            int cPos = (ScreenManager.colMan.device.Viewport.Width / 2) - PartyPoints.listWidth * ScreenManager.colMan.players.InPartyPlayers.Length / 2 + PartyPoints.halfListWidth + PartyPoints.listWidth * pos;
                             p.PartyPoints.SetListCentre(cPos);
                             pos++;
                         }
