@@ -1,9 +1,8 @@
 /*
- * Holds a fixed pool of game objects and runs their per-frame update, collision and damage.
- * Slots 0 to count-1 are the live part of the pool, and
- * after each Update inactive objects are swapped past count. Update moves every active object,
- * rebuilds the spatial hit list from their new positions, and only then lets each object test
- * collisions through IsHit, which reads that list.
+ * Runs the pool's per-frame update, collision and damage. Slots 0 to count-1 are the live part of
+ * the pool, and after each Update inactive objects are swapped past count. Update moves every
+ * active object, rebuilds the spatial hit list from their new positions, and only then lets each
+ * object test collisions through IsHit, which reads that list.
  */
 using System;
 using Microsoft.Xna.Framework;

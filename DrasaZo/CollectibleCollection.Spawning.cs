@@ -1,7 +1,6 @@
 /*
  * Pools collectibles the same way as the power-up pool: New replaces the next free slot with a
- * CollectibleObject of the given type
- * before the base class positions it.
+ * CollectibleObject of the given type before the base class positions it.
  */
 #region Using Statements
 using Microsoft.Xna.Framework;

@@ -1,7 +1,6 @@
 /*
- * Owns every object collection, the physics world, the layout editors, the input and the sound
- * banks, and drives them one level at a time. The constructor builds everything, and
- * the WorldBoundry helpers share the playfield size bX by bY.
+ * Builds every object collection, the physics world, the layout editors, the input and the sound
+ * banks, fences the playfield of size bX by bY, and ticks the gameplay collections each frame.
  */
 using System;
 using System.Linq;

@@ -1,6 +1,6 @@
 /*
- * Groups the enums shared across the game: directions, visual
- * effects, text alignment, pose and player states, and spawn and spring kinds.
+ * Groups the enums shared across the game: directions, visual effects, text alignment, pose and
+ * player states, and spawn and spring kinds.
  */
 namespace DrasaZo
 {

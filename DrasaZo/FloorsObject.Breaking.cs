@@ -1,6 +1,6 @@
 /*
- * Builds a floor piece that rests on a physics body. Its kill
- * adds a smoke burst at the piece's position.
+ * Builds a floor piece that rests on a physics body. Its kill adds a smoke burst at the piece's
+ * position.
  */
 using System;
 using Microsoft.Xna.Framework;

@@ -1,10 +1,9 @@
 /*
- * Runs the four-way split-screen fighter selection display.
- * DrawPlayerPositions must come after LoadContent, because it uses the graphics device and
- * textures stored there. Each screen quarter is a PlayerPosition slot holding its input source,
- * connection state and chosen fighter, and callers change these through
- * AdvanceFighter and SaveGamepadState. When drawing, the player collection decides whether a
- * connected slot shows its fighter or a prompt.
+ * Runs the four-way split-screen fighter selection display. DrawPlayerPositions must come after
+ * LoadContent, because it uses the graphics device and textures stored there. Each screen quarter
+ * is a PlayerPosition slot holding its input source, connection state and chosen fighter, and
+ * callers change these through AdvanceFighter and SaveGamepadState. When drawing, the player
+ * collection decides whether a connected slot shows its fighter or a prompt.
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;

@@ -1,8 +1,7 @@
 /*
- * Drives one player's fighter. The hit, landing and
- * death overrides adjust weapon level, score and effects, and landing from a falling punch spawns
- * the ground-pound wave, and
- * DrawHealth writes score digits and a life bar into a corner of colMan.Grid.
+ * Drives one player's fighter. The hit, landing and death overrides adjust weapon level, score and
+ * effects, landing from a falling punch spawns the ground-pound wave, and DrawHealth writes score
+ * digits and a life bar into a corner of colMan.Grid.
  */
 #region Using Statements
 using System;
