@@ -12,14 +12,14 @@ namespace GameStateManagement
         public SinglePlayerModeMenuScreen()
             : base()
         {
-            MenuEntries.Add((MenuEntry)(new HeadingMenuEntry("Grand Prix")));
+            MenuEntries.Add(new HeadingMenuEntry("Grand Prix"));
             MenuEntries.Add(new MenuEntry("Decaffeinated Series"));
             MenuEntries.Add(new MenuEntry("The Mongrel Cup", true, true));
             MenuEntries.Add(new MenuEntry("", false));
-            MenuEntries.Add((MenuEntry)(new HeadingMenuEntry("Other")));
+            MenuEntries.Add(new HeadingMenuEntry("Other"));
             MenuEntries.Add(new MenuEntry("Single Race"));
             MenuEntries.Add(new MenuEntry("", false));
-            MenuEntries.Add((MenuEntry)(new HeadingMenuEntry("Modifiers")));
+            MenuEntries.Add(new HeadingMenuEntry("Modifiers"));
             MenuEntries.Add(new MenuEntry("Items"));
             MenuEntries.Add(new MenuEntry("", false));
             MenuEntries.Add(new MenuEntry("Back"));
