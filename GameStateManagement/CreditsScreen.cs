@@ -250,8 +250,7 @@ namespace GameStateManagement
         public override void Draw(GameTime gameTime)
         {
             byte newAlpha = TransitionAlpha;
-            // White with the transition alpha; it is the text
-            // colour, and blackFaded is the shadow.
+            // The text colour, white with the transition alpha; blackFaded is the shadow.
             Color textColour = new Color(255, 255, 255, newAlpha);
 
             Viewport vp = ScreenManager.colMan.device.Viewport;
